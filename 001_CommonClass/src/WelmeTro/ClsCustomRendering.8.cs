@@ -1,0 +1,6 @@
+namespace WelmeTro
+{
+    public partial class ClsCustomRendering
+    {
+    }
+}
