@@ -9,14 +9,6 @@ using IBM.Data.DB2;
 
 namespace CommonClass
 {
-    public enum DatabaseType
-    {
-        Excel,
-        Access,
-        SQLServer,
-        Oracle,
-        DB2
-    }
     /// <summary>
     /// Maps each DatabaseType to the matching ADO.NET provider types. Every factory method falls
     /// back to SqlClient types for an unlisted value. A new enum member therefore gets SQL Server

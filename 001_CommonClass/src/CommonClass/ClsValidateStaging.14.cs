@@ -17,9 +17,8 @@ namespace CommonClass
     /// Cross-checks Section A and Section B rows of a staging file against the column pairs listed
     /// in StagingValidation.xml.
     /// </summary>
-    public class ClsValidateStaging
+    public partial class ClsValidateStaging
     {
-        private readonly ILogger logger;
 
         /// <summary>
         /// Returns true only when at least one mismatch was found and the error file was saved. It

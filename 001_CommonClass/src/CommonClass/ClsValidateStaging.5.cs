@@ -7,7 +7,6 @@ using System.Data.Common;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
-using static CommonClass.Common.ClsLogging;
 using static IBM.Data.DB2.DB2Connection;
 
 

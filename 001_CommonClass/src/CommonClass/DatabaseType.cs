@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Data.OleDb;
-using Ini;
 using System.DirectoryServices.Protocols;
 
 namespace CommonClass

@@ -15,6 +15,11 @@ namespace WelmeTro
 
         public List<ClsDimDom> PropPubLstDynDimDom { get; set; }
 
+        public bool PropPubBlnIsContextTypedDim
+        {
+            get { return PropPubLstTypedDimDom.Count > 0; }
+        }
+
         /// <summary>
         /// The lists start empty, never null, so callers can add items without checks.
         /// </summary>

@@ -1,4 +1,3 @@
-using COMMON;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -21,6 +21,12 @@ namespace WelmeTro
         /// At 1, values are shown unscaled. The constructor may raise this to 100000.
         /// </summary>
         protected int divider = 1;
+
+        protected const string CrilcEntityInformation = "Return";
+        protected const string CrilcReportInformation = "Report";
+        protected const string CrilcSignInformation = "Sign";
+        protected const string CrilcBfc = "Bfc";
+        protected const string CrilcBfcTierType = "BfcTierType";
         
 
         public ClsCustomRendering()

@@ -1,0 +1,9 @@
+namespace WelmeTro
+{
+    public enum RenderingType
+    {
+        ExcelRendering,
+        HtmlRendering,
+        Both
+    }
+}
