@@ -22,9 +22,9 @@ namespace CommonClass
                     strReturn = "Invalid argument(s) used";
                     return strReturn;
                 }
-                if (sData.Substring(0, 3) == "xxx")
+                if (sData.StartsWith("xxx", StringComparison.Ordinal))
                 {
-                    sData = sData.Substring(7, sData.Length - 6);
+                    sData = sData.Substring(6, sData.Length - 6);
                 }
                 sDataArry = System.Text.Encoding.Unicode.GetBytes(sData);
                 sTmpArry = System.Text.Encoding.Unicode.GetBytes(sData);
