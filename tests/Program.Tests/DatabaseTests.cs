@@ -98,12 +98,12 @@ namespace Program.Tests
             string conn = "Driver=SQLite3;Database=" + TestSettings.NewFolder() + "access.db";
             TestDatabase.Use("Access", conn);
 
-            Assert.Equal(new List<int> { 0, 1 }, queries.FunPubStaReturnExecuteNonQuery(new[] { "create table \"Sheet1$\" (id integer, name varchar(20))", "insert into \"Sheet1$\" values (1, 'alpha')" }));
-            Assert.Equal(1, queries.FunPubStaReturnExecuteNonQuery("insert into \"Sheet1$\" values (2, 'beta')"));
-            DataSet ds = queries.FunPubStaReturnDataSet(new[] { "select name from \"Sheet1$\" order by id" });
+            Assert.Equal(new List<int> { 0, 1 }, queries.FunPubStaReturnExecuteNonQuery(new[] { "create table access_master (id integer, name varchar(20))", "insert into access_master values (1, 'alpha')" }));
+            Assert.Equal(1, queries.FunPubStaReturnExecuteNonQuery("insert into access_master values (2, 'beta')"));
+            DataSet ds = queries.FunPubStaReturnDataSet(new[] { "select name from access_master order by id" });
 
             Assert.Equal(new[] { "alpha", "beta" }, ds.Tables["0"].Rows.Cast<DataRow>().Select(r => r["name"]));
-            Assert.Equal("2", queries.FunPubStaReturnExecuteScalar("select max(id) from \"Sheet1$\"").ToString());
+            Assert.Equal("2", queries.FunPubStaReturnExecuteScalar("select max(id) from access_master").ToString());
         }
 
         [Fact]
