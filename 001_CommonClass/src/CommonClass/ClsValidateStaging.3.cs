@@ -185,7 +185,7 @@ namespace CommonClass
                                 iErrCount = iErrCount + 1;
                                 xmlRecordError.Root.Add(new XElement("Error",
                                 new XAttribute("ErrorNo", iErrCount.ToString()),
-                                new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(FieldPID))),
+                                new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sheetid))),
                                 new XAttribute("ColumnName", _FieldValue),
                                 new XAttribute("ReportedValue", rs.ReportedValue),
                                 new XAttribute("ExpectedValue", ""),

@@ -271,6 +271,7 @@ namespace CommonClass
                     Decimal = x.Attribute("Decimal").Value;
                     ErrMessage = x.Attribute("ErrorMsg").Value;
                     SheetID = x.Attribute("SheetID").Value;
+                    FieldValue = 0; TotalFieldValue = 0;
                     if ((from dr in ddSourceRows
                                  where dr.Attribute("PreLnkBaseId").Value == FieldPID
                                  && dr.Attribute(FieldName).Value != ""
