@@ -95,12 +95,14 @@ namespace Program.Tests
                 R("ValType='1' FieldName='Penalty' TotalFieldName='Penalty' FieldPID='3' TotalPID='9' Decimal='2' ErrorMsg='' SheetID='20'") +
                 R("ValType='4' FieldName='TEasPerofCapitalFunds' FieldPID='2' SumField='Tier1|Tier2' SumFieldPID='8' CalField='TotalExposure' PrimaryField='PAN' ErrorMsg='TE ratio' SheetID='15'") +
                 R("ValType='5' FieldName='TotalExposure' FieldPID='2' OtherField='Funded|NonFunded' OtherFieldPID='2' CalculationType='+' PrimaryField='PAN' ErrorMsg='Exposure' SheetID='15'") +
+                R("ValType='6' FieldName='Limit' FieldPID='2' OtherField='Outstanding' OtherFieldPID='2' CompareType='' CompareValue='0' PrimaryField='PAN' ErrorMsg='' SheetID='15'") +
                 R("ValType='30' FieldName='Funded|NonFunded' FieldPID='2' IsTotal='0' PrimaryField='PAN' SheetID='15'") +
                 R("ValType='17' FieldName='Outstanding' OtherFieldName='Limit' FieldPID='2' PrimaryField='PAN' SheetID='15'");
             string rows =
                 "<Row PreLnkBaseId='2' PAN='AAAPA1111A' Funded='60' NonFunded='40' TotalExposure='100' Limit='150' Outstanding='120' Amount='100.50' TEasPerofCapitalFunds='0.2'/>" +
                 "<Row PreLnkBaseId='2' PAN='BBBPB2222B' Funded='60' NonFunded='30' TotalExposure='100' Limit='80' Outstanding='90' Amount='200.25' TEasPerofCapitalFunds='0.25'/>" +
                 "<Row PreLnkBaseId='2' PAN='CCCPC3333C' Funded='-5' NonFunded='5' TotalExposure='0' Limit='0' Outstanding='0' Amount='' TEasPerofCapitalFunds='0'/>" +
+                "<Row PreLnkBaseId='2' PAN='DDDPD4444D' Funded='10' NonFunded='0' TotalExposure='10' Limit='0' Outstanding='10' Amount='' TEasPerofCapitalFunds='0.02'/>" +
                 "<Row PreLnkBaseId='7' Amount='300.70'/><Row PreLnkBaseId='8' Tier1='400' Tier2='100'/>";
 
             Assert.Equal(1, Validate(rules, rows, out string[] report));
@@ -109,8 +111,10 @@ namespace Program.Tests
                 "Sec_1_Exp_LargeBorr_total|Amount|300.70|300.75|Total Value of :Amount Doesnot match with Summation of column total.",
                 "Sec_1_Exp_LargeBorr|TEasPerofCapitalFunds|0.25|0.2|TE ratio: Field:-TEasPerofCapitalFunds,PAN:BBBPB2222B",
                 "Sec_1_Exp_LargeBorr|TotalExposure|100|Funded+NonFunded|Exposure: Field:-TotalExposure,PAN:BBBPB2222B",
+                "Sec_1_Exp_LargeBorr|Limit|0|Greater Then:- 0|If Outstanding Greater Than: 0 Then Limit Should Be Greater Than: 0 Field:Limit,PAN:DDDPD4444D",
                 "Sec_1_Exp_LargeBorr|Funded|-5||Funded Should Be 0 or Greater Than 0., PAN:CCCPC3333C",
                 "Sec_1_Exp_LargeBorr|Outstanding|90|Less Than or equal to :-Limit|Outstanding Should be less than or equal to Limit :- PAN:BBBPB2222B",
+                "Sec_1_Exp_LargeBorr|Outstanding|10|Less Than or equal to :-Limit|Outstanding Should be less than or equal to Limit :- PAN:DDDPD4444D",
             }, report);
         }
 
