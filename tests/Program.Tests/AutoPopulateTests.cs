@@ -23,9 +23,9 @@ namespace Program.Tests
 
         // The caller's files: staging, the mapping config (passed in for borrowers, fixed names for groups and
         // industries) and an XML master holding all three lists.
-        internal static ClsAutoPopulate Setup(string dataSource)
+        internal static ClsAutoPopulate Setup(string dataSource, string repo = null)
         {
-            Repo = TestSettings.NewFolder();
+            Repo = repo ?? TestSettings.NewFolder();
             Directory.CreateDirectory(Repo + "Xml");
             File.WriteAllText(Repo + "Staging.xml", Staging);
             File.WriteAllText(Repo + "Config.xml", Config);
@@ -66,6 +66,23 @@ namespace Program.Tests
         {
             Setup("Excel").fn_autoPopulateIndustryName(Repo + "Masters.xml", Repo + "Staging.xml", "2039", "IndustryNameMaster");
 
+            Assert.Equal(new[] { "Steel", "Textiles", "Kept", "Textiles", "" }, Column("IndustryName"));
+        }
+
+        [Fact]
+        public void NamesComeFromDatabaseMastersWhenDataSourceIsDB()
+        {
+            StagingTests.MasterTable("PanMaster", "PAN_NO varchar(10), NAME varchar(40)", "CCCPC3333C|Gamma Ltd", "AAAPA1111A|Alpha Ltd", "BBBPB2222B|Beta Ltd");
+            StagingTests.MasterTable("GroupNameMaster", "CODE varchar(10), NAME varchar(40)", "G2|Beta Group", "G1|Alpha Group");
+            StagingTests.MasterTable("IndustryNameMaster", "INDUSTRY_CODE varchar(10), NAME varchar(40)", "IND02|Steel", "IND01|Textiles");
+            ClsAutoPopulate populate = Setup("DB", TestDatabase.Use("Oracle"));
+
+            populate.fn_autoPopulateBorrowerName("", Repo + "Staging.xml", Repo + "Config.xml", "2039", "PanMaster");
+            populate.fn_autoPopulateGroupName("", Repo + "Staging.xml", "2039", "GroupNameMaster");
+            populate.fn_autoPopulateIndustryName("", Repo + "Staging.xml", "2039", "IndustryNameMaster");
+
+            Assert.Equal(new[] { "Gamma Ltd", "Alpha Ltd", "Kept", "Alpha Ltd", "" }, Column("BorrowerName"));
+            Assert.Equal(new[] { "Alpha Group", "Beta Group", "Kept", "Alpha Group", "" }, Column("GroupName"));
             Assert.Equal(new[] { "Steel", "Textiles", "Kept", "Textiles", "" }, Column("IndustryName"));
         }
 

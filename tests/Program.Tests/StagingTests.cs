@@ -29,9 +29,9 @@ namespace Program.Tests
         // Writes the caller's files under a new RepositoryPath, validates and returns the code; report holds
         // "Sheet|Column|Reported|Expected|Description" per entry of the error file (warnings prefixed "W:").
         internal static int Validate(string rules, string rows, out string[] report, int formId = 2039, string head = HeadRows,
-            string dataSource = "Excel", string masters = Masters, string isCims = "false", string nil = "")
+            string dataSource = "Excel", string masters = Masters, string isCims = "false", string nil = "", string repo = null)
         {
-            Repo = TestSettings.NewFolder();
+            Repo = repo ?? TestSettings.NewFolder();
             Directory.CreateDirectory(Repo + "Xml");
             string rf = formId.ToString();
             File.WriteAllText(Repo + "Xml/ValidationConfiguration.xml", "<Document>" + HeadRules.Replace("2039", rf) + rules + "</Document>");
@@ -277,6 +277,31 @@ namespace Program.Tests
                 Assert.Equal(1, Validate(MasterRules, MasterRows, out string[] report, head: MasterHead, masters: masters, isCims: isCims));
                 Assert.Equal(MasterErrors, report);
             }
+        }
+
+        // A master table in the test database; each row is "value|value|...", inserted as parameters.
+        internal static void MasterTable(string name, string columns, params string[] rows)
+        {
+            TestDatabase.Execute($"drop table if exists {name}; create table {name} ({columns})");
+            foreach (string[] values in rows.Select(r => r.Split('|')))
+            {
+                TestDatabase.Execute($"insert into {name} values ({string.Join(",", values.Select((v, i) => "@p" + i))})", values);
+            }
+        }
+
+        [Fact]
+        public void MasterRulesReportCodesTheDatabaseMastersLack()
+        {
+            MasterTable("IndustryMaster", "Code varchar(10)", "IND01", "IND02");
+            MasterTable("GROUP_MASTER", "PAN varchar(10), GroupName varchar(40)", "AAAPA1111A|Alpha Group", "BBBPB2222B|Beta Group");
+            MasterTable("Top1000Borrower", "BORROWER_PAN varchar(10), INDUSTRY_CODE varchar(10), BorrowerName varchar(40)", "AAAPA1111A|IND01|Alpha Ltd");
+            MasterTable("BankMaster", "CODE varchar(10)", "BANK01");
+
+            Assert.Equal(1, Validate(MasterRules, MasterRows, out string[] report, head: MasterHead, dataSource: "DB", masters: "<Masters/>", repo: TestDatabase.Use("Oracle")));
+            Assert.Equal(MasterErrors.Take(3).Concat(new[]
+            {
+                "Sec_1_Exp_LargeBorr|BorrowerName|Alpha Limited|Alpha Ltd|BorrowerName doesn't match with Top 1000 Borrower Master. PAN: AAAPA1111A",
+            }), report);
         }
 
         [Fact]
