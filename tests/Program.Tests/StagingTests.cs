@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -20,7 +19,7 @@ namespace Program.Tests
             "<Row PreLnkBaseId='1' Code='1005' Value='2024-04-20' CodeDescription='Date of audit'/>";
         internal const string Masters =
             "<Masters><IndustryMaster><Row Code='IND01'/><Row Code='IND02'/></IndustryMaster>" +
-            "<GroupMaster><Row PAN='AAAPA1111A' GroupName='Alpha Group'/><Row PAN='BBBPB2222B' GroupName='Beta Group'/></GroupMaster>" +
+            "<GROUP_MASTER><Row PAN='AAAPA1111A' GroupName='Alpha Group'/><Row PAN='BBBPB2222B' GroupName='Beta Group'/></GROUP_MASTER>" +
             "<Top1000Borrower><Row PanNo='AAAPA1111A' BorrowerName='Alpha Ltd'/></Top1000Borrower>" +
             "<BankMaster><Row Code='BANK01'/></BankMaster></Masters>";
 
@@ -48,8 +47,8 @@ namespace Program.Tests
             return result;
         }
 
-        static string Borrower(string pan, string name, string industry, string more = "") =>
-            $"<Row PreLnkBaseId='2' PAN='{pan}' BorrowerName='{name}' IndustryCode='{industry}' {more}/>";
+        static string Borrower(string pan, string name, string industry) =>
+            $"<Row PreLnkBaseId='2' PAN='{pan}' BorrowerName='{name}' IndustryCode='{industry}'/>";
 
         const string MainRules =
             "<Row ValType='2' FormId='2039' FieldName='BorrowerName' FieldPID='2' ErrorMsg='Mandatory' PrimaryField='PAN' SheetID='15'/>" +
@@ -60,7 +59,7 @@ namespace Program.Tests
         [Fact]
         public void CleanReturnGivesZeroAndWritesNoErrorFile()
         {
-            int result = Validate(MainRules, Borrower("AAAPA1111A", "Alpha Ltd", "IND01") + Borrower("BBBPB2222B", "Beta Ltd", "IND02"), out string[] report);
+            int result = Validate(MainRules, Borrower("AAAPA1111A", "Alpha Ltd", "IND01") + Borrower("BBBPB2222B", "Beta Ltd", "IND02"), out _);
 
             Assert.Equal(0, result);
             Assert.False(File.Exists(Repo + "Errors.xml"));
@@ -271,12 +270,14 @@ namespace Program.Tests
         [Fact]
         public void MasterRulesReportCodesTheXmlMastersLack()
         {
-            string masters = Masters.Replace("GroupMaster>", "GROUP_MASTER>");
             foreach (string isCims in new[] { "false", "true" })
             {
-                Assert.Equal(1, Validate(MasterRules, MasterRows, out string[] report, head: MasterHead, masters: masters, isCims: isCims));
+                Assert.Equal(1, Validate(MasterRules, MasterRows, out string[] report, head: MasterHead, isCims: isCims));
                 Assert.Equal(MasterErrors, report);
             }
+            // Returns 2066 to 2068 run the signatory, audit, master and top-1000 rules only.
+            Assert.Equal(1, Validate(MasterRules.Replace("2039", "2066"), MasterRows, out string[] ge, 2066, MasterHead));
+            Assert.Equal(MasterErrors.Where(e => !e.Contains("GroupName")), ge);
         }
 
         // A master table in the test database; each row is "value|value|...", inserted as parameters.
