@@ -97,14 +97,14 @@ namespace WelmeTro
                     {
                         if (reader.LocalName.Equals("context"))
                         {
-                            XElement xe = XElement.Parse(reader.ReadOuterXml());
+                            XElement xe = XElement.Load(reader.ReadSubtree());
                             ClsCollection LocalCls = new ClsCollection { Context = new ClsContext() };
 
                             ClsContext c = LocalCls.Context;
 
                             temp = c.PropPubStrContextID = xe.Attribute("id").Value;
 
-                            foreach (XElement element in xe.Elements())
+                            foreach (XElement element in xe.Elements().Elements())
                             {
 
                                 if (element.Name.LocalName == "segment")
@@ -168,7 +168,7 @@ namespace WelmeTro
                         else if (!string.IsNullOrEmpty(temp = reader.GetAttribute("contextRef")))
                         {
 
-                            XElement xe = XElement.Parse(reader.ReadOuterXml());
+                            XElement xe = XElement.Load(reader.ReadSubtree());
                             ClsCollection currCollection;
 
                             if (!contextCollection.TryGetValue(xe.Attribute("contextRef").Value, out currCollection))

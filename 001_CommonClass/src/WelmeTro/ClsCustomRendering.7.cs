@@ -136,7 +136,7 @@ namespace WelmeTro
                         {
                             break;
                         }
-                        if (dim.PropPubStrDimensionHashCode > 10075)
+                        if (dim.PropPubStrDimensionHashCode > 1075)
                         {
                             break;
                         }
