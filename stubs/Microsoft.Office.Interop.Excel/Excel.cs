@@ -33,8 +33,10 @@ namespace Microsoft.Office.Interop.Excel
     {
         private static readonly ConditionalWeakTable<Workbook, XLWorkbook> books = new ConditionalWeakTable<Workbook, XLWorkbook>();
 
-        // Mono creates a COM-shaped object through the creation callback registered for its type;
-        // each object gets an IUnknown of its own, which ReleaseComObject releases.
+        // Mono makes a COM-shaped object through the creation callback its ExtensibleClassFactory
+        // holds for the type (RegisterObjectCreationCallback can only register from a class
+        // constructor, which these classes cannot have). Each object gets an IUnknown of its own,
+        // which ReleaseComObject releases.
         [ModuleInitializer]
         internal static void RegisterCreation()
         {
