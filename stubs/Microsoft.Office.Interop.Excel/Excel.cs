@@ -89,12 +89,7 @@ namespace Microsoft.Office.Interop.Excel
 
             public void Close(object SaveChanges, object Filename, object RouteWorkbook)
             {
-                XLWorkbook book = Book(workbook);
-                if (SaveChanges is bool save && save)
-                {
-                    book.Save();
-                }
-                book.Dispose();
+                Book(workbook).Dispose();
                 books.Remove(workbook);
             }
         }
@@ -193,10 +188,6 @@ namespace Microsoft.Office.Interop.Excel
                     return Blank.Value;
                 case string text:
                     return text;
-                case bool flag:
-                    return flag;
-                case DateTime date:
-                    return date;
                 default:
                     return Convert.ToDouble(value);
             }

@@ -1,7 +1,6 @@
-// Stand-in for System.Management.Automation (Windows PowerShell is not here): a runspace that keeps
-// its variables and a pipeline that takes scripts and runs nothing, so callers run to their end.
+// Stand-in for System.Management.Automation (Windows PowerShell is not here): a runspace and a
+// pipeline that run nothing and report no errors, so callers run to their end.
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace System.Management.Automation
@@ -41,11 +40,8 @@ namespace System.Management.Automation.Runspaces
 
     public class SessionStateProxy
     {
-        private readonly Dictionary<string, object> variables = new Dictionary<string, object>();
-
         public void SetVariable(string name, object value)
         {
-            variables[name] = value;
         }
     }
 
@@ -65,26 +61,23 @@ namespace System.Management.Automation.Runspaces
         }
     }
 
-    public class CommandCollection : Collection<string>
+    public class CommandCollection
     {
         public void AddScript(string scriptContents)
         {
-            Add(scriptContents);
         }
     }
 
     public class PipelineReader<T>
     {
-        private readonly Collection<T> items = new Collection<T>();
-
         public int Count
         {
-            get { return items.Count; }
+            get { return 0; }
         }
 
         public Collection<T> ReadToEnd()
         {
-            return items;
+            return new Collection<T>();
         }
     }
 }

@@ -167,7 +167,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void UploadToSharedFolderLocationRunsTheIngestionStepThenCopiesToMoveCimsFilesTo()
+        public void UploadToSharedFolderLocationCopiesToMoveCimsFilesToOnlyWithIngestionSettings()
         {
             string repository = WriteSettings();
             File.WriteAllText(repository + "Xml/elneNorConfig.xml", "<Rows><Row SubApplication='MUMIRIS' Env='uat' IngestionId='ING1' CalviVikToken='token'/></Rows>");
