@@ -211,10 +211,12 @@ namespace Program.Tests
             Assert.StartsWith("Connection Failed (", Assert.Throws<Exception>(() => queries.GetRowCount("t_feed")).Message);
         }
 
-        [Fact]
-        public void SchemaQueriesListTablesAndColumnsThroughTheOracleDictionaryNames()
+        [Theory]
+        [InlineData("Oracle")]
+        [InlineData("DB2")]
+        public void SchemaQueriesListTablesAndColumnsThroughTheOracleDictionaryNames(string type)
         {
-            TestDatabase.Use("Oracle");
+            TestDatabase.Use(type);
             string table = Table("schema");
             string[] columns = { "amount", "id", "name" };
 
@@ -253,7 +255,7 @@ namespace Program.Tests
                     as $$ select state from t_loans where rpt_date = p_date and code = p_code and flag = p_flag order by state $$;
                 create or replace function loans_for_fip(p_date timestamp) returns table(state text) language sql
                     as $$ select state from t_loans where rpt_date = p_date order by state $$;
-                create or replace function loans_for_state(p_state text, p_date timestamp) returns table(state text, amount numeric) language sql
+                create or replace function loans_for_state(p_date timestamp, p_state text) returns table(state text, amount numeric) language sql
                     as $$ select state, amount from t_loans where state = p_state and rpt_date = p_date $$;
                 create or replace function loan_errors(p_date timestamp) returns table(state text, error text) language sql
                     as $$ select state, 'amount below zero' from t_loans where rpt_date = p_date and amount < 0 $$;
@@ -275,7 +277,7 @@ namespace Program.Tests
             Assert.Equal(-5m, queries.GetTable("loans_by_date", "2026-12-31").Rows[0]["amount"]);
             Assert.Throws<Npgsql.PostgresException>(() => queries.GetTable("loans_missing", "2026-12-31"));
             TestDatabase.Use("DB2");
-            Assert.Equal(new[] { "Goa", "Kerala" }, States(queries.GetTable("loans_by_date", "2026-12-31", 7, "A")));
+            Assert.Equal(new[] { "Goa" }, States(queries.GetTable("loans_by_code", "2026-12-31", 8, "A")));
             Assert.Equal(new[] { "Assam" }, States(queries.GetTable("loans_by_date", "2026-11-30")));
         }
 

@@ -197,6 +197,8 @@ namespace CommonClass
                         RptDate.Direction = ParameterDirection.Input;
                         RptDate.Value = ReportingDate;
                         cmd_DB2.Parameters.Add(RptDate);
+                        cmd_DB2.Parameters.Add(new DB2Parameter("RETURN_CODE", RetrunCode));
+                        cmd_DB2.Parameters.Add(new DB2Parameter("RPT_FLAG", RptFlag));
                         DB2DataAdapter odpt = new DB2DataAdapter(cmd_DB2);
                         odpt.Fill(dtgrid);
                     }
@@ -836,7 +838,7 @@ namespace CommonClass
             }
             else if (dbtype == DatabaseType.DB2)
             {
-
+                cmd.CommandText = "select table_name from tabs";
             }
             cmd.Connection = cnn;
 
@@ -879,7 +881,7 @@ namespace CommonClass
             }
             else if (dbtype == DatabaseType.DB2)
             {
-
+                cmd.CommandText = "select table_name from tabs";
             }
             cmd.Connection = cnn;
 
@@ -917,7 +919,7 @@ namespace CommonClass
             }
             else if (dbtype == DatabaseType.DB2)
             {
-
+                cmd.CommandText = "select column_name from all_tab_columns where upper(table_name) =upper('" + FunPriStrEscapeLiteral(ParamTableName) + "')";
             }
             cmd.Connection = cnn;
 
@@ -959,7 +961,7 @@ namespace CommonClass
             }
             else if (dbtype == DatabaseType.DB2)
             {
-
+                cmd.CommandText = "select column_name from all_tab_columns where upper(table_name) =upper('" + FunPriStrEscapeLiteral(ParamTableName) + "')";
             }
             cmd.Connection = cnn;
 
@@ -996,6 +998,7 @@ namespace CommonClass
             switch (dbtype)
             {
                 case DatabaseType.Oracle:
+                case DatabaseType.DB2:
                     cmd.CommandText = "select tabs.table_name, all_tab_columns.column_name " +
                               "from all_tab_columns join tabs ON tabs.table_name = all_tab_columns.table_name";
                     break;
@@ -1619,8 +1622,8 @@ namespace CommonClass
                 cmd.CommandText = SpName;
                 cmd.Connection = oConn;
                 cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.Add("P_DATE", StateName);
-                cmd.Parameters.Add("P_STATE", ReportingDate);
+                cmd.Parameters.Add("P_DATE", ReportingDate);
+                cmd.Parameters.Add("P_STATE", StateName);
                 cmd.Parameters.Add("P_OUT_REFCURSOR", OracleDbType.RefCursor).Direction = ParameterDirection.Output;
                 OracleDataAdapter odpt = new OracleDataAdapter(cmd);
                 odpt.Fill(dtgrid);
