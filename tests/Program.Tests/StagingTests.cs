@@ -171,7 +171,7 @@ namespace Program.Tests
             Assert.Equal(1, Validate(rules, rows, out string[] report));
             Assert.Equal(new[]
             {
-                "Sec_1_Exp_LargeBorr|Funded|BBBPB2222B||Funded Should Have Maximum Upto 2 Decimal Places ,PAN:12.345",
+                "Sec_1_Exp_LargeBorr|Funded|12.345||Funded Should Have Maximum Upto 2 Decimal Places ,PAN:BBBPB2222B",
                 "Sec_1_Exp_LargeBorr|Limit|1234567890123.5||Limit Value should be non-negative and of size (999999999999.99),PAN:AAAPA1111A",
                 "Sec_1_Exp_LargeBorr|Limit|-10||Limit Value should be non-negative and of size (999999999999.99),PAN:BBBPB2222B",
                 "Sec_1_Exp_LargeBorr|PAN|CCC||PAN Value should be non-negative and of size (AAAAA9999A),PAN:CCC",
@@ -326,6 +326,36 @@ namespace Program.Tests
                 "Sec_4_NonCo_op_Borr|PAN|BBBPB2222B-1||Combination of PAN,SrNo should be Unique,Pan:-BBBPB2222B-SrNo-1",
                 "Sec_2_WriteOff|PAN|BBBPB2222B||If the PAN is reported in Sec 1 it should not be repeated in Sec_2_WriteOff",
                 "Sec_4_NonCo_op_Borr|BorrowerName|NameOfBorrower|Beta Traders|Beta Ltd|Data Reported in Section 1 for Column BorrowerName Does not Match with Sec_4_NonCo_op_Borr Column NameOfBorrower for Common reported PanNo : BBBPB2222B",
+            }, report);
+        }
+
+        [Fact]
+        public void MistakesAreReportedWithTheirOwnValuesAndTheRunGoesOn()
+        {
+            string rules =
+                R("ValType='3' FieldName='Tier1' FieldPID='8' ErrorMsg='' CompareValue='' CompareType='' RestrictValue='1' SheetID='8'") +
+                R("ValType='4' FieldName='TEasPerofCapitalFunds' FieldPID='2' SumField='Tier1|Tier2' SumFieldPID='8' CalField='TotalExposure' PrimaryField='PAN' ErrorMsg='TE ratio' SheetID='15'") +
+                R("ValType='7' FieldName='Provision' FieldPID='2' OtherField1='Limit|Paid' OtherField2='Exposure|Cover' PrimaryField='PAN' Istotal='0' SheetID='15'") +
+                R("ValType='7' FieldName='Provision' FieldPID='2' OtherField1='Limit|Cover|Cover' OtherField2='Exposure|Cover|Cover' PrimaryField='PAN' Istotal='1' SheetID='15'") +
+                R("ValType='19' FieldName='DateOfNPA' FieldPID='2' PrimaryField='PAN' SheetID='15'") +
+                R("ValType='26' FieldName='DateOfNPA' FieldPID='2' PrimaryField='PAN' SysDate='1' SheetID='15'") +
+                R("ValType='35' FieldName='PAN' FieldPID='5' OtherFieldPID='6' OtherFieldName='PAN' DepField='SrNo' PrimaryField='PAN' SheetID='18'") +
+                R("ValType='21' FieldName='PAN' FieldPID='2' OtherFieldPID='3' OtherFieldName='PanNo' TypeVal='PAN' PrimaryField='PanNo' SheetID='16'");
+            string rows =
+                "<Row PreLnkBaseId='2' PAN='AAAPA1111A' TotalExposure='50' TEasPerofCapitalFunds='0.4' Provision='60' Limit='100' Paid='30' Exposure='80' Cover='5' DateOfNPA='03-2024'/>" +
+                "<Row PreLnkBaseId='8' Tier1='' Tier2='100'/><Row PreLnkBaseId='3' PanNo='AAAPA1111A'/>" +
+                "<Row PreLnkBaseId='5' PAN='AAAPA1111A'/><Row PreLnkBaseId='5' PAN='CCCPC3333C'/><Row PreLnkBaseId='6' PAN='AAAPA1111A' SrNo='1'/>";
+
+            Assert.Equal(1, Validate(rules, rows, out string[] report));
+            Assert.Equal(new[]
+            {
+                "RegulatoryCapital|Tier1|||Regulatory Capital (Tier-I and Tier-II Capital) of previous March is Mandatory",
+                "Sec_1_Exp_LargeBorr|TEasPerofCapitalFunds|0.4|0.5|TE ratio: Field:-TEasPerofCapitalFunds,PAN:AAAPA1111A",
+                "Sec_1_Exp_LargeBorr|Provision|60|Greater Than Or Equal To Minimum of(Limit MINUS Paid,Exposure MINUS Cover)|Provision Should Greater Than Or Equal To Minimum of(Limit MINUS Paid,Exposure MINUS Cover)PAN:AAAPA1111A",
+                "Sec_1_Exp_LargeBorr|Provision|60||Provision Should Greater Than Or Equal To Minimum of((Limit - ( Cover+Cover)) , (Exposure - ( Cover+Cover)) )PAN:AAAPA1111A",
+                "Sec_1_Exp_LargeBorr|DateOfNPA|03-2024||DateOfNPA Should be in the format (yyyy-mm-dd),PAN:AAAPA1111A",
+                "Sec_4_NonCo_op_Borr|PAN|CCCPC3333C||PANIs Missing For The PAN , PAN:-CCCPC3333C",
+                "Sec_2_WriteOff|PAN|AAAPA1111A||If the PAN is reported in Sec 1 it should not be repeated in Sec_2_WriteOff",
             }, report);
         }
 

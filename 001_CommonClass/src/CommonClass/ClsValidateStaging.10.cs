@@ -71,7 +71,7 @@ namespace CommonClass
                               where x.Attribute("PreLnkBaseId").Value == FieldPID
                               where x.Attribute(FieldName).Value.ToString().Trim() != ""
                               where x.Attribute(FieldName).Value.ToString().Contains('-')
-                              where x.Attribute(FieldName).Value.ToString().Split('-')[0].Length == 4 || x.Attribute(FieldName).Value.ToString().Split('-')[1].Length == 2 || x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2
+                              where x.Attribute(FieldName).Value.ToString().Split('-')[0].Length == 4 && x.Attribute(FieldName).Value.ToString().Split('-')[1].Length == 2 && x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2
                               where Convert.ToDateTime(x.Attribute(FieldName).Value.ToString()) > dtPeriodEndedDate
                               select new { PanNo = x.Attribute(PrimaryField).Value, ReportedValue = x.Attribute(FieldName).Value };
                 if (results.Count() > 0)

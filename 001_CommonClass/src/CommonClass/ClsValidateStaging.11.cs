@@ -76,7 +76,7 @@ namespace CommonClass
                     primaryField = row.Attribute("PrimaryField").Value;
                     var lstPan = StagRows.Where(q => q.Attribute("PreLnkBaseId").Value == otherFieldPID).Select(s => s.Attribute(otherFieldName).Value).ToList();
                     var arrPanInDir = (from x in StagRows
-                                       where x.Attribute("PreLnkBaseId").Value == otherFieldPID
+                                       where x.Attribute("PreLnkBaseId").Value == fieldPID
                                       && !lstPan.Contains(x.Attribute(fieldName).Value) && x.Attribute(fieldName).Value != ""
                                        select new
                                        {

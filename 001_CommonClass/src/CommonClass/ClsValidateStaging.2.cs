@@ -138,7 +138,8 @@ namespace CommonClass
 
                         foreach (var row in SumField)
                         {
-                            sRegCapNCCSD = Convert.ToDecimal(StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == SumFieldPID).Attributes(row).FirstOrDefault().Value) + sRegCapNCCSD;
+                            string sPart = StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == SumFieldPID).Attributes(row).FirstOrDefault().Value;
+                            sRegCapNCCSD = Convert.ToDecimal(sPart.Trim() == "" ? "0" : sPart) + sRegCapNCCSD;
                         }
 
                         // A total of zero or less expects the ratio field to be "0", which also

@@ -62,7 +62,7 @@ namespace CommonClass
                                           where
            q.Attribute("PreLnkBaseId").Value == FieldPID
            && Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(FieldName).Value) ? q.Attribute(FieldName).Value : "0") < (Math.Min(Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(Ffields1[0]).Value) ? q.Attribute(Ffields1[0]).Value : "0") - Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(Ffields1[1]).Value) ? q.Attribute(Ffields1[1]).Value : "0"), Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(Ffields2[0]).Value) ? q.Attribute(Ffields2[0]).Value : "0") - Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(Ffields2[1]).Value) ? q.Attribute(Ffields2[1]).Value : "0")))
-                                          select new { ReportedValue = q.Attribute(_PrimaryField).Value, PanNo = q.Attribute(FieldName).Value }).ToArray();
+                                          select new { ReportedValue = q.Attribute(FieldName).Value, PanNo = q.Attribute(_PrimaryField).Value }).ToArray();
 
                         if (qryMinCalc.Count() > 0)
                         {
@@ -100,7 +100,7 @@ namespace CommonClass
            Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(Ffields2[0]).Value) ? q.Attribute(Ffields2[0]).Value : "0") -
            (Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(Ffields2[1]).Value) ? q.Attribute(Ffields2[1]).Value : "0") +
             Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(Ffields2[2]).Value) ? q.Attribute(Ffields2[2]).Value : "0"))))
-                                          select new { ReportedValue = q.Attribute(_PrimaryField).Value, PanNo = q.Attribute(FieldName).Value }).ToArray();
+                                          select new { ReportedValue = q.Attribute(FieldName).Value, PanNo = q.Attribute(_PrimaryField).Value }).ToArray();
                         if (qryMinCalc.Count() > 0)
                         {
                             foreach (var rs in qryMinCalc)
@@ -177,7 +177,7 @@ namespace CommonClass
                                                where
                q.Attribute("PreLnkBaseId").Value == FieldPID
                && (q.Attribute(_FieldValue).Value.ToString()).Contains('.') && (q.Attribute(_FieldValue).Value.ToString()).Split('.')[1].Length > Convert.ToInt32(DecimalCheck)
-                                               select new { ReportedValue = q.Attribute(PrimaryField).Value, PanNo = q.Attribute(_FieldValue).Value }).ToArray();
+                                               select new { ReportedValue = q.Attribute(_FieldValue).Value, PanNo = q.Attribute(PrimaryField).Value }).ToArray();
                         if (qryDecimalCheck.Count() > 0)
                         {
                             foreach (var rs in qryDecimalCheck)

@@ -62,7 +62,7 @@ namespace CommonClass
                                      select q)
                        .Where(x => lstPan.Contains(x.Attribute(OtherFieldName).Value)
                        && x.Attribute(OtherFieldName).Value != "")
-                       .Select(x => new { PanNo = x.Attribute(PrimaryField).Value, ReportedValue = x.Attribute(FieldName).Value })
+                       .Select(x => new { PanNo = x.Attribute(PrimaryField).Value, ReportedValue = x.Attribute(OtherFieldName).Value })
                        .ToArray();
 
                     if (CompareDt.Count() > 0)
