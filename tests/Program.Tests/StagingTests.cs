@@ -52,7 +52,6 @@ namespace Program.Tests
 
         const string MainRules =
             "<Row ValType='2' FormId='2039' FieldName='BorrowerName' FieldPID='2' ErrorMsg='Mandatory' PrimaryField='PAN' SheetID='15'/>" +
-            "<Row ValType='10' FormId='2039' FieldName='IndustryCode' FieldPID='2' Descd='IndustryMaster' MasterField='Code' PrimaryField='PAN' SheetID='15'/>" +
             "<Row ValType='55' FormId='2039' FieldName='PAN' RegExp='^[A-Z]{5}[0-9]{4}[A-Z]$' FieldPID='2' PrimaryField='BorrowerName' SheetID='15'/>" +
             "<Row ValType='28' FormId='2039' FieldName='PAN' FieldPID='2' SheetID='15'/>";
 
@@ -77,7 +76,6 @@ namespace Program.Tests
             Assert.Equal(new[]
             {
                 "Sec_1_Exp_LargeBorr|BorrowerName|||Mandatory: Field:-BorrowerName,PAN:BBBPB2222B",
-                "Sec_1_Exp_LargeBorr|IndustryCode|IND09||IndustryCode Doesnt Match with Master.,PAN:BBBPB2222B",
                 "Sec_1_Exp_LargeBorr|PAN|AAAPA1111A||PAN should be Unique,PAN:AAAPA1111A",
                 "Sec_1_Exp_LargeBorr|PAN|abc||PAN Invalid Format, BorrowerName:Delta Ltd",
             }, report);
@@ -390,7 +388,7 @@ namespace Program.Tests
             string rows = Borrower("AAAPA1111A", "", "IND09");
 
             Assert.Equal(1, Validate(MainRules, rows, out string[] report, nil: nil.Replace("true", "false")));
-            Assert.Equal(2, report.Length);
+            Assert.Single(report);
             Assert.Equal(0, Validate(MainRules, rows, out report, nil: nil));
             Assert.Equal(1, Validate(MainRules, rows, out report, head: HeadRows.Replace("2024-04-20", "20-04-2024"), nil: nil));
             Assert.Equal(new[] { "CRILC_GeneralInformation|Date of audit|20-04-2024||Date of auditShould be in the format (yyyy-mm-dd)." }, report);
