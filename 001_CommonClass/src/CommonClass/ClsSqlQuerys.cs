@@ -919,7 +919,8 @@ namespace CommonClass
             }
             else if (dbtype == DatabaseType.DB2)
             {
-                cmd.CommandText = "select column_name from all_tab_columns where upper(table_name) =upper('" + FunPriStrEscapeLiteral(ParamTableName) + "')";
+                cmd.CommandText = "select column_name from all_tab_columns where upper(table_name) =upper(@TableName)";
+                cmd.Parameters.Add(new DB2Parameter("TableName", ParamTableName));
             }
             cmd.Connection = cnn;
 
@@ -961,7 +962,8 @@ namespace CommonClass
             }
             else if (dbtype == DatabaseType.DB2)
             {
-                cmd.CommandText = "select column_name from all_tab_columns where upper(table_name) =upper('" + FunPriStrEscapeLiteral(ParamTableName) + "')";
+                cmd.CommandText = "select column_name from all_tab_columns where upper(table_name) =upper(@TableName)";
+                cmd.Parameters.Add(new DB2Parameter("TableName", ParamTableName));
             }
             cmd.Connection = cnn;
 
