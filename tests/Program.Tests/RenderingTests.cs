@@ -110,7 +110,7 @@ namespace Program.Tests
                 Assert.Equal(new[] { "CRILC", "RLC", "Example Bank", "B001" }, new[] { "B4", "B5", "B6", "B7" }.Select(a => cell("General Information", a)));
                 Assert.Equal("R. Rao", cell("Authorised Signatory", "B4"));
                 Assert.Equal("rao@example.org", cell("Authorised Signatory", "B7"));
-                Assert.Equal(new[] { "1", "PANB1", "Acme PANB1", "G01" }, new[] { "A20", "B20", "C20", "F20" }.Select(a => cell("Sec-1 Exp_LargeBorr", a)));
+                Assert.Equal(new[] { "1", "PANB1", "Acme PANB1", "LEI1", "G01", "2500000", "12.5" }, new[] { "A20", "B20", "C20", "D20", "F20", "BK20", "BN20" }.Select(a => cell("Sec-1 Exp_LargeBorr", a)));
                 Assert.Equal(new[] { "2", "PANB2", "No", "700000" }, new[] { "A13", "B13", "J13", "L13" }.Select(a => cell("Sec-2 WriteOff", a)));
                 Assert.Equal(new[] { "PANB3", "300000", "120000", "Yes" }, new[] { "B31", "D31", "F31", "H31" }.Select(a => cell("Sec-3_CurrAcc", a)));
                 Assert.Equal(new[] { "PANB1", "Acme PANB1", "2500000" }, new[] { "A7", "B7", "C7" }.Select(a => cell("Sec-4 NonCo-op Borr", a)));

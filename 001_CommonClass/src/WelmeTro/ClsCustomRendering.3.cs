@@ -248,7 +248,7 @@ namespace WelmeTro
 
                 foreach (string cText in lstStr_Sec_2)
                 {
-                    var ListClsContextRefSec4 = lstVarPubClsContextRefs.Where(u => u.PropPubStrContextRef.Equals("Asof_" + cText));
+                    var ListClsContextRefSec4 = lstVarPubClsContextRefs.Where(u => u.PropPubStrContextRef.Equals("asof_" + cText));
 
                     // cText came from this same context list, so First always finds at least the
                     // context it was taken from. If several contexts share the ID, only the first
@@ -546,7 +546,7 @@ namespace WelmeTro
 
                 foreach (string cText in lstStr_Sec_6)
                 {
-                    var ListClsContextRefSec4 = lstVarPubClsContextRefs.Where(u => u.PropPubStrContextRef.Equals("Asof_" + cText));
+                    var ListClsContextRefSec4 = lstVarPubClsContextRefs.Where(u => u.PropPubStrContextRef.Equals("asof_" + cText));
 
                     // The suffix was taken from a context in this list, so First always finds a
                     // match. Dimension columns are filled only if the context carries typed
