@@ -13,8 +13,8 @@ namespace Program.Tests
         private const string S1 = "asof_" + Date + "_LargeBorrowalAccountsMember_B1";
         private const string S2 = "asof_" + Date + "_ReportingOfTechnicallyOrPrudentiallyWrittenOffAccountsMember_B2";
         private const string S3 = "asof_" + Date + "_ReportingOfBalanceInCurrentAccountMember_B3";
-        private const string Tier1 = "asof_" + Date + "_TierIMember_Bfc";
-        private const string Tier2 = "asof_" + Date + "_TierIIMember_Bfc";
+        private const string Tier1 = "asof_" + Date + "_TierIMember";
+        private const string Tier2 = "asof_" + Date + "_TierIIMember";
 
         private static string Context(string id, string[] explicitMembers, params string[] typedMembers)
         {
@@ -50,7 +50,7 @@ namespace Program.Tests
                 Context(S2, new[] { "ReportingSectionAxis=WrittenOffAccountsMember" }, Borrower("PANB2").Take(6).ToArray()),
                 Context(S3, new[] { "ReportingSectionAxis=CurrentAccountMember" }, Borrower("PANB3").Take(2).ToArray()),
                 Fact("ReturnName", general, "CRILC"), Fact("ReturnCode", general, "RLC"),
-                Fact("NameOfReportingInstitution", general, "Example Bank"), Fact("BankCode", general, "B001"),
+                Fact("NameOfReportingInstitution", general, "Example Bank"), Fact("BankCode", general, "B001"), Fact("ValidationStatus", general, "Valid"),
                 Fact("NameOfSignatory", general, "R. Rao"), Fact("EMailIDOfAuthorisedReportingOfficial", general, "rao@example.org"),
                 Fact("RegulatoryCapital", Tier1, "250000000"), Fact("CapitalInfusion", Tier1, "1000000"), Fact("RegulatoryCapital", Tier2, "50000000"),
                 Fact("LegalEntityIdentifier", S1, "LEI1"), Fact("AggregateExposure", S1, "2500000"), Fact("AggregateExposureAsPercentageOfCapitalFunds", S1, "0.125"),
@@ -88,7 +88,7 @@ namespace Program.Tests
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCHtmlRendering(6, instance));
             string older = File.ReadAllText(repository + "Render/6/CRILC_Render.html");
-            Assert.Contains("<tr><th>Name Of Reporting Institution</th><td>Example Bank</td></tr>", older);
+            Assert.Contains("<tr><th>Name Of Reporting Institution</th><td>Example Bank</td></tr><tr><th>Bank Code</th><td>B001</td></tr><tr><th>Validation Status</th><td>Valid</td></tr>", older);
             Assert.Contains("<tr><th>Regulatory Tier-II Capital of previous March</th><td>500</td></tr>", older);
             Assert.Contains("<tr><th>Email Id Of Signatory</th><td>rao@example.org</td></tr>", older);
         }

@@ -71,8 +71,9 @@ namespace WelmeTro
             string strCRILCHtml_Sign = "<Table><tr><th colspan='2'>Sign Info</th></tr>";
 
 
-            // Only facts whose element name contains one of the three Crilc constants are
-            // considered. Row order in both tables follows the order of these facts, not the order
+            // The three Crilc constants are empty, since no name fragment is common to every
+            // element the switch has a case for, so every fact passes and the switch picks the
+            // rows. Row order in both tables follows the order of these facts, not the order
             // of the cases below.
             foreach (ClsContextRef objValue in objContxtReflist_IL.Where(x => x.PropPubStrPrimaryElement.Contains(CrilcEntityInformation)
                                                         || x.PropPubStrPrimaryElement.Contains(CrilcReportInformation)

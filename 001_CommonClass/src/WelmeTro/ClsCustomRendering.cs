@@ -22,10 +22,10 @@ namespace WelmeTro
         /// </summary>
         protected int divider = 1;
 
-        protected const string CrilcEntityInformation = "Return";
-        protected const string CrilcReportInformation = "Report";
-        protected const string CrilcSignInformation = "Sign";
-        protected const string CrilcBfc = "Bfc";
+        protected const string CrilcEntityInformation = "";
+        protected const string CrilcReportInformation = "";
+        protected const string CrilcSignInformation = "";
+        protected const string CrilcBfc = "Tier";
         protected const string CrilcBfcTierType = "BfcTierType";
         
 
