@@ -39,7 +39,7 @@ namespace Program.Tests
         private static string[] Borrower(string pan) => new[] { "CustomerPermanentAccountNumberAxis=" + pan, "CustomerNameAxis=Acme " + pan,
             "GroupBorrowerCode=G01", "GroupAxis=Acme Group", "IndustryCodeAxis=27", "IndustryNameAxis=Steel", "UniqueTransactionCodeAxis=U9" };
 
-        private static string WriteCrilcInstance(string folder, string general)
+        private static string WriteCrilcInstance(string folder, string general, string extra = "")
         {
             string[] none = new string[0];
             return WriteInstance(folder, "CRILC",
@@ -55,7 +55,7 @@ namespace Program.Tests
                 Fact("RegulatoryCapital", Tier1, "250000000"), Fact("CapitalInfusion", Tier1, "1000000"), Fact("RegulatoryCapital", Tier2, "50000000"),
                 Fact("LegalEntityIdentifier", S1, "LEI1"), Fact("AggregateExposure", S1, "2500000"), Fact("AggregateExposureAsPercentageOfCapitalFunds", S1, "0.125"),
                 Fact("WhetherClassifiedAsRFAOrFraud", S2, "No"), Fact("AmountWrittenOffOutstandingInTheBooksOfTheBank", S2, "700000"),
-                Fact("TotalCreditSummationDuringTheReportingPeriod", S3, "300000"), Fact("BalanceInCurrentAccounts", S3, "120000"), Fact("OnlyCurrentAccount", S3, "Yes"));
+                Fact("TotalCreditSummationDuringTheReportingPeriod", S3, "300000"), Fact("BalanceInCurrentAccounts", S3, "120000"), Fact("OnlyCurrentAccount", S3, "Yes"), extra);
         }
 
         private static string Settings(string actualValues)
@@ -71,7 +71,7 @@ namespace Program.Tests
         public void CrilcHtmlShowsGeneralInfoCapitalFundsAndSectionRows()
         {
             string repository = Settings("true");
-            string instance = WriteCrilcInstance(repository, "asof_" + Date + "_General");
+            string instance = WriteCrilcInstance(repository, "asof_" + Date + "_General", Context("asof_BORROWERINFORMATION_B4", new string[0], "BorrowerIt=B4", "CustomerPermanentAccountNumberAxis=PANB4", "CustomerNameAxis=Acme PANB4"));
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCRendering(5, instance));
 
@@ -91,6 +91,7 @@ namespace Program.Tests
             Assert.Contains("<tr><th>Name Of Reporting Institution</th><td>Example Bank</td></tr><tr><th>Bank Code</th><td>B001</td></tr><tr><th>Validation Status</th><td>Valid</td></tr>", older);
             Assert.Contains("<tr><th>Regulatory Tier-II Capital of previous March</th><td>500</td></tr>", older);
             Assert.Contains("<tr><th>Email Id Of Signatory</th><td>rao@example.org</td></tr>", older);
+            Assert.Contains("<th>Total Non Funded - Outstanding</th></tr><tr><td>1</td><td>PANB4</td><td>Acme PANB4</td></tr>", Squeeze(older));
         }
 
         [Fact]

@@ -160,6 +160,8 @@ namespace WelmeTro
                 { "CapitalInfusion",constCapitalInfusion},
                 { "GeneralRemarks",constGeneralRemarks},
                 { "UniqueTransactionCodeAxis", constUniqueTransactionCodeAxis },
+                { "BorrowerIt", constBorrowerIt },
+                { "GroupIt", constGroupIt },
             };
 
             divider = 1;
@@ -302,6 +304,8 @@ namespace WelmeTro
         protected const ushort constOtherWriteOffs = 1074;
         protected const ushort constAggregateWriteOffs = 1075;
         protected const ushort constUniqueTransactionCodeAxis = 1076;
+        protected const ushort constBorrowerIt = 1077;
+        protected const ushort constGroupIt = 1078;
         protected const ushort constNameOfDirectorAxis = 95;
 
         protected const ushort constOnlyCurrentAccount = 110;
