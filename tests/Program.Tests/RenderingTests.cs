@@ -172,7 +172,7 @@ namespace Program.Tests
         [InlineData(7, 0, "123", "12a")]
         [InlineData(8, 0, "Ab c", "Ab1")]
         [InlineData(9, 0, "Abcdef1$", "Abcdefg1")]
-        [InlineData(10, 0, "a.b c", "a|b")]
+        [InlineData(10, 0, "r.rao_1 x-y", "<script>")]
         [InlineData(11, 0, "Ab 1", "Ab-1")]
         [InlineData(12, 0, "12.5", "12,5")]
         [InlineData(13, 0, "x", null)]

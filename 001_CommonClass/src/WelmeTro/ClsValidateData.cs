@@ -84,7 +84,7 @@ namespace WelmeTro
                         }
                     }
                     else {
-                        Match mUserWithoutSpace = Regex.Match(sValue, @"^([A-Za-z0-9.-_ ]*)$", RegexOptions.IgnoreCase);
+                        Match mUserWithoutSpace = Regex.Match(sValue, @"^([A-Za-z0-9.\-_ ]*)$", RegexOptions.IgnoreCase);
                         while (!mUserWithoutSpace.Success)
                         {
                             return false;
