@@ -187,7 +187,8 @@ namespace Program.Tests
 
             Assert.True(validator.fn_Validate(valid, Math.Abs(type), length));
             Assert.False(validator.fn_Validate(invalid, Math.Abs(type), length));
-            Assert.True(validator.fn_Validate("anything", 99, 0));
+            // The default branch, checked once: an unknown type accepts any value.
+            if (type == 1) Assert.True(validator.fn_Validate("anything", 99, 0));
         }
     }
 }
