@@ -13,8 +13,8 @@ namespace Program.Tests
         private const string S1 = "asof_" + Date + "_LargeBorrowalAccountsMember_B1";
         private const string S2 = "asof_" + Date + "_ReportingOfTechnicallyOrPrudentiallyWrittenOffAccountsMember_B2";
         private const string S3 = "asof_" + Date + "_ReportingOfBalanceInCurrentAccountMember_B3";
-        private const string Tier1 = "asof_" + Date + "_TierIMember_Bfc";
-        private const string Tier2 = "asof_" + Date + "_TierIIMember_Bfc";
+        private const string Tier1 = "asof_" + Date + "_TierIMember";
+        private const string Tier2 = "asof_" + Date + "_TierIIMember";
 
         private static string Context(string id, string[] explicitMembers, params string[] typedMembers)
         {
@@ -39,7 +39,7 @@ namespace Program.Tests
         private static string[] Borrower(string pan) => new[] { "CustomerPermanentAccountNumberAxis=" + pan, "CustomerNameAxis=Acme " + pan,
             "GroupBorrowerCode=G01", "GroupAxis=Acme Group", "IndustryCodeAxis=27", "IndustryNameAxis=Steel", "UniqueTransactionCodeAxis=U9" };
 
-        private static string WriteCrilcInstance(string folder, string general)
+        private static string WriteCrilcInstance(string folder, string general, string extra = "")
         {
             string[] none = new string[0];
             return WriteInstance(folder, "CRILC",
@@ -50,12 +50,12 @@ namespace Program.Tests
                 Context(S2, new[] { "ReportingSectionAxis=WrittenOffAccountsMember" }, Borrower("PANB2").Take(6).ToArray()),
                 Context(S3, new[] { "ReportingSectionAxis=CurrentAccountMember" }, Borrower("PANB3").Take(2).ToArray()),
                 Fact("ReturnName", general, "CRILC"), Fact("ReturnCode", general, "RLC"),
-                Fact("NameOfReportingInstitution", general, "Example Bank"), Fact("BankCode", general, "B001"),
+                Fact("NameOfReportingInstitution", general, "Example Bank"), Fact("BankCode", general, "B001"), Fact("ValidationStatus", general, "Valid"),
                 Fact("NameOfSignatory", general, "R. Rao"), Fact("EMailIDOfAuthorisedReportingOfficial", general, "rao@example.org"),
                 Fact("RegulatoryCapital", Tier1, "250000000"), Fact("CapitalInfusion", Tier1, "1000000"), Fact("RegulatoryCapital", Tier2, "50000000"),
                 Fact("LegalEntityIdentifier", S1, "LEI1"), Fact("AggregateExposure", S1, "2500000"), Fact("AggregateExposureAsPercentageOfCapitalFunds", S1, "0.125"),
                 Fact("WhetherClassifiedAsRFAOrFraud", S2, "No"), Fact("AmountWrittenOffOutstandingInTheBooksOfTheBank", S2, "700000"),
-                Fact("TotalCreditSummationDuringTheReportingPeriod", S3, "300000"), Fact("BalanceInCurrentAccounts", S3, "120000"), Fact("OnlyCurrentAccount", S3, "Yes"));
+                Fact("TotalCreditSummationDuringTheReportingPeriod", S3, "300000"), Fact("BalanceInCurrentAccounts", S3, "120000"), Fact("OnlyCurrentAccount", S3, "Yes"), extra);
         }
 
         private static string Settings(string actualValues)
@@ -71,7 +71,7 @@ namespace Program.Tests
         public void CrilcHtmlShowsGeneralInfoCapitalFundsAndSectionRows()
         {
             string repository = Settings("true");
-            string instance = WriteCrilcInstance(repository, "asof_" + Date + "_General");
+            string instance = WriteCrilcInstance(repository, "asof_" + Date + "_General", Context("asof_BORROWERINFORMATION_B4", new string[0], "BorrowerIt=B4", "CustomerPermanentAccountNumberAxis=PANB4", "CustomerNameAxis=Acme PANB4"));
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCRendering(5, instance));
 
@@ -88,9 +88,10 @@ namespace Program.Tests
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCHtmlRendering(6, instance));
             string older = File.ReadAllText(repository + "Render/6/CRILC_Render.html");
-            Assert.Contains("<tr><th>Name Of Reporting Institution</th><td>Example Bank</td></tr>", older);
+            Assert.Contains("<tr><th>Name Of Reporting Institution</th><td>Example Bank</td></tr><tr><th>Bank Code</th><td>B001</td></tr><tr><th>Validation Status</th><td>Valid</td></tr>", older);
             Assert.Contains("<tr><th>Regulatory Tier-II Capital of previous March</th><td>500</td></tr>", older);
             Assert.Contains("<tr><th>Email Id Of Signatory</th><td>rao@example.org</td></tr>", older);
+            Assert.Contains("<th>Total Non Funded - Outstanding</th></tr><tr><td>1</td><td>PANB4</td><td>Acme PANB4</td></tr>", Squeeze(older));
         }
 
         [Fact]
@@ -110,7 +111,7 @@ namespace Program.Tests
                 Assert.Equal(new[] { "CRILC", "RLC", "Example Bank", "B001" }, new[] { "B4", "B5", "B6", "B7" }.Select(a => cell("General Information", a)));
                 Assert.Equal("R. Rao", cell("Authorised Signatory", "B4"));
                 Assert.Equal("rao@example.org", cell("Authorised Signatory", "B7"));
-                Assert.Equal(new[] { "1", "PANB1", "Acme PANB1", "G01" }, new[] { "A20", "B20", "C20", "F20" }.Select(a => cell("Sec-1 Exp_LargeBorr", a)));
+                Assert.Equal(new[] { "1", "PANB1", "Acme PANB1", "LEI1", "G01", "2500000", "12.5" }, new[] { "A20", "B20", "C20", "D20", "F20", "BK20", "BN20" }.Select(a => cell("Sec-1 Exp_LargeBorr", a)));
                 Assert.Equal(new[] { "2", "PANB2", "No", "700000" }, new[] { "A13", "B13", "J13", "L13" }.Select(a => cell("Sec-2 WriteOff", a)));
                 Assert.Equal(new[] { "PANB3", "300000", "120000", "Yes" }, new[] { "B31", "D31", "F31", "H31" }.Select(a => cell("Sec-3_CurrAcc", a)));
                 Assert.Equal(new[] { "PANB1", "Acme PANB1", "2500000" }, new[] { "A7", "B7", "C7" }.Select(a => cell("Sec-4 NonCo-op Borr", a)));
@@ -171,7 +172,7 @@ namespace Program.Tests
         [InlineData(7, 0, "123", "12a")]
         [InlineData(8, 0, "Ab c", "Ab1")]
         [InlineData(9, 0, "Abcdef1$", "Abcdefg1")]
-        [InlineData(10, 0, "a.b c", "a|b")]
+        [InlineData(10, 0, "r.rao_1 x-y", "<script>")]
         [InlineData(11, 0, "Ab 1", "Ab-1")]
         [InlineData(12, 0, "12.5", "12,5")]
         [InlineData(13, 0, "x", null)]
@@ -186,7 +187,8 @@ namespace Program.Tests
 
             Assert.True(validator.fn_Validate(valid, Math.Abs(type), length));
             Assert.False(validator.fn_Validate(invalid, Math.Abs(type), length));
-            Assert.True(validator.fn_Validate("anything", 99, 0));
+            // The default branch, checked once: an unknown type accepts any value.
+            if (type == 1) Assert.True(validator.fn_Validate("anything", 99, 0));
         }
     }
 }

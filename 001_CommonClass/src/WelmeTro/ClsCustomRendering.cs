@@ -22,10 +22,10 @@ namespace WelmeTro
         /// </summary>
         protected int divider = 1;
 
-        protected const string CrilcEntityInformation = "Return";
-        protected const string CrilcReportInformation = "Report";
-        protected const string CrilcSignInformation = "Sign";
-        protected const string CrilcBfc = "Bfc";
+        protected const string CrilcEntityInformation = "";
+        protected const string CrilcReportInformation = "";
+        protected const string CrilcSignInformation = "";
+        protected const string CrilcBfc = "Tier";
         protected const string CrilcBfcTierType = "BfcTierType";
         
 
@@ -160,6 +160,8 @@ namespace WelmeTro
                 { "CapitalInfusion",constCapitalInfusion},
                 { "GeneralRemarks",constGeneralRemarks},
                 { "UniqueTransactionCodeAxis", constUniqueTransactionCodeAxis },
+                { "BorrowerIt", constBorrowerIt },
+                { "GroupIt", constGroupIt },
             };
 
             divider = 1;
@@ -302,6 +304,8 @@ namespace WelmeTro
         protected const ushort constOtherWriteOffs = 1074;
         protected const ushort constAggregateWriteOffs = 1075;
         protected const ushort constUniqueTransactionCodeAxis = 1076;
+        protected const ushort constBorrowerIt = 1077;
+        protected const ushort constGroupIt = 1078;
         protected const ushort constNameOfDirectorAxis = 95;
 
         protected const ushort constOnlyCurrentAccount = 110;
