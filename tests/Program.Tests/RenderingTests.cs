@@ -71,7 +71,11 @@ namespace Program.Tests
         public void CrilcHtmlShowsGeneralInfoCapitalFundsAndSectionRows()
         {
             string repository = Settings("true");
-            string instance = WriteCrilcInstance(repository, "asof_" + Date + "_General", Context("asof_BORROWERINFORMATION_B4", new string[0], "BorrowerIt=B4", "CustomerPermanentAccountNumberAxis=PANB4", "CustomerNameAxis=Acme PANB4"));
+            string s4 = "asof_" + Date + "_NonCooperativeBorrowersMember_N1";
+            string instance = WriteCrilcInstance(repository, "asof_" + Date + "_General", Context("asof_BORROWERINFORMATION_B4", new string[0], "BorrowerIt=B4", "CustomerPermanentAccountNumberAxis=PANB4", "CustomerNameAxis=Acme PANB4")
+                + Context(s4, new[] { "ReportingSectionAxis=NonCooperativeBorrowersMember" }, "CustomerPermanentAccountNumberAxis=PANN1", "CustomerNameAxis=Acme PANN1", "NameOfDirectorAxis=D. Director")
+                + Fact("AggregateExposure", s4, "400000") + Fact("AggregateAmountOutstanding", s4, "300000") + Fact("ReasonsForCategorisingAsNonCooperativeBorrower", s4, "Wilful non-disclosure")
+                + Fact("DirectorIdentificationNumber", s4, "01234567") + Fact("StatusOfDirectorMaster", s4, "Active"));
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCRendering(5, instance));
 
@@ -81,6 +85,7 @@ namespace Program.Tests
             Assert.Contains("<tr><td>1</td><td>PANB1</td><td>Acme PANB1</td><td>LEI1</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>25</td><td>12.5</td></tr>", html);
             Assert.Contains("<tr><td>1</td><td>PANB2</td><td>Acme PANB2</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>No</td><td>7</td></tr>", html);
             Assert.Contains("<tr><td>1</td><td>PANB3</td><td>Acme PANB3</td><td>3</td><td>1.2</td><td>Yes</td></tr>", html);
+            Assert.Contains("<tr><td>1</td><td>PANN1</td><td>Acme PANN1</td><td>4</td><td>3</td><td>Wilful non-disclosure</td><td>D. Director</td><td>01234567</td><td>Active</td></tr>", html);
             Assert.Contains("<tr><th>Name</th><td>R. Rao</td></tr>", html);
 
             Assert.Equal(new[] { "CRILC_Render.html" }, new ClsCustomRendering().CRILCRendering(5, instance, RenderingType.HtmlRendering));

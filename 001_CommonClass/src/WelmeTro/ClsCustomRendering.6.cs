@@ -265,7 +265,7 @@ namespace WelmeTro
 
 
         /// <summary>
-        /// The three table sections are built on worker tasks while the general info and capital
+        /// The four table sections are built on worker tasks while the general info and capital
         /// funds are built here. Each task gets its own list, taken with ToList before it starts.
         /// The file is written only after every task has finished.
         /// </summary>
@@ -302,6 +302,12 @@ namespace WelmeTro
             var task3 = Task.Run(() => { return CRILCHtmlRenderingSection3(sec3Collection); });
             taskList.Add(task3);
 
+            var sec4Collection = contextCollection.Where(e => e.Value.Context.PropPubLstDimDom.Count == 1
+            && e.Key.Contains("NonCooperativeBorrower")).ToList();
+
+            var task4 = Task.Run(() => { return CRILCHtmlRenderingSection4(sec4Collection); });
+            taskList.Add(task4);
+
             // General info and the signatory come only from contexts that have no members of
             // either kind.
             var generalInfocCollection = contextCollection.Select(ele => ele.Value)
@@ -322,7 +328,8 @@ namespace WelmeTro
             Task.WhenAll(taskList).Wait();
             Task.Delay(50).Wait();
             // The append writer fixes the section order: general info, capital funds, large
-            // borrowers, fraud accounts, current accounts (non-NBFC only), then the signatory.
+            // borrowers, fraud accounts, current accounts (non-NBFC only), non co-operative
+            // borrowers, then the signatory.
             using (StreamWriter writer = new StreamWriter(renderedFileWithPath, true))
             {
                 writer.WriteLine(generalInfo);
@@ -336,6 +343,8 @@ namespace WelmeTro
                     temp1 = task3.Result;
                     writer.WriteLine(temp1.ToString());
                 }
+                temp1 = task4.Result;
+                writer.WriteLine(temp1.ToString());
                 writer.WriteLine(signIndo);
             }
 
