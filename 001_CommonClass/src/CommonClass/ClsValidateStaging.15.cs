@@ -44,6 +44,12 @@ namespace CommonClass
             RFA_Fraud
         }
 
+        // Sheet name for the messages of a failed rule, which may fail before its SheetID is read.
+        private static string GetSheetName(string SheetId)
+        {
+            return int.TryParse(SheetId, out int IntSheetId) ? Enum.GetName(typeof(SheetDetail), IntSheetId) : SheetId;
+        }
+
         private string GetReturnAttributeValue(string returnFileWithPath, string returnId, string attributeName)
         {
             string attributeValue = string.Empty;
@@ -118,7 +124,7 @@ namespace CommonClass
             }
             catch (Exception ex)
             {
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
     }
