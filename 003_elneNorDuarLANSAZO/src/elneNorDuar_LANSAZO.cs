@@ -13,6 +13,7 @@ namespace elneNorDuar_LANSAZO
 
         private readonly string logPath = ConfigurationManager.AppSettings["DuarServiceLogName"];
         private Timer duarTimer;
+        private bool stopRequested;
         private ILogger logger = null;
         public DateTime now;
 
@@ -50,6 +51,7 @@ namespace elneNorDuar_LANSAZO
             }
 
             duarTimer = new Timer();
+            stopRequested = false;
             duarTimer.Interval = interval;
             duarTimer.Elapsed += new ElapsedEventHandler(DuarTimer_Elapsed);
 
@@ -73,7 +75,9 @@ namespace elneNorDuar_LANSAZO
             // Call the method once
             ClsDuarCsvFile generateCsv = new ClsDuarCsvFile();
             generateCsv.GenerateCsvFiles();
-            // Restart the timer to trigger at the next interval
+            // Restart the timer to trigger at the next interval, unless OnStop ran meanwhile
+            if (stopRequested)
+                return;
             duarTimer.Interval = (TimeSpan.FromDays(1).TotalMilliseconds); // 24 hours interval
             duarTimer.Start();
             logger.Information($"Service will run next at {DateTime.Now.AddDays(1)}.");
@@ -82,6 +86,7 @@ namespace elneNorDuar_LANSAZO
         protected override void OnStop()
         {
             // duarTimer is null if OnStart failed before creating it.
+            stopRequested = true;
             duarTimer.Stop();
 
             logger.Information($"OnStop(): YourService Stopped.");
