@@ -40,13 +40,13 @@ namespace Program.Tests
             Assert.NotNull(held);
 
             Assert.Null(OnOtherThread(() => ClsParallelFileOperations.AquireMutex(file)));
+            Mutex waited = null;
+            var waiter = new Thread(() => ClsParallelFileOperations.ReleaseMutex(waited = ClsParallelFileOperations.AquireMutex(file)));
+            waiter.Start();
+            Thread.Sleep(200);
             ClsParallelFileOperations.ReleaseMutex(held);
-            Assert.NotNull(OnOtherThread(() =>
-            {
-                var other = ClsParallelFileOperations.AquireMutex(file);
-                ClsParallelFileOperations.ReleaseMutex(other);
-                return other;
-            }));
+            waiter.Join();
+            Assert.NotNull(waited);
             ClsParallelFileOperations.ReleaseMutex(null);
         }
 

@@ -15,7 +15,7 @@ namespace CommonClass
     public static class ClsParallelFileOperations
     {
         private static Serilog.ILogger logger = Serilog.Log.Logger;
-        private static int mutexTimeout;
+        private static int mutexTimeout = 5000;
 
         /// <summary>
         /// Builds the mutex name from the path. Backslash, slash, colon and hyphen all become
@@ -112,6 +112,7 @@ namespace CommonClass
             // the file.
             if(isLockAquired == false)
             {
+                mutex?.Dispose();
                 return null;
             }
             return mutex;
