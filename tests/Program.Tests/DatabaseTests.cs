@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using CommonClass;
 using Npgsql;
 using Xunit;
@@ -80,6 +81,9 @@ namespace Program.Tests
             return table;
         }
 
+        // Sessions open under the given application name.
+        private static long Sessions(string application) => (long)TestDatabase.Execute("select count(*) from pg_stat_activity where application_name = @p0", application);
+
         [Fact]
         public void ReturnDataSetFillsOneTablePerQueryThroughTheOracleType()
         {
@@ -131,6 +135,7 @@ namespace Program.Tests
             Assert.Equal(2L, queries.FunPubStaReturnExecuteScalar(1, $"select count(*) from {table}"));
             Assert.Equal(new[] { "beta", "gamma" }, queries.FunPubStaReturnDataSet(1, $"select name from {table} order by id").Tables[0].Rows.Cast<DataRow>().Select(r => r[0]));
             Assert.Equal(5m, queries.FunPubStaReturnDataSet(1, new[] { $"select sum(amount) from {table}" }).Tables["0"].Rows[0][0]);
+            Assert.ThrowsAny<Exception>(() => queries.FunPubStaReturnDataSet(1, "select name from t_missing"));
 
             Assert.Equal("Provider is In-Active", Assert.Throws<Exception>(() => queries.FunPubStaReturnExecuteScalar(2, "select 1")).Message);
             Assert.Equal("Provider is In-Active", Assert.Throws<Exception>(() => queries.FunPubStaReturnDataSet(2, "select 1")).Message);
@@ -152,10 +157,15 @@ namespace Program.Tests
         [Fact]
         public void ConditionalExecuteNonQueryRunsOnlyWhenTheConditionFindsNoRow()
         {
-            TestDatabase.Use("Oracle");
+            TestDatabase.Use("Oracle", TestDatabase.ConnectionString + ";Application Name=conditional");
             string table = Table("conditional", (1, "alpha", 1m));
 
             Dictionary<int, List<int>> blocked = queries.FunPubConditionalExecuteNonQuery($"select 1 from {table} where id = 1", new List<string> { $"insert into {table} values (1, 'again', 1)" });
+            for (int wait = 0; wait < 20 && Sessions("conditional") > 0; wait++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal(0L, Sessions("conditional"));
             Dictionary<int, List<int>> run = queries.FunPubConditionalExecuteNonQuery($"select 1 from {table} where id = 2", new List<string> { $"insert into {table} values (2, 'beta', 2)", $"update {table} set amount = 9" });
 
             Assert.Equal(new[] { -1 }, blocked.Keys);
@@ -176,10 +186,14 @@ namespace Program.Tests
             List<ClsConditionalReturn> refused = queries.FunPubConditionalExecuteNonQuery(new List<ClsConditionalQuery> { free, plain, taken }, false);
             Assert.Equal(1L, TestDatabase.Execute($"select count(*) from {table}"));
             List<ClsConditionalReturn> done = queries.FunPubConditionalExecuteNonQuery(new List<ClsConditionalQuery> { free, plain }, false);
+            var later = new ClsConditionalQuery { PropPubStrQueryId = "later", PropPubStrCondQuery = $"select 1 from {table} where id = 8", PropPubStrExeQuery = new List<string> { $"insert into {table} values (8, 'h', 8)" } };
+            List<ClsConditionalReturn> satisfied = queries.FunPubConditionalExecuteNonQuery(new List<ClsConditionalQuery> { later, taken }, true);
 
-            Assert.Equal(new[] { "plain:0", "taken:-1" }, refused.Select(r => r.PropPubStrQueryId + ":" + r.PropPubIntQueryStatus));
+            Assert.Equal(new[] { "free:0", "plain:0", "taken:-1" }, refused.Select(r => r.PropPubStrQueryId + ":" + r.PropPubIntQueryStatus));
             Assert.Equal(new[] { "free:1:1", "plain:1:1,1" }, done.Select(r => r.PropPubStrQueryId + ":" + r.PropPubIntQueryStatus + ":" + string.Join(",", r.PropPubIntNoOfRowsAffected)));
-            Assert.Equal(4L, TestDatabase.Execute($"select count(*) from {table}"));
+            Assert.Equal(new[] { "later:1", "taken:-1" }, satisfied.Select(r => r.PropPubStrQueryId + ":" + r.PropPubIntQueryStatus));
+            Assert.Equal(new List<int> { 1 }, satisfied[0].PropPubIntNoOfRowsAffected);
+            Assert.Equal(5L, TestDatabase.Execute($"select count(*) from {table}"));
         }
 
         [Fact]

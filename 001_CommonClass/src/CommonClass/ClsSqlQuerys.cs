@@ -534,11 +534,15 @@ namespace CommonClass
                 DbDataAdapter adapter = ClsDataFactory.CreateAdapter(cmd, dbtype);
                 cnn.Open();
                 adapter.Fill(ds);
-                cnn.Close();
             }
             catch (Exception ex)
             {
                 logger.Error(ex, "FunPubStaReturnDataSet(): Error while fetching data through query.ProviderId={id} Query={query}", ProviderId, ParamStrQuery);
+                throw;
+            }
+            finally
+            {
+                cnn.Close();
             }
             logger.Debug("FunPubStaReturnDataSet(): returning from function.");
             return ds;
@@ -570,11 +574,17 @@ namespace CommonClass
                 cnn.Open();
             }
 
-            object objvalue = cmd.ExecuteScalar();
-
-            if (cnn.State == ConnectionState.Open)
+            object objvalue;
+            try
             {
-                cnn.Close();
+                objvalue = cmd.ExecuteScalar();
+            }
+            finally
+            {
+                if (cnn.State == ConnectionState.Open)
+                {
+                    cnn.Close();
+                }
             }
 
             return objvalue;
@@ -610,11 +620,17 @@ namespace CommonClass
                 cnn.Open();
             }
 
-            object objvalue = cmd.ExecuteScalar();
-
-            if (cnn.State == ConnectionState.Open)
+            object objvalue;
+            try
             {
-                cnn.Close();
+                objvalue = cmd.ExecuteScalar();
+            }
+            finally
+            {
+                if (cnn.State == ConnectionState.Open)
+                {
+                    cnn.Close();
+                }
             }
 
             return objvalue;
@@ -646,10 +662,17 @@ namespace CommonClass
                 cnn.Open();
             }
 
-            int objvalue = cmd.ExecuteNonQuery();
-            if (cnn.State == ConnectionState.Open)
+            int objvalue;
+            try
             {
-                cnn.Close();
+                objvalue = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                if (cnn.State == ConnectionState.Open)
+                {
+                    cnn.Close();
+                }
             }
 
             return objvalue;
@@ -684,10 +707,17 @@ namespace CommonClass
                 cnn.Open();
             }
 
-            int objvalue = cmd.ExecuteNonQuery();
-            if (cnn.State == ConnectionState.Open)
+            int objvalue;
+            try
             {
-                cnn.Close();
+                objvalue = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                if (cnn.State == ConnectionState.Open)
+                {
+                    cnn.Close();
+                }
             }
 
             return objvalue;
@@ -742,9 +772,12 @@ namespace CommonClass
                 }
                 throw new Exception(ex.Message + ex.StackTrace);
             }
-            if (cnn.State == ConnectionState.Open)
+            finally
             {
-                cnn.Close();
+                if (cnn.State == ConnectionState.Open)
+                {
+                    cnn.Close();
+                }
             }
             return ObjLstIntAffectedRows;
         }
@@ -802,9 +835,12 @@ namespace CommonClass
                 }
                 throw new Exception(ex.Message + ex.StackTrace);
             }
-            if (cnn.State == ConnectionState.Open)
+            finally
             {
-                cnn.Close();
+                if (cnn.State == ConnectionState.Open)
+                {
+                    cnn.Close();
+                }
             }
             return ObjLstIntAffectedRows;
         }
@@ -1290,6 +1326,7 @@ namespace CommonClass
             if (ConQDS.Tables[0].Rows.Count > 0)
             {
                 ObjDicLstIntQueryStatusLstIntAffectColumns.Add(-1, null);
+                cnn.Close();
                 return ObjDicLstIntQueryStatusLstIntAffectColumns;
 
             }
@@ -1350,27 +1387,27 @@ namespace CommonClass
                     if (ConQDS.Tables[0].Rows.Count > 0)
                     {
                         ObjLstIntQueryStatus.Add(new ClsConditionalReturn { PropPubStrQueryId = q.PropPubStrQueryId, PropPubIntQueryStatus = -1, PropPubIntNoOfRowsAffected = null });
+                        continue;
                     }
+                }
+                // No condition, or one that found no row: the query is satisfied.
+                List<int> ObjLstIntAffectedRows1 = new List<int>();
+                if (ObjBoolInsertSatisfiedQueries)
+                {
+                    foreach (string query in q.PropPubStrExeQuery)
+                    {
+                        cmd.CommandText = query;
+                        if (cnn.State == ConnectionState.Closed && cnn != null)
+                        {
+                            cnn.Open();
+                        }
+                        ObjLstIntAffectedRows1.Add(cmd.ExecuteNonQuery());
+                    }
+                    ObjLstIntQueryStatus.Add(new ClsConditionalReturn { PropPubStrQueryId = q.PropPubStrQueryId, PropPubIntQueryStatus = 1, PropPubIntNoOfRowsAffected = ObjLstIntAffectedRows1 });
                 }
                 else
                 {
-                    List<int> ObjLstIntAffectedRows1 = new List<int>();
-                    if (ObjBoolInsertSatisfiedQueries)
-                    {
-                        foreach (string query in q.PropPubStrExeQuery)
-                        {
-                            cmd.CommandText = query;
-                            if (cnn.State == ConnectionState.Closed && cnn != null)
-                            {
-                                cnn.Open();
-                            }
-                            ObjLstIntAffectedRows1.Add(cmd.ExecuteNonQuery());
-                        }
-                    }
-                    else
-                    {
-                        ObjLstIntQueryStatus.Add(new ClsConditionalReturn { PropPubStrQueryId = q.PropPubStrQueryId, PropPubIntQueryStatus = 0, PropPubIntNoOfRowsAffected = ObjLstIntAffectedRows1 });
-                    }
+                    ObjLstIntQueryStatus.Add(new ClsConditionalReturn { PropPubStrQueryId = q.PropPubStrQueryId, PropPubIntQueryStatus = 0, PropPubIntNoOfRowsAffected = ObjLstIntAffectedRows1 });
                 }
             }
             if (!ObjBoolInsertSatisfiedQueries)
