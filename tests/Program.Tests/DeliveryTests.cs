@@ -86,6 +86,12 @@ namespace Program.Tests
             Assert.Equal(1, new ClsFileTransfer().SFtpUpload(report, "maker1", "F1"));
 
             Assert.Equal(File.ReadAllText(report), File.ReadAllText(SftpFolder + remoteName));
+
+            // With no Port the SSH default port is used.
+            TestSettings.Set("Port", "");
+            report = Report(repository, out remoteName);
+            Assert.Equal(1, new ClsFileTransfer().SFtpUpload(report, "maker1", "F1"));
+            Assert.True(File.Exists(SftpFolder + remoteName));
         }
 
         [Fact]

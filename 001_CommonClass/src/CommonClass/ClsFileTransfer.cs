@@ -50,8 +50,8 @@ namespace CommonClass
             destinationFolder = ConfigurationManager.AppSettings["Server_Destination"];
             domainName = ConfigurationManager.AppSettings["DomainName"];
             destinationFolderpath = ConfigurationManager.AppSettings["MoveCimsFilesTo"];
-            // A missing or non-numeric Port becomes 0. The key-based SFTP branches read 0 as "use
-            // the client's default port".
+            // A missing or non-numeric Port becomes 0. The SFTP branches read 0 as "use the
+            // SSH default port".
             port = int.TryParse(ConfigurationManager.AppSettings["Port"], out int configuredPort) ? configuredPort : 0;
             // A missing key gives false, meaning password authentication. Any text other than true
             // or false throws FormatException here.
@@ -198,7 +198,7 @@ namespace CommonClass
                     }
                     else
                     {
-                        using (SftpClient sftp = new SftpClient(hostname, port, username, password))
+                        using (SftpClient sftp = new SftpClient(hostname, port != 0 ? port : 22, username, password))
                         {
                             sftp.Connect();
                             sftp.ChangeDirectory(destinationFolder);
@@ -268,7 +268,7 @@ namespace CommonClass
                     }
                     else
                     {
-                        using (SftpClient sftp = new SftpClient(hostname, port, username, password))
+                        using (SftpClient sftp = new SftpClient(hostname, port != 0 ? port : 22, username, password))
                         {
                             sftp.Connect();
                             sftp.ChangeDirectory(destinationFolder);
@@ -653,6 +653,7 @@ namespace CommonClass
             }
             catch (Exception ex)
             {
+                logger.Error(ex, "ExecutePowerShellScript(): Error while running the script {scriptPath}.", powershellScriptPath);
                 return 0;
             }
         }
