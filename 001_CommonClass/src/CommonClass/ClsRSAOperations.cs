@@ -128,7 +128,7 @@ namespace CommonClass
         /// </summary>
         public static string ExportPublicKeyToPem()
         {
-            RSACryptoServiceProvider rsaPublic = new RSACryptoServiceProvider();
+            using RSACryptoServiceProvider rsaPublic = new RSACryptoServiceProvider();
             rsaPublic.FromXmlString(GetPublicKey());
 
             RSAParameters parameters = rsaPublic.ExportParameters(false);
@@ -157,7 +157,7 @@ namespace CommonClass
         /// <returns></returns>
         public static string RsaEncrypt(string message)
         {
-            RSACryptoServiceProvider rsaPublic = new RSACryptoServiceProvider();
+            using RSACryptoServiceProvider rsaPublic = new RSACryptoServiceProvider();
             rsaPublic.FromXmlString(GetPublicKey());
 
             byte[] toEncryptedBytes = Encoding.UTF8.GetBytes(message);
@@ -182,7 +182,7 @@ namespace CommonClass
                 encryptedMessage += new string('=', 4 - remainder);
             }
 
-            RSACryptoServiceProvider rsaPrivate = new RSACryptoServiceProvider();
+            using RSACryptoServiceProvider rsaPrivate = new RSACryptoServiceProvider();
             rsaPrivate.FromXmlString(GetPrivateKey());
 
             byte[] tempBytes = Convert.FromBase64String(encryptedMessage);
