@@ -423,5 +423,19 @@ namespace Program.Tests
             Assert.False(new ClsValidateStaging().FnValidateRLCSectionASectionB(repo + "Staging.xml", "RLC1", "SecAB.xml"));
             Assert.False(File.Exists(repo + "Instance/RLC1/SecAB.xml"));
         }
+
+        // Denominator parts of the CRILC TE ratio (FnTEAndTCEValidate).
+        [Fact]
+        public void RatioDenominatorPartsLeftBlankCountAsZero()
+        {
+            string rules = R("ValType='4' FieldName='TEasPerofCapitalFunds' FieldPID='2' SumField='Tier1|Tier2' SumFieldPID='8' OtherFieldPID='9' OtherFieldName='Reserves|Infusion' CalField='TotalExposure' PrimaryField='PAN' ErrorMsg='TE ratio' SheetID='15'");
+            string rows =
+                "<Row PreLnkBaseId='2' PAN='AAAPA1111A' TotalExposure='50' TEasPerofCapitalFunds='0.1'/>" +
+                "<Row PreLnkBaseId='2' PAN='BBBPB2222B' TotalExposure='100' TEasPerofCapitalFunds='0.25'/>" +
+                "<Row PreLnkBaseId='8' Tier1='300' Tier2='100'/><Row PreLnkBaseId='9' Reserves='100' Infusion=''/>";
+
+            Assert.Equal(1, Validate(rules, rows, out string[] report));
+            Assert.Equal(new[] { "Sec_1_Exp_LargeBorr|TEasPerofCapitalFunds|0.25|0.2|TE ratio: Field:-TEasPerofCapitalFunds,PAN:BBBPB2222B" }, report);
+        }
     }
 }

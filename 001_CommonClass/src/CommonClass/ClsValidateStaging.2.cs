@@ -130,9 +130,8 @@ namespace CommonClass
                         {
                             foreach (var row in dr.Attribute("OtherFieldName").Value.Split('|'))
                             {
-                                // These values are not defaulted to 0, so a blank attribute makes
-                                // Convert.ToDecimal throw FormatException.
-                                sRegCapNCCSD = Convert.ToDecimal(StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == OtherFieldPID).Attributes(row).FirstOrDefault().Value) + sRegCapNCCSD;
+                                string sPart = StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == OtherFieldPID).Attributes(row).FirstOrDefault().Value;
+                                sRegCapNCCSD = Convert.ToDecimal(sPart.Trim() == "" ? "0" : sPart) + sRegCapNCCSD;
                             }
                         }
 
