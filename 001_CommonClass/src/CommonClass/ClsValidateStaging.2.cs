@@ -73,7 +73,7 @@ namespace CommonClass
                         {
                             var objResult = (from row in StagRow
                                             where row.Attribute("PreLnkBaseId").Value == FieldPID
-                                            where row.Attribute(FieldName).Value != "0"
+                                            where !decimal.TryParse(!string.IsNullOrEmpty(row.Attribute(FieldName).Value) ? row.Attribute(FieldName).Value : "0", out decimal dRatio) || dRatio != 0
                                             select new { PanNo1 = row.Attribute(PrimaryField).Value, ReportedValue = row.Attribute(FieldName).Value }).ToArray();
                             if (objResult.Count() > 0)
                             {
@@ -141,13 +141,14 @@ namespace CommonClass
                             sRegCapNCCSD = Convert.ToDecimal(sPart.Trim() == "" ? "0" : sPart) + sRegCapNCCSD;
                         }
 
-                        // A total of zero or less expects the ratio field to be "0", which also
-                        // avoids dividing by zero or by a negative total.
-                        if (Convert.ToDecimal(sRegCapNCCSD) <= 0)
+                        // A total of zero or less, at the two places the division below rounds
+                        // it to, expects the ratio field to be zero (blank counts as 0), which
+                        // also avoids dividing by zero or by a negative total.
+                        if (Math.Round(sRegCapNCCSD, 2) <= 0)
                         {
                             var objResult = (from row in StagRow
                                             where row.Attribute("PreLnkBaseId").Value == FieldPID
-                                            where row.Attribute(FieldName).Value != "0"
+                                            where !decimal.TryParse(!string.IsNullOrEmpty(row.Attribute(FieldName).Value) ? row.Attribute(FieldName).Value : "0", out decimal dRatio) || dRatio != 0
                                             select new { PanNo1 = row.Attribute(PrimaryField).Value, ReportedValue = row.Attribute(FieldName).Value }).ToArray();
                             if (objResult.Count() > 0)
                             {
