@@ -315,7 +315,7 @@ namespace CommonClass
                     {
                         var objResult = (from row in StagRow
                                         where row.Attribute("PreLnkBaseId").Value == FieldPID
-                                        where Convert.ToDecimal(!string.IsNullOrEmpty(row.Attribute(FieldName).Value) ? row.Attribute(FieldName).Value : "0") < Convert.ToDecimal(CompareValue)
+                                        where Convert.ToDecimal(!string.IsNullOrEmpty(row.Attribute(FieldName).Value) ? row.Attribute(FieldName).Value : "0") <= Convert.ToDecimal(CompareValue)
                                         select new { PanNo = row.Attribute(PrimaryField).Value, ReportedValue = row.Attribute(FieldName).Value }).ToArray();
                         if (objResult.Count() > 0)
                         {
