@@ -98,7 +98,7 @@ namespace CommonClass
                 {
                     string returnId = pair.Attribute("ReturnId")?.Value;
                     // If a NilReporting row has no FieldPID, the Split below throws. The catch
-                    // then turns the whole result into null.
+                    // logs it and passes it on to the caller.
                     string fieldPid = pair.Attribute("FieldPID")?.Value;
 
                     // Split FieldPID string by '|' to get multiple PIDs
@@ -118,8 +118,8 @@ namespace CommonClass
             catch (Exception exp)
             {
                 logger.Error(exp, "Error in FilterAndModifyRows Method");
+                throw;
             }
-            return null;
         }
         public int FnValidateStagging(int FormId, string ErrorFileName, string ErrorFilePath, string ReportingDate, string strStagingFile)
         {
@@ -141,8 +141,7 @@ namespace CommonClass
             else
             {
                 string filepath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + "ValidationConfiguration.xml";
-                // FilterAndModifyRows returns null if it fails, and that null is passed unchanged
-                // to every validator below.
+                // FilterAndModifyRows passes its failure on, so the validation stops with its cause.
                 ObjXDocValConfig = FilterAndModifyRows(filepath, FormId);
             }
             var ObjXdocStagging = XDocument.Load(strStagingFile);
