@@ -2,6 +2,7 @@ using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -284,12 +285,13 @@ namespace CommonClass
                                 ).Count() > 0)
                         {
                             // The total comes from the first TotalPID row with a non-empty value.
-                            // Convert.ToDecimal parses it with the current culture.
+                            // Convert.ToDecimal parses it with the invariant culture, as the
+                            // detail cells below are read.
                             TotalFieldValue = Convert.ToDecimal((from dr in ddSourceRows
                                                                  where dr.Attribute("PreLnkBaseId").Value == TotalPID
                                                                  && dr.Attribute(TotalFieldName).Value != ""
                                                                  select dr
-                                                    ).Attributes(TotalFieldName).FirstOrDefault().Value);
+                                                    ).Attributes(TotalFieldName).FirstOrDefault().Value, CultureInfo.InvariantCulture);
                         }
                         // Detail cells are summed with XAttribute's decimal conversion, which
                         // reads the invariant XML number format. For example, "100.50" and
