@@ -445,9 +445,9 @@ namespace CommonClass
                     {
                         if (RestrictValue == "1")
                         {
-                            // Zero is detected by text, so "0" and " 0 " are rejected but "0.00"
-                            // is not. Negative values pass.
-                            if (ddTrasactionValue.Trim() == "0" || ddTrasactionValue.Trim() == "")
+                            // Any zero, such as "0", " 0 " or "0.00", is rejected. Negative values
+                            // pass.
+                            if ((decimal.TryParse(ddTrasactionValue, out decimal dCapital) && dCapital == 0) || ddTrasactionValue.Trim() == "")
                             {
                                 iErrCount++;
                                 xmlRecordError.Root.Add(new XElement("Error",
