@@ -182,10 +182,12 @@ using System.Xml.Linq;
                                     // Convert.ToBoolean returns false for a missing setting, but
                                     // throws FormatException for text other than true/false.
                                     float FieldThreshold = 1000000;
+                                    string ThresholdUnit = " lakhs";
                                    
                                     if (Convert.ToBoolean(System.Configuration.ConfigurationManager.AppSettings["IsCRILCValueActual"]))
                                     {
                                         FieldThreshold = 100000000000;
+                                        ThresholdUnit = " rupees";
                                     }
 
                                        
@@ -203,7 +205,7 @@ using System.Xml.Linq;
                                            , new XAttribute("ColumnName", FieldName)
                                            , new XAttribute("ReportedValue", AsstVal.ToString("#,##0"))
                                            , new XAttribute("ExpectedValue", "")
-                                           , new XAttribute("Description", "Field Value should not be greater than " + FieldThreshold.ToString("#,##0") + " lakhs. " +PrimaryExcelColumn + ":" + PrimaryField)));
+                                           , new XAttribute("Description", "Field Value should not be greater than " + FieldThreshold.ToString("#,##0") + ThresholdUnit + ". " +PrimaryExcelColumn + ":" + PrimaryField)));
                                         }
 
                                         // On sheet 17 a current-account balance also has a lower
@@ -247,10 +249,12 @@ using System.Xml.Linq;
                                     // 100,000,000, or 10,000,000,000,000 in actual mode.
                                     float AsstVal = float.Parse(PLId.Attribute(FieldName).Value);
                                     float FieldTreshold = 100000000;
+                                    string ThresholdUnit = " lakhs";
 
                                     if (Convert.ToBoolean(System.Configuration.ConfigurationManager.AppSettings["IsCRILCValueActual"]))
                                     {
                                         FieldTreshold = 10000000000000;
+                                        ThresholdUnit = " rupees";
                                     }
                                   
                                     if (AsstVal > FieldTreshold)
@@ -263,7 +267,7 @@ using System.Xml.Linq;
                                        , new XAttribute("ColumnName", FieldName)
                                        , new XAttribute("ReportedValue", AsstVal.ToString("#,##0"))
                                        , new XAttribute("ExpectedValue", "")
-                                       , new XAttribute("Description", "Field Value should not be greater than " + FieldTreshold.ToString("#,##0") + " lakhs. " + PrimaryExcelColumn + ":" + PrimaryField)));
+                                       , new XAttribute("Description", "Field Value should not be greater than " + FieldTreshold.ToString("#,##0") + ThresholdUnit + ". " + PrimaryExcelColumn + ":" + PrimaryField)));
                                     }
                             }
                             }
