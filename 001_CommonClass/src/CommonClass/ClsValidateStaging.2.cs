@@ -198,7 +198,7 @@ namespace CommonClass
             {
                 // SheetId and FieldName hold whatever was last assigned, so the message points at
                 // the config row in progress when the failure came.
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
             }
 
         }
@@ -256,7 +256,7 @@ namespace CommonClass
             }
             catch (Exception eLoad)
             {
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
             }
 
         }
@@ -337,7 +337,7 @@ namespace CommonClass
             }
             catch (Exception eLoad)
             {
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
             }
 
         }

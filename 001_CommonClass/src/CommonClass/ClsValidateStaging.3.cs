@@ -124,7 +124,7 @@ namespace CommonClass
             {
                 // sheetid and FieldName hold the values of the config row being processed when the
                 // exception was raised, which locates the failing rule.
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sheetid)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(sheetid) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
 
@@ -198,7 +198,7 @@ namespace CommonClass
             }
             catch (Exception ex)
             {
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sheetid)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(sheetid) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
 

@@ -94,7 +94,7 @@ using System.Xml.Linq;
                 // Any failure aborts the remaining rules. Errors already added to xmlRecordError
                 // stay there. The message names the sheet and field of the rule being processed,
                 // and the original exception is kept as the inner exception.
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
 
@@ -321,7 +321,7 @@ using System.Xml.Linq;
             }
             catch (Exception ex)
             {
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
 
@@ -467,7 +467,7 @@ using System.Xml.Linq;
             }
             catch (Exception ex)
             {
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
 

@@ -324,7 +324,7 @@ namespace CommonClass
             {
                 // The rethrown exception carries the sheet and field of the rule being processed
                 // when the failure happened.
-                throw new SystemException("Sheet:-" + System.Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
         /// <summary>
@@ -529,7 +529,7 @@ namespace CommonClass
             {
                 // SheetID and FieldName still hold the values of the last rule read before the
                 // failure.
-                throw new SystemException("Sheet:-" + System.Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
     }
