@@ -73,7 +73,7 @@ namespace CommonClass
                         {
                             var objResult = (from row in StagRow
                                             where row.Attribute("PreLnkBaseId").Value == FieldPID
-                                            where row.Attribute(FieldName).Value != "0"
+                                            where !decimal.TryParse(!string.IsNullOrEmpty(row.Attribute(FieldName).Value) ? row.Attribute(FieldName).Value : "0", out decimal dRatio) || dRatio != 0
                                             select new { PanNo1 = row.Attribute(PrimaryField).Value, ReportedValue = row.Attribute(FieldName).Value }).ToArray();
                             if (objResult.Count() > 0)
                             {
@@ -130,9 +130,8 @@ namespace CommonClass
                         {
                             foreach (var row in dr.Attribute("OtherFieldName").Value.Split('|'))
                             {
-                                // These values are not defaulted to 0, so a blank attribute makes
-                                // Convert.ToDecimal throw FormatException.
-                                sRegCapNCCSD = Convert.ToDecimal(StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == OtherFieldPID).Attributes(row).FirstOrDefault().Value) + sRegCapNCCSD;
+                                string sPart = StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == OtherFieldPID).Attributes(row).FirstOrDefault().Value;
+                                sRegCapNCCSD = Convert.ToDecimal(sPart.Trim() == "" ? "0" : sPart) + sRegCapNCCSD;
                             }
                         }
 
@@ -142,13 +141,14 @@ namespace CommonClass
                             sRegCapNCCSD = Convert.ToDecimal(sPart.Trim() == "" ? "0" : sPart) + sRegCapNCCSD;
                         }
 
-                        // A total of zero or less expects the ratio field to be "0", which also
-                        // avoids dividing by zero or by a negative total.
-                        if (Convert.ToDecimal(sRegCapNCCSD) <= 0)
+                        // A total of zero or less, at the two places the division below rounds
+                        // it to, expects the ratio field to be zero (blank counts as 0), which
+                        // also avoids dividing by zero or by a negative total.
+                        if (Math.Round(sRegCapNCCSD, 2) <= 0)
                         {
                             var objResult = (from row in StagRow
                                             where row.Attribute("PreLnkBaseId").Value == FieldPID
-                                            where row.Attribute(FieldName).Value != "0"
+                                            where !decimal.TryParse(!string.IsNullOrEmpty(row.Attribute(FieldName).Value) ? row.Attribute(FieldName).Value : "0", out decimal dRatio) || dRatio != 0
                                             select new { PanNo1 = row.Attribute(PrimaryField).Value, ReportedValue = row.Attribute(FieldName).Value }).ToArray();
                             if (objResult.Count() > 0)
                             {
@@ -198,7 +198,7 @@ namespace CommonClass
             {
                 // SheetId and FieldName hold whatever was last assigned, so the message points at
                 // the config row in progress when the failure came.
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
             }
 
         }
@@ -256,7 +256,7 @@ namespace CommonClass
             }
             catch (Exception eLoad)
             {
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
             }
 
         }
@@ -315,7 +315,7 @@ namespace CommonClass
                     {
                         var objResult = (from row in StagRow
                                         where row.Attribute("PreLnkBaseId").Value == FieldPID
-                                        where Convert.ToDecimal(!string.IsNullOrEmpty(row.Attribute(FieldName).Value) ? row.Attribute(FieldName).Value : "0") < Convert.ToDecimal(CompareValue)
+                                        where Convert.ToDecimal(!string.IsNullOrEmpty(row.Attribute(FieldName).Value) ? row.Attribute(FieldName).Value : "0") <= Convert.ToDecimal(CompareValue)
                                         select new { PanNo = row.Attribute(PrimaryField).Value, ReportedValue = row.Attribute(FieldName).Value }).ToArray();
                         if (objResult.Count() > 0)
                         {
@@ -337,7 +337,7 @@ namespace CommonClass
             }
             catch (Exception eLoad)
             {
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId)) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetId) + "|" + FieldName + "|" + eLoad.ToString(), eLoad);
             }
 
         }

@@ -2,6 +2,7 @@ using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -98,7 +99,7 @@ namespace CommonClass
                 {
                     string returnId = pair.Attribute("ReturnId")?.Value;
                     // If a NilReporting row has no FieldPID, the Split below throws. The catch
-                    // then turns the whole result into null.
+                    // logs it and passes it on to the caller.
                     string fieldPid = pair.Attribute("FieldPID")?.Value;
 
                     // Split FieldPID string by '|' to get multiple PIDs
@@ -118,8 +119,8 @@ namespace CommonClass
             catch (Exception exp)
             {
                 logger.Error(exp, "Error in FilterAndModifyRows Method");
+                throw;
             }
-            return null;
         }
         public int FnValidateStagging(int FormId, string ErrorFileName, string ErrorFilePath, string ReportingDate, string strStagingFile)
         {
@@ -141,8 +142,7 @@ namespace CommonClass
             else
             {
                 string filepath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + "ValidationConfiguration.xml";
-                // FilterAndModifyRows returns null if it fails, and that null is passed unchanged
-                // to every validator below.
+                // FilterAndModifyRows passes its failure on, so the validation stops with its cause.
                 ObjXDocValConfig = FilterAndModifyRows(filepath, FormId);
             }
             var ObjXdocStagging = XDocument.Load(strStagingFile);
@@ -285,12 +285,13 @@ namespace CommonClass
                                 ).Count() > 0)
                         {
                             // The total comes from the first TotalPID row with a non-empty value.
-                            // Convert.ToDecimal parses it with the current culture.
+                            // Convert.ToDecimal parses it with the invariant culture, as the
+                            // detail cells below are read.
                             TotalFieldValue = Convert.ToDecimal((from dr in ddSourceRows
                                                                  where dr.Attribute("PreLnkBaseId").Value == TotalPID
                                                                  && dr.Attribute(TotalFieldName).Value != ""
                                                                  select dr
-                                                    ).Attributes(TotalFieldName).FirstOrDefault().Value);
+                                                    ).Attributes(TotalFieldName).FirstOrDefault().Value, CultureInfo.InvariantCulture);
                         }
                         // Detail cells are summed with XAttribute's decimal conversion, which
                         // reads the invariant XML number format. For example, "100.50" and
@@ -323,7 +324,7 @@ namespace CommonClass
             {
                 // The rethrown exception carries the sheet and field of the rule being processed
                 // when the failure happened.
-                throw new SystemException("Sheet:-" + System.Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
         /// <summary>
@@ -444,9 +445,9 @@ namespace CommonClass
                     {
                         if (RestrictValue == "1")
                         {
-                            // Zero is detected by text, so "0" and " 0 " are rejected but "0.00"
-                            // is not. Negative values pass.
-                            if (ddTrasactionValue.Trim() == "0" || ddTrasactionValue.Trim() == "")
+                            // Any zero, such as "0", " 0 " or "0.00", is rejected. Negative values
+                            // pass.
+                            if ((decimal.TryParse(ddTrasactionValue, out decimal dCapital) && dCapital == 0) || ddTrasactionValue.Trim() == "")
                             {
                                 iErrCount++;
                                 xmlRecordError.Root.Add(new XElement("Error",
@@ -528,7 +529,7 @@ namespace CommonClass
             {
                 // SheetID and FieldName still hold the values of the last rule read before the
                 // failure.
-                throw new SystemException("Sheet:-" + System.Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
     }
