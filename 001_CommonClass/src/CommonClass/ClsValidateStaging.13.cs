@@ -93,7 +93,7 @@ namespace CommonClass
             {
                 // The sheet name and field are added to the message so the failing rule can be
                 // identified. The original exception is kept as the inner exception.
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName1 + "|" + Ex.ToString(), Ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName1 + "|" + Ex.ToString(), Ex);
             }
         }
 
@@ -137,7 +137,7 @@ namespace CommonClass
 
             catch (Exception Ex)
             {
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName1 + "|" + Ex.ToString(), Ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName1 + "|" + Ex.ToString(), Ex);
             }
         }
 

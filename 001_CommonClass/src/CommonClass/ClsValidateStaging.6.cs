@@ -269,7 +269,7 @@ namespace CommonClass
             {
                 // Nothing is logged here. The caller gets the sheet name and field of the rule
                 // being checked, prefixed to the full text of the inner exception.
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sPID)) + "|" + sField + "|" + e.ToString(), e);
+                throw new SystemException("Sheet:-" + GetSheetName(sPID) + "|" + sField + "|" + e.ToString(), e);
             }
         }
 
@@ -345,7 +345,7 @@ namespace CommonClass
             }
             catch (Exception e)
             {
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sPID)) + "|" + sField + "|" + e.ToString(), e);
+                throw new SystemException("Sheet:-" + GetSheetName(sPID) + "|" + sField + "|" + e.ToString(), e);
             }
         }
 

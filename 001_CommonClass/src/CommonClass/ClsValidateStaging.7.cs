@@ -124,7 +124,7 @@ namespace CommonClass
             {
                 // A failure aborts the whole pass. SheetID and FieldName hold the rule being
                 // processed when it failed, so the message points at that rule.
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
 
 
@@ -217,7 +217,7 @@ namespace CommonClass
             }
             catch (Exception ex)
             {
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
 
 
@@ -300,7 +300,7 @@ namespace CommonClass
             }
             catch (Exception ex)
             {
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
 
         }

@@ -148,7 +148,7 @@ namespace CommonClass
                 // SheetID and FieldName still hold the config row being processed, so the wrapped
                 // message names the rule that failed. The original exception is kept as the inner
                 // exception.
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
         //End
@@ -203,7 +203,7 @@ namespace CommonClass
 
             catch (Exception ex)
             {
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
         //End    
@@ -260,7 +260,7 @@ namespace CommonClass
 
             catch (Exception ex)
             {
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
         }
         //End    
@@ -399,7 +399,7 @@ namespace CommonClass
             }
             catch (Exception ex)
             {
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName1 + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName1 + "|" + ex.ToString(), ex);
             }
         }
 
