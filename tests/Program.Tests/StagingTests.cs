@@ -423,5 +423,39 @@ namespace Program.Tests
             Assert.False(new ClsValidateStaging().FnValidateRLCSectionASectionB(repo + "Staging.xml", "RLC1", "SecAB.xml"));
             Assert.False(File.Exists(repo + "Instance/RLC1/SecAB.xml"));
         }
+
+        // Issue 20 (ClsValidateStaging.6-.15): dates of any shape are reported, not thrown, and each rule reaches its own rows.
+        [Fact]
+        public void DatesOfAnyShapeAreReportedAndTheRunGoesOn()
+        {
+            string rules =
+                R("ValType='19' FieldName='DateOfNPA' FieldPID='2' PrimaryField='PAN' SheetID='15'") +
+                R("ValType='26' FieldName='DateOfNPA' FieldPID='2' PrimaryField='PAN' SysDate='0' SheetID='15'");
+            string rows =
+                "<Row PreLnkBaseId='2' PAN='AAAPA1111A' DateOfNPA='2024-03'/><Row PreLnkBaseId='2' PAN='BBBPB2222B' DateOfNPA='2024-02-30'/>" +
+                "<Row PreLnkBaseId='2' PAN='CCCPC3333C' DateOfNPA='2024-04-30'/>";
+            string head = HeadRows.Replace("2024-04-20", "2024-04");
+
+            Assert.Equal(1, Validate(rules, rows, out string[] report, head: head));
+            Assert.Equal(new[]
+            {
+                "CRILC_GeneralInformation|Date of audit|2024-04||Date of auditShould be in the format (yyyy-mm-dd).",
+                "Sec_1_Exp_LargeBorr|DateOfNPA|2024-03||DateOfNPA Should be in the format (yyyy-mm-dd),PAN:AAAPA1111A",
+                "Sec_1_Exp_LargeBorr|DateOfNPA|2024-02-30||DateOfNPA Should be in the format (yyyy-mm-dd),PAN:BBBPB2222B",
+                "Sec_1_Exp_LargeBorr|DateOfNPA|2024-04-30||DateOfNPAshould not be greater than Report ended date, PAN:CCCPC3333C",
+            }, report);
+            Assert.Equal(1, Validate("", "", out report, head: head, dataSource: "DB"));
+            Assert.Equal(new[] { "CRILC_GeneralInformation|Date of audit|2024-04||Date of auditShould be in the format (yyyy-mm-dd)." }, report);
+            // A return without its reporting date row is checked against today.
+            Assert.Equal(0, Validate(rules, "<Row PreLnkBaseId='2' PAN='CCCPC3333C' DateOfNPA='2024-04-30'/>", out _, head: HeadRows.Substring(HeadRows.IndexOf("<Row", 1))));
+
+            rules = "<Row ValType='19' FormId='1021' FieldName='ValueDate' FieldPID='2' PrimaryField='Ref' SheetID='23'/>";
+            Assert.Equal(1, Validate(rules, "<Row PreLnkBaseId='2' Ref='R1' ValueDate='2024-02-30'/><Row PreLnkBaseId='2' Ref='R2' ValueDate='2024-13-01'/>", out report, 1021, ""));
+            Assert.Equal(new[]
+            {
+                "RBI137BEFReport|ValueDate|2024-02-30||ValueDate Should be in the format (yyyy-mm-dd),Ref:R1",
+                "RBI137BEFReport|ValueDate|2024-13-01||ValueDate Should be in the format (yyyy-mm-dd),Ref:R2",
+            }, report);
+        }
     }
 }

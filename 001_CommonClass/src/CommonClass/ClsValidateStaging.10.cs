@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Data.SqlClient;
 using System.Xml.Linq;
 using Renci.SshNet;
@@ -47,7 +48,7 @@ namespace CommonClass
                     if (FormId.ToString() == "1039" || FormId.ToString() == "2039" || FormId.ToString() == "2098")
                     {
 
-                        if (objRow.Where(q => q.Attribute("PreLnkBaseId").Value == "1" && q.Attribute("Code").Value == "ReportingDate").Select(q => q.Attribute("Value").Value).First() != null)
+                        if (objRow.Where(q => q.Attribute("PreLnkBaseId").Value == "1" && q.Attribute("Code").Value == "ReportingDate").Select(q => q.Attribute("Value").Value).FirstOrDefault() != null)
                         {
                             dtPeriodEndedDate = Convert.ToDateTime(objRow.Where(q => q.Attribute("PreLnkBaseId").Value == "1" && q.Attribute("Code").Value == "ReportingDate").Select(q => q.Attribute("Value").Value).FirstOrDefault());
                         }
@@ -66,11 +67,13 @@ namespace CommonClass
                 }
 
                 // Every row with this PreLnkBaseId must carry the FieldName and PrimaryField
-                // attributes, or reading Value throws.
+                // attributes, or reading Value throws. Values that are not real yyyy-mm-dd dates
+                // are left to the date format check.
                 var results = from x in ObjXDocStagging.Descendants("Row")
                               where x.Attribute("PreLnkBaseId").Value == FieldPID
                               where x.Attribute(FieldName).Value.ToString().Trim() != ""
                               where x.Attribute(FieldName).Value.ToString().Contains('-')
+                              where DateTime.TryParseExact(x.Attribute(FieldName).Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _)
                               where x.Attribute(FieldName).Value.ToString().Split('-')[0].Length == 4 && x.Attribute(FieldName).Value.ToString().Split('-')[1].Length == 2 && x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2
                               where Convert.ToDateTime(x.Attribute(FieldName).Value.ToString()) > dtPeriodEndedDate
                               select new { PanNo = x.Attribute(PrimaryField).Value, ReportedValue = x.Attribute(FieldName).Value };

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Data.OleDb;
 using System.Collections;
+using System.Globalization;
 
 namespace CommonClass
 {
@@ -251,12 +252,12 @@ namespace CommonClass
                     FieldPID = a.Attribute("FieldPID").Value;
                     PrimaryField = a.Attribute("PrimaryField").Value;
                     SheetID = a.Attribute("SheetID").Value;
-                    // For values containing "-", only the lengths of the first three segments are
-                    // checked (4, 2, 2). "2023-1-05" fails on the month. A value with a single
-                    // dash, such as "2023-01", throws IndexOutOfRangeException on segment [2] and
-                    // ends the pass.
+                    // Values containing "-" must be real dates of the form yyyy-mm-dd, with segment
+                    // lengths 4, 2 and 2. "2023-1-05" fails on the month, and a value with a single
+                    // dash, such as "2023-01", or an impossible date such as "2023-02-30" is reported
+                    // before its segments are read.
                     var ErrorDetails = from trDay in tradeDays
-                                       where (trDay.Attribute("PreLnkBaseId").Value == FieldPID && trDay.Attribute(FieldName).Value.ToString().Trim() != "" && (trDay.Attribute(FieldName).Value.ToString().Contains("-") == true && (trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)))
+                                       where (trDay.Attribute("PreLnkBaseId").Value == FieldPID && trDay.Attribute(FieldName).Value.ToString().Trim() != "" && (trDay.Attribute(FieldName).Value.ToString().Contains("-") == true && (!DateTime.TryParseExact(trDay.Attribute(FieldName).Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)))
                                        select new
                                        {
                                            PanNo = trDay.Attribute(PrimaryField).Value,

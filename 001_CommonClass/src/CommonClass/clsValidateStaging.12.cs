@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using Serilog;
 using System;
 using System.IO;
+using System.Globalization;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Xml.Linq;
@@ -45,13 +46,14 @@ namespace CommonClass
                     PrimaryField = vrow.Attribute("PrimaryField").Value;
                     SheetID = vrow.Attribute("SheetID").Value;
 
-                    // The Split length test comes first so the [1] and [2] indexes are only read
-                    // when there are exactly three parts. For example, "2023-1-05" has three parts
-                    // but a middle part of length 1, so it is reported.
+                    // The date test and the Split length test come first so the [1] and [2] indexes
+                    // are only read when there are exactly three parts. For example, "2023-1-05" has
+                    // three parts but a middle part of length 1, so it is reported, and so is an
+                    // impossible date such as "2023-02-30".
                     var ErrList = (from x in StaggingExcelData.Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID)
                                    where x.Attribute(FieldName).Value.ToString().Trim() != ""
                                    && x.Attribute(FieldName).Value.Contains('-')
-                                   && (x.Attribute(FieldName).Value.ToString().Split('-').Length != 3 ||
+                                   && (!DateTime.TryParseExact(x.Attribute(FieldName).Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) || x.Attribute(FieldName).Value.ToString().Split('-').Length != 3 ||
                                    x.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || x.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 ||
                                    x.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || x.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 ||
                                    x.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || x.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)
@@ -109,9 +111,8 @@ namespace CommonClass
                         }
                     }
 
-                    // Only values that passed the 4-2-2 shape test reach Convert.ToDateTime. Shape
-                    // alone does not stop a ParseException-style failure on an impossible day or
-                    // month, which ends up in the catch below.
+                    // Only real dates that passed the 4-2-2 shape test reach Convert.ToDateTime. An
+                    // impossible day or month is left to the format error above.
                     var ErrList2 = (from x in StaggingExcelData.Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID)
                                     where (x.Attribute(FieldName).Value.ToString().Trim() != "") &&
                                     x.Attribute(FieldName).Value.Contains('-') &&
@@ -119,6 +120,7 @@ namespace CommonClass
                                     x.Attribute(FieldName).Value.ToString().Split('-')[0].Length == 4 &&
                                     x.Attribute(FieldName).Value.ToString().Split('-')[1].Length == 2 &&
                                     x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2 &&
+                                    DateTime.TryParseExact(x.Attribute(FieldName).Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) &&
                                     Convert.ToDateTime(x.Attribute(FieldName).Value) > DateTime.Now
                                     select new
                                     {
