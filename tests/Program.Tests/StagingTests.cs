@@ -457,5 +457,42 @@ namespace Program.Tests
                 "RBI137BEFReport|ValueDate|2024-13-01||ValueDate Should be in the format (yyyy-mm-dd),Ref:R2",
             }, report);
         }
+
+        [Fact]
+        public void EachRuleIsCheckedOnItsOwnRows()
+        {
+            // Each Section 4 link rule checks its own linked sheet for repeated combinations.
+            string rules =
+                R("ValType='35' FieldName='PAN' FieldPID='5' OtherFieldPID='6' OtherFieldName='PAN' DepField='SrNo' PrimaryField='PAN' SheetID='18'") +
+                R("ValType='35' FieldName='PAN' FieldPID='2' OtherFieldPID='3' OtherFieldName='PAN' DepField='AccountNo' PrimaryField='PAN' SheetID='16'");
+            string rows =
+                "<Row PreLnkBaseId='5' PAN='AAAPA1111A'/><Row PreLnkBaseId='6' PAN='AAAPA1111A' SrNo='1'/><Row PreLnkBaseId='6' PAN='AAAPA1111A' SrNo='1'/>" +
+                "<Row PreLnkBaseId='2' PAN='BBBPB2222B'/><Row PreLnkBaseId='3' PAN='BBBPB2222B' AccountNo='7'/><Row PreLnkBaseId='3' PAN='BBBPB2222B' AccountNo='7'/>";
+            Assert.Equal(1, Validate(rules, rows, out string[] report));
+            Assert.Equal(new[]
+            {
+                "Sec_4_NonCo_op_Borr|PAN|AAAPA1111A-1||Combination of PAN,SrNo should be Unique,Pan:-AAAPA1111A-SrNo-1",
+                "Sec_2_WriteOff|PAN|BBBPB2222B-7||Combination of PAN,AccountNo should be Unique,Pan:-BBBPB2222B-AccountNo-7",
+            }, report);
+
+            // A group rule whose rows are named by another column than the one it looks up.
+            rules = R("ValType='11' FieldName='GroupName' CompareFieldName='PAN' FieldPID='2' DescdMaster='GROUP_MASTER' MasterField='GroupName' MasterFieldCompare='PAN' PrimaryField='BorrowerName' SheetID='15'");
+            Assert.Equal(1, Validate(rules, "<Row PreLnkBaseId='2' PAN='AAAPA1111A' BorrowerName='Alpha Ltd' GroupName='Beta Group'/>", out report));
+            Assert.Equal(new[] { "Sec_1_Exp_LargeBorr|GroupName|Beta Group|Alpha Group|GroupName Doesnot Match With The Corresponding PAN From Masters.,BorrowerName:Alpha Ltd" }, report);
+
+            // A blank overseas-branch exposure counts as 0, as blanks do in the comparison.
+            rules = R("ValType='17' FieldName='OfTEExposurethroughOverseasBranchesofIndianBanks' OtherFieldName='TotalExposure' FieldPID='2' PrimaryField='PAN' SheetID='15'");
+            rows = "<Row PreLnkBaseId='2' PAN='AAAPA1111A' OfTEExposurethroughOverseasBranchesofIndianBanks='' TotalExposure='10' NPADueToForeignCountryRegulation='true'/>" +
+                "<Row PreLnkBaseId='2' PAN='BBBPB2222B' OfTEExposurethroughOverseasBranchesofIndianBanks='' TotalExposure='10' NPADueToForeignCountryRegulation='false'/>";
+            Assert.Equal(1, Validate(rules, rows, out report));
+            Assert.Equal(new[] { "Sec_1_Exp_LargeBorr|OfTEExposurethroughOverseasBranchesofIndianBanks|0||NPA due to foreign country regulations\u201D is true then \u201COf TE, Exposure through Overseas' Branches of Indian Banks\u201D cannot be 0.00 PAN:AAAPA1111A" }, report);
+
+            // Rows that carry the SMA status under its upper-case name.
+            rules = R("ValType='112' FieldName='DateOfResolution' FieldPID='2' CompareField='AssetClass' CompareValue='Standard' Mandatory='0' PrimaryField='PAN' SheetID='15'");
+            rows = "<Row PreLnkBaseId='2' PAN='AAAPA1111A' AssetClass='Standard' DateOfResolution='2024-01-10' SPECIALMENTIONACCOUNTSSMA='SMA-1'/>" +
+                "<Row PreLnkBaseId='2' PAN='BBBPB2222B' AssetClass='Standard' DateOfResolution='2024-01-10' SPECIALMENTIONACCOUNTSSMA='NA'/>";
+            Assert.Equal(1, Validate(rules, rows, out report));
+            Assert.Equal(new[] { "Sec_1_Exp_LargeBorr|DateOfResolution|2024-01-10||DateOfResolution Should Be Blocked When AssetClass is Equal To 'Standard',PAN:AAAPA1111A" }, report);
+        }
     }
 }

@@ -60,7 +60,7 @@ namespace CommonClass
                                                    new XAttribute("ColumnName", fieldName),
                                                    new XAttribute("ReportedValue", item.ReportedValue),
                                                    new XAttribute("ExpectedValue", ""),
-                                                   new XAttribute("Description", otherFieldName + " Is Missing For The " + otherFieldName + "," + primaryField + ":" + item.PanNo)
+                                                   new XAttribute("Description", fieldName + " Is Missing For The " + otherFieldName + "," + primaryField + ":" + item.PanNo)
                                                    ));
                         }
                     }
@@ -74,6 +74,7 @@ namespace CommonClass
                     otherFieldPID = row.Attribute("OtherFieldPID").Value;
                     otherFieldName = row.Attribute("OtherFieldName").Value;
                     primaryField = row.Attribute("PrimaryField").Value;
+                    depField = row.Attribute("DepField").Value;
                     var lstPan = StagRows.Where(q => q.Attribute("PreLnkBaseId").Value == otherFieldPID).Select(s => s.Attribute(otherFieldName).Value).ToList();
                     var arrPanInDir = (from x in StagRows
                                        where x.Attribute("PreLnkBaseId").Value == fieldPID
@@ -99,25 +100,23 @@ namespace CommonClass
                                                    ));
                         }
                     }
-                }
-                // This check runs once, after both loops, and takes otherFieldPID, otherFieldName,
-                // depField, fieldName and strSheetId from the last ValType 35 rule. Only that
-                // rule's linked sheet is checked for duplicates, and its sheet name goes on every
-                // entry.
-                var ObjPanInDirSrNo = StagRows.Where(q => q.Attribute("PreLnkBaseId").Value == otherFieldPID).ToList().Select(q => q.Attribute(otherFieldName).Value + "-" + q.Attribute(depField).Value).Select(s => s).GroupBy(s => s).SelectMany(grp => grp.Skip(1)).ToList();
-                if (ObjPanInDirSrNo.Count() > 0)
-                {
-                    foreach (var item in ObjPanInDirSrNo)
+                    // Each ValType 35 rule checks its own linked sheet for duplicates, and its sheet
+                    // name goes on every entry.
+                    var ObjPanInDirSrNo = StagRows.Where(q => q.Attribute("PreLnkBaseId").Value == otherFieldPID).ToList().Select(q => q.Attribute(otherFieldName).Value + "-" + q.Attribute(depField).Value).Select(s => s).GroupBy(s => s).SelectMany(grp => grp.Skip(1)).ToList();
+                    if (ObjPanInDirSrNo.Count() > 0)
                     {
-                        iErrCount++;
-                        xmlRecordError.Root.Add(new XElement("Error",
-                            new XAttribute("ErrorNo", iErrCount.ToString()),
-                            new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(strSheetId))),
-                                                  new XAttribute("ColumnName", fieldName),
-                                                  new XAttribute("ReportedValue", item),
-                                                  new XAttribute("ExpectedValue", ""),
-                                                  new XAttribute("Description", "Combination of " + fieldName + "," + depField + " should be Unique,Pan:-" + item.Split('-')[0] + "-" + depField + "-" + item.Split('-')[1])
-                                                  ));
+                        foreach (var item in ObjPanInDirSrNo)
+                        {
+                            iErrCount++;
+                            xmlRecordError.Root.Add(new XElement("Error",
+                                new XAttribute("ErrorNo", iErrCount.ToString()),
+                                new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(strSheetId))),
+                                                      new XAttribute("ColumnName", otherFieldName),
+                                                      new XAttribute("ReportedValue", item),
+                                                      new XAttribute("ExpectedValue", ""),
+                                                      new XAttribute("Description", "Combination of " + otherFieldName + "," + depField + " should be Unique,Pan:-" + item.Split('-')[0] + "-" + depField + "-" + item.Split('-')[1])
+                                                      ));
+                        }
                     }
                 }
 

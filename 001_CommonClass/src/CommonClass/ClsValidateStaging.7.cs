@@ -196,9 +196,8 @@ namespace CommonClass
                     {
                         foreach (var itm in ErrorValue)
                         {
-                            // float.Parse rejects an empty value, so a blank in this field ends
-                            // validation through the catch.
-                            float value = float.Parse(itm.Attribute(FieldName).Value);
+                            // A blank in this field counts as 0, as it does in the comparison above.
+                            float value = float.Parse(!string.IsNullOrEmpty(itm.Attribute(FieldName).Value) ? itm.Attribute(FieldName).Value : "0");
                             // The flag must be exactly the string "true"; any other casing or
                             // value skips the check.
                             if (itm.Attribute("NPADueToForeignCountryRegulation").Value == "true" && value == 0)

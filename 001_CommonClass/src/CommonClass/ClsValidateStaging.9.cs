@@ -224,7 +224,7 @@ namespace CommonClass
                                                    (X, Y) => new { X, Y })
                                                     .Where(b => b.X.ReportedValue != (string)b.Y[MasterField]).Select(b => new { PanNo = b.X.PanNo, ReportedValue = b.X.ReportedValue, ExpectedValue = b.Y[MasterField].ToString() });
 
-                    if (GrpMasterMismatch.Count() > 0)
+                    if (GrpMasterReported.Count() > 0)
                     {
                         foreach (var row in GrpMasterReported)
                         {
@@ -294,7 +294,7 @@ namespace CommonClass
                                            (X, Y) => new { X, Y }).
                                             Where(b => b.X.ReportedValue != (string)b.Y.Attribute(MasterField)).Select(b => new { PanNo = b.X.PanNo, ReportedValue = b.X.ReportedValue, ExpectedValue = b.Y.Attribute(MasterField).Value });
 
-                if (GrpMasterMismatch.Count() > 0)
+                if (GrpMasterReported.Count() > 0)
                 {
                     foreach (var row in GrpMasterReported)
                     {

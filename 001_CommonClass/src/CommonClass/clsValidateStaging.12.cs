@@ -301,12 +301,12 @@ namespace CommonClass
                     // Mandatory value makes it required.
                     if (Mandatory == "0")//NA
                     {
-                        // This branch reads only the mixed-case SpecialMentionAccountsSMA
-                        // attribute, so rows here must carry that exact name.
+                        // Like the required branch, this accepts either the mixed-case or the
+                        // all-upper-case SMA attribute name.
                         var ErrList = (from x in StaggingExcelData.Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID)
                                        where FieldValue.Contains(x.Attribute(CompareField).Value.ToString()) &&
                                        x.Attribute(FieldName).Value.ToString().Trim() != "" &&
-                                       x.Attribute("SpecialMentionAccountsSMA").Value.ToString().Trim() != "NA"
+                                       (x.Attribute("SpecialMentionAccountsSMA") != null ? x.Attribute("SpecialMentionAccountsSMA").Value.ToString().Trim() : x.Attribute("SPECIALMENTIONACCOUNTSSMA").Value.ToString().Trim()) != "NA"
                                        select new
                                        {
                                            PanNo = x.Attribute(PrimaryField).Value,
