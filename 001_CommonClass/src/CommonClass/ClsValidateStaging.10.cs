@@ -128,7 +128,7 @@ namespace CommonClass
                                    select new
                                    {
                                        PanNo = x.Attribute(PrimaryField).Value,
-                                       ReportedValue = x.Attribute(FieldName).Value
+                                       ReportedValue = x.Attribute(FieldName).Value.Trim()
                                    };
 
 
@@ -142,15 +142,15 @@ namespace CommonClass
                     // in this field.
                     var ress = from X in ff
                                join Y in ObjXDocStagging.Descendants("Row").Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID) on X.PanNo equals (string)Y.Attribute(PrimaryField)
-                               where Y.Attribute(FieldName).Value != ""
+                               where Y.Attribute(FieldName).Value.Trim() != ""
                                select new
                                {
                                    PanNo = X.PanNo,
                                    ReportedValue = ""
                                };
                     // Anonymous types compare by value, so Except drops each blank entry whose key
-                    // has a non-empty value in another row and collapses repeats. Only keys left
-                    // with no empty-string value at all are reported, once each.
+                    // has a value in another row and collapses repeats. Only keys with no filled
+                    // row are reported, once each.
                     var total = ff.ToList().Except(ress);
 
                     if (total.Count() > 0)

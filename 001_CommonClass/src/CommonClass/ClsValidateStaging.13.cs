@@ -39,12 +39,12 @@ namespace CommonClass
                     SheetID = SingleID.Attribute("SheetID").Value;
 
                     var myroww = MyRows.Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID);
-                    // Rows are grouped on the two field values joined together, and Skip(1) keeps
+                    // Rows are grouped on the pair of field values, and Skip(1) keeps
                     // every repeat after the first. Three rows sharing a pair yield two entries
                     // here, which the Distinct at 54 collapses back to one error.
                     var duplicates = MyRows
     .Where(x => x.Attribute("PreLnkBaseId").Value == FieldPID)
-    .GroupBy(x => x.Attribute(FieldName1).Value + x.Attribute(FieldName2).Value)
+    .GroupBy(x => new { Field1 = x.Attribute(FieldName1).Value, Field2 = x.Attribute(FieldName2).Value })
     .SelectMany(g => g.Skip(1));
 
                     DataTable dt = new DataTable();
