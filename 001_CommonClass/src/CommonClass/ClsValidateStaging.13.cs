@@ -39,12 +39,12 @@ namespace CommonClass
                     SheetID = SingleID.Attribute("SheetID").Value;
 
                     var myroww = MyRows.Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID);
-                    // Rows are grouped on the two field values joined together, and Skip(1) keeps
+                    // Rows are grouped on the pair of field values, and Skip(1) keeps
                     // every repeat after the first. Three rows sharing a pair yield two entries
                     // here, which the Distinct at 54 collapses back to one error.
                     var duplicates = MyRows
     .Where(x => x.Attribute("PreLnkBaseId").Value == FieldPID)
-    .GroupBy(x => x.Attribute(FieldName1).Value + x.Attribute(FieldName2).Value)
+    .GroupBy(x => new { Field1 = x.Attribute(FieldName1).Value, Field2 = x.Attribute(FieldName2).Value })
     .SelectMany(g => g.Skip(1));
 
                     DataTable dt = new DataTable();
@@ -93,7 +93,7 @@ namespace CommonClass
             {
                 // The sheet name and field are added to the message so the failing rule can be
                 // identified. The original exception is kept as the inner exception.
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName1 + "|" + Ex.ToString(), Ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName1 + "|" + Ex.ToString(), Ex);
             }
         }
 
@@ -137,7 +137,7 @@ namespace CommonClass
 
             catch (Exception Ex)
             {
-                throw new SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName1 + "|" + Ex.ToString(), Ex);
+                throw new SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName1 + "|" + Ex.ToString(), Ex);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Data.OleDb;
 using System.Collections;
+using System.Globalization;
 
 namespace CommonClass
 {
@@ -124,7 +125,7 @@ namespace CommonClass
             {
                 // A failure aborts the whole pass. SheetID and FieldName hold the rule being
                 // processed when it failed, so the message points at that rule.
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
 
 
@@ -195,9 +196,8 @@ namespace CommonClass
                     {
                         foreach (var itm in ErrorValue)
                         {
-                            // float.Parse rejects an empty value, so a blank in this field ends
-                            // validation through the catch.
-                            float value = float.Parse(itm.Attribute(FieldName).Value);
+                            // A blank in this field counts as 0, as it does in the comparison above.
+                            float value = float.Parse(!string.IsNullOrEmpty(itm.Attribute(FieldName).Value) ? itm.Attribute(FieldName).Value : "0");
                             // The flag must be exactly the string "true"; any other casing or
                             // value skips the check.
                             if (itm.Attribute("NPADueToForeignCountryRegulation").Value == "true" && value == 0)
@@ -217,7 +217,7 @@ namespace CommonClass
             }
             catch (Exception ex)
             {
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
 
 
@@ -251,12 +251,12 @@ namespace CommonClass
                     FieldPID = a.Attribute("FieldPID").Value;
                     PrimaryField = a.Attribute("PrimaryField").Value;
                     SheetID = a.Attribute("SheetID").Value;
-                    // For values containing "-", only the lengths of the first three segments are
-                    // checked (4, 2, 2). "2023-1-05" fails on the month. A value with a single
-                    // dash, such as "2023-01", throws IndexOutOfRangeException on segment [2] and
-                    // ends the pass.
+                    // Values containing "-" must be real dates of the form yyyy-mm-dd, with segment
+                    // lengths 4, 2 and 2. "2023-1-05" fails on the month, and a value with a single
+                    // dash, such as "2023-01", or an impossible date such as "2023-02-30" is reported
+                    // before its segments are read.
                     var ErrorDetails = from trDay in tradeDays
-                                       where (trDay.Attribute("PreLnkBaseId").Value == FieldPID && trDay.Attribute(FieldName).Value.ToString().Trim() != "" && (trDay.Attribute(FieldName).Value.ToString().Contains("-") == true && (trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)))
+                                       where (trDay.Attribute("PreLnkBaseId").Value == FieldPID && trDay.Attribute(FieldName).Value.ToString().Trim() != "" && (trDay.Attribute(FieldName).Value.ToString().Contains("-") == true && (!DateTime.TryParseExact(trDay.Attribute(FieldName).Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)))
                                        select new
                                        {
                                            PanNo = trDay.Attribute(PrimaryField).Value,
@@ -300,7 +300,7 @@ namespace CommonClass
             }
             catch (Exception ex)
             {
-                throw new System.SystemException("Sheet:-" + Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)) + "|" + FieldName + "|" + ex.ToString(), ex);
+                throw new System.SystemException("Sheet:-" + GetSheetName(SheetID) + "|" + FieldName + "|" + ex.ToString(), ex);
             }
 
         }
