@@ -72,10 +72,18 @@ namespace Program.Tests
         {
             string repository = Settings("true");
             string s4 = "asof_" + Date + "_NonCooperativeBorrowersMember_N1";
+            // B12, B22 and B32 end with the ids of B1, B2 and B3, whose rows must not take their values.
+            string b12 = S1 + "2", b22 = S2 + "2", b32 = S3 + "2";
             string instance = WriteCrilcInstance(repository, "asof_" + Date + "_General", Context("asof_BORROWERINFORMATION_B4", new string[0], "BorrowerIt=B4", "CustomerPermanentAccountNumberAxis=PANB4", "CustomerNameAxis=Acme PANB4")
                 + Context(s4, new[] { "ReportingSectionAxis=NonCooperativeBorrowersMember" }, "CustomerPermanentAccountNumberAxis=PANN1", "CustomerNameAxis=Acme PANN1", "NameOfDirectorAxis=D. Director")
                 + Fact("AggregateExposure", s4, "400000") + Fact("AggregateAmountOutstanding", s4, "300000") + Fact("ReasonsForCategorisingAsNonCooperativeBorrower", s4, "Wilful non-disclosure")
-                + Fact("DirectorIdentificationNumber", s4, "01234567") + Fact("StatusOfDirectorMaster", s4, "Active"));
+                + Fact("DirectorIdentificationNumber", s4, "01234567") + Fact("StatusOfDirectorMaster", s4, "Active")
+                + Context(b12, new[] { "ReportingSectionAxis=LargeBorrowalAccountsMember", "OperationsAxis=GlobalMember" }, Borrower("PANB12"))
+                + Context(b22, new[] { "ReportingSectionAxis=WrittenOffAccountsMember" }, Borrower("PANB22").Take(6).ToArray())
+                + Context(b32, new[] { "ReportingSectionAxis=CurrentAccountMember" }, Borrower("PANB32").Take(2).ToArray())
+                + Fact("LegalEntityIdentifier", b12, "LEI12") + Fact("AggregateExposure", b12, "9000000") + Fact("AggregateExposureAsPercentageOfCapitalFunds", b12, "0.5")
+                + Fact("WhetherClassifiedAsRFAOrFraud", b22, "Yes") + Fact("AmountWrittenOffOutstandingInTheBooksOfTheBank", b22, "800000")
+                + Fact("TotalCreditSummationDuringTheReportingPeriod", b32, "500000") + Fact("BalanceInCurrentAccounts", b32, "200000") + Fact("OnlyCurrentAccount", b32, "No"));
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCRendering(5, instance));
 
@@ -85,6 +93,9 @@ namespace Program.Tests
             Assert.Contains("<tr><td>1</td><td>PANB1</td><td>Acme PANB1</td><td>LEI1</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>25</td><td>12.5</td></tr>", html);
             Assert.Contains("<tr><td>1</td><td>PANB2</td><td>Acme PANB2</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>No</td><td>7</td></tr>", html);
             Assert.Contains("<tr><td>1</td><td>PANB3</td><td>Acme PANB3</td><td>3</td><td>1.2</td><td>Yes</td></tr>", html);
+            Assert.Contains("<tr><td>2</td><td>PANB12</td><td>Acme PANB12</td><td>LEI12</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>90</td><td>50</td></tr>", html);
+            Assert.Contains("<tr><td>2</td><td>PANB22</td><td>Acme PANB22</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>Yes</td><td>8</td></tr>", html);
+            Assert.Contains("<tr><td>2</td><td>PANB32</td><td>Acme PANB32</td><td>5</td><td>2</td><td>No</td></tr>", html);
             Assert.Contains("<tr><td>1</td><td>PANN1</td><td>Acme PANN1</td><td>4</td><td>3</td><td>Wilful non-disclosure</td><td>D. Director</td><td>01234567</td><td>Active</td></tr>", html);
             Assert.Contains("<tr><th>Name</th><td>R. Rao</td></tr>", html);
 

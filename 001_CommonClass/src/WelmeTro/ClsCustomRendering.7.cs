@@ -148,11 +148,11 @@ namespace WelmeTro
                         tds[dim.PropPubStrDimensionHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(dim.PropPubStrDomain) + "</td>";
                     }
 
-                    // This is a Contains test, not equality. Any context whose ID includes this
+                    // This is a suffix test, not equality. Any context whose ID ends with this
                     // suffix and has more than five dimensions feeds this row, with or without the
-                    // asof_ prefix. When several contexts carry the same element code, the last
-                    // one read wins.
-                    rowItems = sec1Collection.Select(e => e.Value).Where(ee => 5 < ee.Context.PropPubLstTypedDimDom.Count && ee.Context.PropPubStrContextID.Contains(desiredContext));
+                    // asof_ prefix, so asof_X_B1 does not read asof_X_B12. When several contexts
+                    // carry the same element code, the last one read wins.
+                    rowItems = sec1Collection.Select(e => e.Value).Where(ee => 5 < ee.Context.PropPubLstTypedDimDom.Count && IsEndsWith(ee.Context.PropPubStrContextID, desiredContext));
                 }
                 else
                 {
@@ -335,7 +335,7 @@ namespace WelmeTro
                         }
                     }
 
-                    rowItems = sec2Collection.Select(e => e.Value).Where(ee => 5 < ee.Context.PropPubLstTypedDimDom.Count && ee.Context.PropPubStrContextID.Contains(desiredContext));
+                    rowItems = sec2Collection.Select(e => e.Value).Where(ee => 5 < ee.Context.PropPubLstTypedDimDom.Count && IsEndsWith(ee.Context.PropPubStrContextID, desiredContext));
                 }
                 else
                 {
@@ -442,7 +442,7 @@ namespace WelmeTro
                         tds[dim.PropPubStrDimensionHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(dim.PropPubStrDomain) + "</td>";
                     }
 
-                    rowItems = sec3Collection.Select(e => e.Value).Where(ee => 2 == ee.Context.PropPubLstTypedDimDom.Count && ee.Context.PropPubStrContextID.Contains(desiredContext));
+                    rowItems = sec3Collection.Select(e => e.Value).Where(ee => 2 == ee.Context.PropPubLstTypedDimDom.Count && IsEndsWith(ee.Context.PropPubStrContextID, desiredContext));
                 }
                 else
                 {
@@ -525,7 +525,7 @@ namespace WelmeTro
                 // Only an asof_ ID loses its prefix here. A fromto_ ID stays whole, so its row
                 // gathers only the contexts whose ID ends with that full ID.
                 var desiredContext = x.Context.PropPubStrContextID.Replace("asof_", "");
-                // Matching here is by suffix, not by substring as in the other sections. For
+                // Matching here is by suffix, as in the borrower rows of the other sections. For
                 // example, a row for asof_X gathers values from both asof_X and fromto_X.
                 List<ClsCollection> rowItems = sec4Collection.Select(e => e.Value).Where(ee => IsEndsWith(ee.Context.PropPubStrContextID, desiredContext)).ToList();
 
