@@ -111,6 +111,27 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void OlderCrilcHtmlGivesEachGroupAndFromtoBorrowerItsOwnRow()
+        {
+            string repository = Settings("false");
+            string instance = WriteInstance(repository, "CRILC",
+                Context("asof_GROUPINFORMATION_G1", new string[0], "GroupIt=G1", "GroupBorrowerCode=G01", "GroupAxis=Group One"),
+                Context("asof_GROUPINFORMATION_G2", new string[0], "GroupIt=G2", "GroupBorrowerCode=G02"),
+                Context("asof_CURRENTACCOUNTINFORMATION_C1", new string[0], "CustomerPermanentAccountNumberAxis=PANC1", "CustomerNameAxis=Acme PANC1"),
+                Context("asof_CURRENTACCOUNTINFORMATION_C2", new string[0], "CustomerPermanentAccountNumberAxis=PANC2", "CustomerNameAxis=Acme PANC2"),
+                Context("fromto_" + Date + "_2024-03-01_NONCOOPERATIVEBORROWERREPORTINGDETAILS_N2", new string[0], "CustomerPermanentAccountNumberAxis=PANN2", "CustomerNameAxis=Acme PANN2", "NameOfDirectorAxis=D. Two"));
+
+            Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCHtmlRendering(4, instance));
+
+            string html = Squeeze(File.ReadAllText(repository + "Render/4/CRILC_Render.html"));
+            Func<string, string, string> section = (from, to) => html.Substring(html.IndexOf(from), html.IndexOf(to) - html.IndexOf(from));
+            string sec2 = section("Section 2 -", "Section 3 -"), sec3 = section("Section 3 -", "Section 4:"), sec4 = section("Section 4:", "Sign Info");
+            Assert.Contains("<tr><td>Total</td><td>G01</td><td>Group One</td></tr><tr><td>Total</td><td>G02</td></tr>", sec2);
+            Assert.Contains("<br><tr><td>1</td><td>PANC1</td><td>Acme PANC1</td></tr><br><tr><td>2</td><td>PANC2</td><td>Acme PANC2</td></tr><br><tr><td>Total</td></tr><br><tr><td>Total</td></tr></table>", sec3);
+            Assert.Contains("<tr><td>1</td><td>PANN2</td><td>Acme PANN2</td><td>D. Two</td></tr>", sec4);
+        }
+
+        [Fact]
         public void CrilcBothFillsACopyOfTheTemplateAndWritesTheHtml()
         {
             string repository = Settings("false");

@@ -1361,7 +1361,7 @@ namespace WelmeTro
                 }
 
             }
-            strIL1 = new string[1, 15];
+            strIL1 = new string[nCount, 15];
             nRowCount = 0;
             foreach (string asof_str in lstasof_str)
             {
@@ -1447,7 +1447,7 @@ namespace WelmeTro
                     }
 
                 }
-
+                nRowCount++;
             }
 
             for (int k = 0; k < strIL1.GetLength(0); k++)
@@ -1578,11 +1578,11 @@ namespace WelmeTro
             }
             //Group
             lstasof_str_IL3 = new List<string>();
-            var temp5 = objContxt_Il.Where(x => x.PropPubStrContextID.Contains("CURRENTACCOUNTINFORMATION"));
+            var temp5 = objContxt_Il.Where(x => x.PropPubStrContextID.Contains("GROUPINFORMATION"));
             nCount = 0;
             if (temp5.Count() > 0)
             {
-                foreach (ClsContext item in temp5.Where(x => x.PropPubStrContextID.Contains("asof")))
+                foreach (ClsContext item in temp5.Where(x => x.PropPubStrContextID.Contains("asof") && x.PropPubLstTypedDimDom.Any(y => y.PropPubStrDimension == "GroupIt")))
                 {
                     if (item.PropPubStrContextID.StartsWith("asof_"))
                     {
@@ -1591,7 +1591,7 @@ namespace WelmeTro
                     }
                 }
             }
-            str_IL3 = new string[1, 7];
+            str_IL3 = new string[nCount, 7];
             nRowCount = 0;
             foreach (string item in lstasof_str_IL3)
             {
@@ -1644,6 +1644,7 @@ namespace WelmeTro
                     }
 
                 }
+                nRowCount++;
             }
 
             for (int i = 0; i < str_IL3.GetLength(0); i++)
@@ -1689,7 +1690,7 @@ namespace WelmeTro
             nCount = 0;
             if (lstIL4.Count() > 0)
             {
-                foreach (ClsContext item in lstIL4.Where(x => x.PropPubStrContextID.Contains("asof")))
+                foreach (ClsContext item in lstIL4.Where(x => x.PropPubStrContextID.Contains("asof") || x.PropPubStrContextID.StartsWith("fromto_")))
                 {
                     // Both "asof_" and "fromto_" contexts become rows. A "fromto_" context counts
                     // only with exactly three typed dimensions. Its prefix is seven characters
