@@ -135,7 +135,15 @@ namespace Program.Tests
         public void CrilcBothFillsACopyOfTheTemplateAndWritesTheHtml()
         {
             string repository = Settings("false");
-            string instance = WriteCrilcInstance(repository, "ctxt");
+            // The totals of Sections 1 and 3 sit in non-typed asof_ contexts after the two tier
+            // contexts; the fromto_ borrower has no asof_ twin.
+            string total1 = "asof_" + Date + "_LargeBorrowalAccountsMember", total3 = "asof_" + Date + "_ReportingOfBalanceInCurrentAccountMember";
+            string fromto = "fromto_" + Date + "_2024-03-01_NonCooperativeBorrowersMember_N1";
+            string instance = WriteCrilcInstance(repository, "ctxt", Context(total1, new[] { "ReportingSectionAxis=LargeBorrowalAccountsMember", "OperationsAxis=GlobalMember" })
+                + Context(total3, new[] { "ReportingSectionAxis=CurrentAccountMember" })
+                + Context(fromto, new[] { "ReportingSectionAxis=NonCooperativeBorrowersMember" }, "CustomerPermanentAccountNumberAxis=PANN1", "CustomerNameAxis=Acme PANN1", "NameOfDirectorAxis=D. Director")
+                + Fact("AggregateExposure", total1, "2500000") + Fact("TotalCreditSummationDuringTheReportingPeriod", total3, "300000") + Fact("BalanceInCurrentAccounts", total3, "120000")
+                + Fact("AggregateExposure", fromto, "400000") + Fact("ReasonsForCategorisingAsNonCooperativeBorrower", fromto, "Wilful non-disclosure"));
             string template = repository + "BaseRenderer/9/RenderingTemp.xlsx";
             Directory.CreateDirectory(Path.GetDirectoryName(template));
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RenderingTemp.xlsx"), template);
@@ -152,6 +160,9 @@ namespace Program.Tests
                 Assert.Equal(new[] { "2", "PANB2", "No", "700000" }, new[] { "A13", "B13", "J13", "L13" }.Select(a => cell("Sec-2 WriteOff", a)));
                 Assert.Equal(new[] { "PANB3", "300000", "120000", "Yes" }, new[] { "B31", "D31", "F31", "H31" }.Select(a => cell("Sec-3_CurrAcc", a)));
                 Assert.Equal(new[] { "PANB1", "Acme PANB1", "2500000" }, new[] { "A7", "B7", "C7" }.Select(a => cell("Sec-4 NonCo-op Borr", a)));
+                Assert.Equal(new[] { "2500000", "120000" }, new[] { "BK19", "BS19" }.Select(a => cell("Sec-1 Exp_LargeBorr", a)));
+                Assert.Equal(new[] { "300000", "120000" }, new[] { "D27", "F27" }.Select(a => cell("Sec-3_CurrAcc", a)));
+                Assert.Equal(new[] { "PANN1", "Acme PANN1", "400000", "Wilful non-disclosure", "D. Director" }, new[] { "A10", "B10", "C10", "E10", "F10" }.Select(a => cell("Sec-4 NonCo-op Borr", a)));
             }
             using (var original = new XLWorkbook(template))
             {

@@ -537,10 +537,10 @@ namespace WelmeTro
 
 
 
-                // Only one row is kept for the non-typed "asof_" context. i is advanced after each
-                // context, so a second non-typed "asof_" context would index row 1 and throw
-                // IndexOutOfRangeException. Column A stays empty in this row; unlike the rows
-                // below, it gets no serial number.
+                // Only one row is kept for the non-typed "asof_" contexts. i is never advanced, so
+                // every such context writes into this row, and a later one overwrites any cell an
+                // earlier one filled. Column A stays empty in this row; unlike the rows below, it
+                // gets no serial number.
                 string[,] Sec_6 = new string[1, 76];
                 int i = 0;
 
@@ -799,7 +799,6 @@ namespace WelmeTro
 
                         }
                     }
-                    i++;
                 }
                 Worksheet varXLwob1 = excelWorkBook.Sheets["Sec-1 Exp_LargeBorr"] as Worksheet;
                 varXLwob1.Activate();
@@ -1122,10 +1121,10 @@ namespace WelmeTro
                 }
 
 
-                // Only one row is kept for the non-typed "asof_" context. ll is advanced after
-                // each context, so a second one would index row 1 and throw
-                // IndexOutOfRangeException. Column A is left empty here, while the typed rows
-                // below carry a serial number.
+                // Only one row is kept for the non-typed "asof_" contexts. ll is never advanced,
+                // so every such context writes into this row, and a later one overwrites any cell
+                // an earlier one filled. Column A is left empty here, while the typed rows below
+                // carry a serial number.
                 string[,] Sec_12 = new string[1, 8];
                 int ll = 0;
                 
@@ -1175,7 +1174,6 @@ namespace WelmeTro
                                 break;
                         }
                     }
-                    ll++;
                 }
 
                 Worksheet varXLwob8 = excelWorkBook.Sheets["Sec-3_CurrAcc"] as Worksheet;
@@ -1196,12 +1194,12 @@ namespace WelmeTro
                     {
                         if (objVarPubClsContext.PropPubStrContextID.StartsWith("asof_"))
                         {
-                            lstStr_Sec_15.Add(objVarPubClsContext.PropPubStrContextID.Remove(0, 5));
+                            lstStr_Sec_15.Add(objVarPubClsContext.PropPubStrContextID);
                             intCountAsOf10++;
                         }
                         else if (objVarPubClsContext.PropPubStrContextID.StartsWith("fromto_") && objVarPubClsContext.PropPubLstTypedDimDom.Count() == 3)
                         {
-                            lstStr_Sec_15.Add(objVarPubClsContext.PropPubStrContextID.Remove(0, 7));
+                            lstStr_Sec_15.Add(objVarPubClsContext.PropPubStrContextID);
                             intCountAsOf10++;
                         }
                     }
@@ -1217,13 +1215,10 @@ namespace WelmeTro
                 foreach (string cContext in lstStr_Sec_15)
                 {
 
-                    // A "fromto_" ID is looked up here under the "asof_" prefix. So every
-                    // "fromto_" context counted above needs an "asof_" context with the same
-                    // suffix. If none exists, First throws InvalidOperationException and the whole
-                    // render fails. The row's dimension members and facts then come from that
-                    // "asof_" context, not from the "fromto_" one.
-                    ClsContext varClsContextSec15 = lstVarPubAllConstructs.Where(u => u.PropPubStrContextID.Equals("asof_" + cContext)).First();
-                    var ListClsContextRef15a = lstVarPubClsContextRefs.Where(u => u.PropPubStrContextRef.Equals("asof_" + cContext));
+                    // The list keeps whole IDs, so a "fromto_" row takes its dimension members and
+                    // facts from its own "fromto_" context, and First always finds a match.
+                    ClsContext varClsContextSec15 = lstVarPubAllConstructs.Where(u => u.PropPubStrContextID.Equals(cContext)).First();
+                    var ListClsContextRef15a = lstVarPubClsContextRefs.Where(u => u.PropPubStrContextRef.Equals(cContext));
 
 
                     // 1001 and 1002 go to A and B, and dimension 95 goes to F.
