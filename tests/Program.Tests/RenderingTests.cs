@@ -226,6 +226,7 @@ namespace Program.Tests
         [InlineData(13, 0, "x", null)]
         [InlineData(14, 0, "a@b.org", "user name")]
         [InlineData(15, 0, "31-03-2024 10.00", "a|b")]
+        [InlineData(15, 0, "r_rao 31.03.2024", "a<b>")]
         [InlineData(-10, 0, "ab|cd|0123456789", "ab|cd|12345")]
         public void ValidateAcceptsAndRejectsByRuleType(int type, int length, string valid, string invalid)
         {

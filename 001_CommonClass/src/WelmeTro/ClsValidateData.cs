@@ -117,7 +117,7 @@ namespace WelmeTro
                     }
                     break;
                 case 15: //Contains Space and Date
-                    Match mDateSpace = Regex.Match(sValue, @"^([A-Za-z0-9.-_ -]*)$", RegexOptions.IgnoreCase);
+                    Match mDateSpace = Regex.Match(sValue, @"^([A-Za-z0-9.\-_ -]*)$", RegexOptions.IgnoreCase);
                     while (!mDateSpace.Success)
                     {
                         return false;
