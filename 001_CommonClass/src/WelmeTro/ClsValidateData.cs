@@ -44,7 +44,7 @@ namespace WelmeTro
                     break;
                 case 5: //Email Format
                     // The last domain label must be 2 to 4 letters.
-                    return Regex.IsMatch(sValue, @"^[a-z0-9_\+-]+(\.[a-z0-9_\+-]+)*@[a-z-]+(\.[a-z-]+)*\.([a-z]{2,4})$", RegexOptions.IgnoreCase);
+                    return Regex.IsMatch(sValue, @"^[a-z0-9_\+-]+(\.[a-z0-9_\+-]+)*@[a-z0-9-]+(\.[a-z0-9-]+)*\.([a-z]{2,4})$", RegexOptions.IgnoreCase);
                 case 6: //Minimum Length
                     if (sValue.Length < iLength) { return false; }
                     break;
@@ -110,7 +110,7 @@ namespace WelmeTro
                     break;
                 case 14://User Name With dot without Space Or Email
                     // Accepts either a plain user name or a full address in the type 5 format.
-                    Match mUserorEmail = Regex.Match(sValue, @"^([A-Za-z0-9-_.]*|([a-z0-9_\+-]+(\.[a-z0-9_\+-]+)*@[a-z-]+(\.[a-z-]+)*\.([a-z]{2,4})))$", RegexOptions.IgnoreCase);
+                    Match mUserorEmail = Regex.Match(sValue, @"^([A-Za-z0-9-_.]*|([a-z0-9_\+-]+(\.[a-z0-9_\+-]+)*@[a-z0-9-]+(\.[a-z0-9-]+)*\.([a-z]{2,4})))$", RegexOptions.IgnoreCase);
                     while (!mUserorEmail.Success)
                     {            
                         return false;
