@@ -76,6 +76,11 @@ namespace Microsoft.Office.Interop.Excel
             public int Hwnd => 0;
 
             public Workbooks Workbooks => new Workbooks();
+
+            // There is no process to end.
+            public void Quit()
+            {
+            }
         }
 
         extension(Workbook workbook)

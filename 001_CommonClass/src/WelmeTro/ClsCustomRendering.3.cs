@@ -1294,10 +1294,10 @@ namespace WelmeTro
                     Type.Missing, false, Type.Missing, Type.Missing, Type.Missing);
 
 
-                // On the success path the workbook and application are released here and both
-                // references are set to null. That makes the null checks in finally skip them, so
-                // nothing is closed or released twice, and ExcelKiller is not called after a
-                // successful save.
+                // On the success path the workbook and application are released here, Excel is
+                // told to quit, and both references are set to null. That makes the null checks in
+                // finally skip them, so nothing is closed or released twice, and ExcelKiller is not
+                // needed after a successful save.
                 if (excelWorkBook != null)
                 {
                     excelWorkBook.Close(false, Type.Missing, Type.Missing);
@@ -1306,6 +1306,7 @@ namespace WelmeTro
                 }
                 if (excelApp != null)
                 {
+                    excelApp.Quit();
                     Marshal.ReleaseComObject(excelApp);
                     excelApp = null;
                 }
