@@ -425,7 +425,7 @@ td:first-child {
                         break;
                     case constReportForThePeriodEnded:
                         {
-                            strGenInfo += "<tr><th>Report For The Year Ended</th>";
+                            strGenInfo += "<tr><th>Report For The Period Ended</th>";
                             strGenInfo += "<td>" + strValue + "</td></tr>";
                         }
                         break;
@@ -511,7 +511,7 @@ td:first-child {
                 "<th>Country  Code</th>" +
                 "<th>Currency Code</th>" +
                 "<th>Record Type</th>" +
-                "<th>Record Amount</td></th>");
+                "<th>Record Amount</th></tr>");
             // The pre-increment below numbers the first row 1.
             int intSRndr = 0;
             // Deposit rows are built from the dimensional facts in list order. A
@@ -641,8 +641,9 @@ td:first-child {
         public List<ClsContext> FunPubGetSegment(string StrInstancePath)
         {
             XDocument doc = null;
-            // Only FileNotFoundException is logged here. Other load failures, such as malformed
-            // XML or a missing directory, propagate to the caller.
+            // Only FileNotFoundException is logged here, then rethrown so the caller sees the
+            // missing file. Other load failures, such as malformed XML or a missing directory,
+            // propagate to the caller unlogged.
             try
             {
                 doc = XDocument.Load(StrInstancePath);
@@ -651,6 +652,7 @@ td:first-child {
             catch (FileNotFoundException ex)
             {
                 logger.Error(ex, "Error in FunPubGetSegment().");
+                throw;
             }
 
 
