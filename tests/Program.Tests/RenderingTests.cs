@@ -111,24 +111,36 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void OlderCrilcHtmlGivesEachGroupAndFromtoBorrowerItsOwnRow()
+        public void OlderCrilcHtmlFillsEachRowFromItsOwnContext()
         {
             string repository = Settings("false");
+            string plain = "asof_" + Date, b5 = "asof_BORROWERINFORMATION_B5", g1 = "asof_GROUPINFORMATION_G1", g2 = "asof_GROUPINFORMATION_G2";
+            string c1 = "asof_CURRENTACCOUNTINFORMATION_C1", n2 = "fromto_" + Date + "_2024-03-01_NONCOOPERATIVEBORROWERREPORTINGDETAILS_N2";
             string instance = WriteInstance(repository, "CRILC",
-                Context("asof_GROUPINFORMATION_G1", new string[0], "GroupIt=G1", "GroupBorrowerCode=G01", "GroupAxis=Group One"),
-                Context("asof_GROUPINFORMATION_G2", new string[0], "GroupIt=G2", "GroupBorrowerCode=G02"),
-                Context("asof_CURRENTACCOUNTINFORMATION_C1", new string[0], "CustomerPermanentAccountNumberAxis=PANC1", "CustomerNameAxis=Acme PANC1"),
+                Context(plain, new string[0]), Context(Tier1, new[] { "BfcTierType=TierIMember" }),
+                Context(b5, new string[0], "BorrowerIt=B5", "CustomerPermanentAccountNumberAxis=PANB5", "CustomerNameAxis=Acme PANB5"),
+                Context(g1, new string[0], "GroupIt=G1", "GroupBorrowerCode=G01", "GroupAxis=Group One"),
+                Context(g2, new string[0], "GroupIt=G2", "GroupBorrowerCode=G02"),
+                Context(c1, new string[0], "CustomerPermanentAccountNumberAxis=PANC1", "CustomerNameAxis=Acme PANC1"),
                 Context("asof_CURRENTACCOUNTINFORMATION_C2", new string[0], "CustomerPermanentAccountNumberAxis=PANC2", "CustomerNameAxis=Acme PANC2"),
-                Context("fromto_" + Date + "_2024-03-01_NONCOOPERATIVEBORROWERREPORTINGDETAILS_N2", new string[0], "CustomerPermanentAccountNumberAxis=PANN2", "CustomerNameAxis=Acme PANN2", "NameOfDirectorAxis=D. Two"));
+                Context(n2, new string[0], "CustomerPermanentAccountNumberAxis=PANN2", "CustomerNameAxis=Acme PANN2", "NameOfDirectorAxis=D. Two"),
+                Fact("ReturnName", plain, "CRILC"), Fact("RegulatoryCapital", Tier1, "250000000"),
+                Fact("LegalEntityIdentifier", b5, "LEI5"), Fact("AggregateExposure", b5, "700000"), Fact("AmountWrittenOffOutstandingInTheBooksOfTheBank", g1, "500000"),
+                Fact("BalanceInCurrentAccounts", g2, "900000"), Fact("TotalCreditSummationDuringTheReportingPeriod", c1, "300000"),
+                Fact("ReasonsForCategorisingAsNonCooperativeBorrower", n2, "Wilful non-disclosure"));
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCHtmlRendering(4, instance));
 
             string html = Squeeze(File.ReadAllText(repository + "Render/4/CRILC_Render.html"));
             Func<string, string, string> section = (from, to) => html.Substring(html.IndexOf(from), html.IndexOf(to) - html.IndexOf(from));
-            string sec2 = section("Section 2 -", "Section 3 -"), sec3 = section("Section 3 -", "Section 4:"), sec4 = section("Section 4:", "Sign Info");
-            Assert.Contains("<tr><td>Total</td><td>G01</td><td>Group One</td></tr><tr><td>Total</td><td>G02</td></tr>", sec2);
-            Assert.Contains("<br><tr><td>1</td><td>PANC1</td><td>Acme PANC1</td></tr><br><tr><td>2</td><td>PANC2</td><td>Acme PANC2</td></tr><br><tr><td>Total</td></tr><br><tr><td>Total</td></tr></table>", sec3);
-            Assert.Contains("<tr><td>1</td><td>PANN2</td><td>Acme PANN2</td><td>D. Two</td></tr>", sec4);
+            string sec1 = section("Section 1 -", "Section 2 -"), sec2 = section("Section 2 -", "Section 3 -"), sec3 = section("Section 3 -", "Section 4:"), sec4 = section("Section 4:", "Sign Info");
+            Assert.Contains("<tr><th>Return Name</th><td>CRILC</td></tr>", html);
+            Assert.Contains("<tr><th>Regulatory Tier-I Capital of previous March</th><td>250000000</td></tr>", html);
+            Assert.Contains("<tr><td>1</td><td>PANB5</td><td>Acme PANB5</td><td>LEI5</td><td>700000</td></tr>", sec1);
+            Assert.Contains("<tr><td>Total</td><td>G01</td><td>Group One</td><td>500000</td></tr><tr><td>Total</td><td>G02</td><td>900000</td></tr>", sec1);
+            Assert.Contains("<tr><td>Total</td><td>G01</td><td>Group One</td><td>500000</td></tr><tr><td>Total</td><td>G02</td></tr>", sec2);
+            Assert.Contains("<br><tr><td>1</td><td>PANC1</td><td>Acme PANC1</td><td>300000</td></tr><br><tr><td>2</td><td>PANC2</td><td>Acme PANC2</td></tr><br><tr><td>Total</td></tr><br><tr><td>Total</td><td>900000</td></tr></table>", sec3);
+            Assert.Contains("<tr><td>1</td><td>PANN2</td><td>Acme PANN2</td><td>Wilful non-disclosure</td><td>D. Two</td></tr>", sec4);
         }
 
         [Fact]

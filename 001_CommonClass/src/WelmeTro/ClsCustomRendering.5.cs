@@ -295,9 +295,9 @@ namespace WelmeTro
             foreach (var TierIMembertype in lstBfcTierTypeIL)
             {
 
-                // Every fact in the full list is indexed at [0] here, so each must carry at least
-                // one dimension entry.
-                foreach (ClsContextRef objContextBfcFltrIL in objContxtReflist_IL.Where(x => x.PropPubLstDimDom[0].PropPubStrDomain == TierIMembertype))
+                // A fact whose contextRef carries no member, such as asof_<date>, is passed over
+                // before its first dimension entry is read.
+                foreach (ClsContextRef objContextBfcFltrIL in objContxtReflist_IL.Where(x => x.PropPubLstDimDom.Count > 0 && x.PropPubLstDimDom[0].PropPubStrDomain == TierIMembertype))
                 {
                     // Only elements whose names contain "CapitalInfusion" or "RegulatoryCapital"
                     // give rows, one per matching fact and in fact order. Other facts in the tier
@@ -466,9 +466,9 @@ namespace WelmeTro
             int nRowCount = 0;
             foreach (string asof_str in lstasof_str)
             {
-                // A fact belongs to this row when its first dimension domain equals the key. The
+                // A fact belongs to this row when its contextRef is "asof_" plus the key. The
                 // query is lazy and runs in the fact loop below.
-                IEnumerable<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubLstDimDom[0].PropPubStrDomain == asof_str);
+                IEnumerable<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubStrContextRef == "asof_" + asof_str);
 
                 // First() finds a match because the key was cut from a context with this exact ID.
                 // If two contexts share the ID, the typed dimensions come from the first one.
@@ -846,7 +846,7 @@ namespace WelmeTro
             nRowCount = 0;
             foreach (string item in lstasof_str)
             {
-                List<ClsContextRef> ref_items = objContxtReflist_IL.Where(x => x.PropPubLstDimDom[0].PropPubStrDomain == item).ToList();
+                List<ClsContextRef> ref_items = objContxtReflist_IL.Where(x => x.PropPubStrContextRef == "asof_" + item).ToList();
                 foreach (var itemG in objContxt_Il.Where(x => x.PropPubStrContextID == "asof_" + item).First().PropPubLstTypedDimDom)
                 {
                     switch (itemG.PropPubStrDimensionHashCode)
@@ -1246,7 +1246,7 @@ namespace WelmeTro
             nRowCount = 0;
             foreach (string asof_str in lstasof_str)
             {
-                IEnumerable<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubLstDimDom[0].PropPubStrDomain == asof_str);
+                IEnumerable<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubStrContextRef == "asof_" + asof_str);
 
                 foreach (var item in objContxt_Il.Where(x => x.PropPubStrContextID == "asof_" + asof_str).First().PropPubLstTypedDimDom)
                 {
@@ -1365,7 +1365,7 @@ namespace WelmeTro
             nRowCount = 0;
             foreach (string asof_str in lstasof_str)
             {
-                IEnumerable<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubLstDimDom[0].PropPubStrDomain == asof_str);
+                IEnumerable<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubStrContextRef == "asof_" + asof_str);
 
                 foreach (var itemG in objContxt_Il.Where(x => x.PropPubStrContextID == "asof_" + asof_str).First().PropPubLstTypedDimDom)
                 {
@@ -1508,9 +1508,9 @@ namespace WelmeTro
             nRowCount = 0;
             foreach (string item in lstasof_str_IL3)
             {
-                // The same key rule as section 1 applies: a fact's first dimension domain must
-                // equal the ID without "asof_".
-                List<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubLstDimDom[0].PropPubStrDomain == (item)).ToList();
+                // The same key rule as section 1 applies: a fact's contextRef must equal "asof_"
+                // plus the key.
+                List<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubStrContextRef == "asof_" + item).ToList();
 
                 foreach (var item1 in objContxt_Il.Where(x => x.PropPubStrContextID == "asof_" + item).First().PropPubLstTypedDimDom)
                 {
@@ -1595,7 +1595,7 @@ namespace WelmeTro
             nRowCount = 0;
             foreach (string item in lstasof_str_IL3)
             {
-                List<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubLstDimDom[0].PropPubStrDomain == (item)).ToList();
+                List<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubStrContextRef == "asof_" + item).ToList();
 
                 foreach (var item1 in objContxt_Il.Where(x => x.PropPubStrContextID == "asof_" + item).First().PropPubLstTypedDimDom)
                 {
@@ -1711,7 +1711,7 @@ namespace WelmeTro
             int nRowCount_IL4 = 0;
             foreach (string asof_str_IL4 in lstasof_str)
             {
-                IEnumerable<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubLstDimDom[0].PropPubStrDomain == asof_str_IL4);
+                IEnumerable<ClsContextRef> ilAsOF = objContxtReflist_IL.Where(x => x.PropPubStrContextRef == "asof_" + asof_str_IL4 || x.PropPubStrContextRef == "fromto_" + asof_str_IL4);
                 // Either prefix matches, and First() takes whichever context comes first in the
                 // list. If asof_X and fromto_X both qualify, key X is listed twice, and both rows
                 // are filled from the same context and facts.
