@@ -101,6 +101,7 @@ namespace Program.Tests
 
             Assert.Equal(new[] { "CRILC_Render.html" }, new ClsCustomRendering().CRILCRendering(5, instance, RenderingType.HtmlRendering));
             Assert.Equal(html, Squeeze(File.ReadAllText(repository + "Render/5/CRILC_Render.html")));
+            Assert.Equal("", new ClsCustomRendering().CRILCRendering(5, repository + "Missing_Instance.xml"));
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCHtmlRendering(6, instance));
             string older = File.ReadAllText(repository + "Render/6/CRILC_Render.html");

@@ -43,7 +43,7 @@ namespace WelmeTro
         #region CRILC Rendering
         /// <summary>
         /// Builds the HTML report for one return and returns only the file name. The full path is
-        /// kept in renderedFileWithPath, which is left empty when any step fails.
+        /// kept in renderedFileWithPath. Both are left empty when any step fails.
         /// </summary>
         public string CRILCHtmlRenderingNew(int intReturnId, string strInstancePath)
         {
@@ -73,8 +73,8 @@ namespace WelmeTro
             catch (Exception ex)
             {
                 logger.Error(ex, "Error while generating html rendering");
-                // The file name is still returned after a failure. Callers must check
-                // renderedFileWithPath to tell success from failure.
+                // An empty name is returned after a failure, so callers can tell it from success.
+                renderedFileName = String.Empty;
                 renderedFileWithPath = String.Empty;
             }
 
