@@ -72,10 +72,18 @@ namespace Program.Tests
         {
             string repository = Settings("true");
             string s4 = "asof_" + Date + "_NonCooperativeBorrowersMember_N1";
+            // B12, B22 and B32 end with the ids of B1, B2 and B3, whose rows must not take their values.
+            string b12 = S1 + "2", b22 = S2 + "2", b32 = S3 + "2";
             string instance = WriteCrilcInstance(repository, "asof_" + Date + "_General", Context("asof_BORROWERINFORMATION_B4", new string[0], "BorrowerIt=B4", "CustomerPermanentAccountNumberAxis=PANB4", "CustomerNameAxis=Acme PANB4")
                 + Context(s4, new[] { "ReportingSectionAxis=NonCooperativeBorrowersMember" }, "CustomerPermanentAccountNumberAxis=PANN1", "CustomerNameAxis=Acme PANN1", "NameOfDirectorAxis=D. Director")
                 + Fact("AggregateExposure", s4, "400000") + Fact("AggregateAmountOutstanding", s4, "300000") + Fact("ReasonsForCategorisingAsNonCooperativeBorrower", s4, "Wilful non-disclosure")
-                + Fact("DirectorIdentificationNumber", s4, "01234567") + Fact("StatusOfDirectorMaster", s4, "Active"));
+                + Fact("DirectorIdentificationNumber", s4, "01234567") + Fact("StatusOfDirectorMaster", s4, "Active")
+                + Context(b12, new[] { "ReportingSectionAxis=LargeBorrowalAccountsMember", "OperationsAxis=GlobalMember" }, Borrower("PANB12"))
+                + Context(b22, new[] { "ReportingSectionAxis=WrittenOffAccountsMember" }, Borrower("PANB22").Take(6).ToArray())
+                + Context(b32, new[] { "ReportingSectionAxis=CurrentAccountMember" }, Borrower("PANB32").Take(2).ToArray())
+                + Fact("LegalEntityIdentifier", b12, "LEI12") + Fact("AggregateExposure", b12, "9000000") + Fact("AggregateExposureAsPercentageOfCapitalFunds", b12, "0.5")
+                + Fact("WhetherClassifiedAsRFAOrFraud", b22, "Yes") + Fact("AmountWrittenOffOutstandingInTheBooksOfTheBank", b22, "800000")
+                + Fact("TotalCreditSummationDuringTheReportingPeriod", b32, "500000") + Fact("BalanceInCurrentAccounts", b32, "200000") + Fact("OnlyCurrentAccount", b32, "No"));
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCRendering(5, instance));
 
@@ -85,11 +93,15 @@ namespace Program.Tests
             Assert.Contains("<tr><td>1</td><td>PANB1</td><td>Acme PANB1</td><td>LEI1</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>25</td><td>12.5</td></tr>", html);
             Assert.Contains("<tr><td>1</td><td>PANB2</td><td>Acme PANB2</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>No</td><td>7</td></tr>", html);
             Assert.Contains("<tr><td>1</td><td>PANB3</td><td>Acme PANB3</td><td>3</td><td>1.2</td><td>Yes</td></tr>", html);
+            Assert.Contains("<tr><td>2</td><td>PANB12</td><td>Acme PANB12</td><td>LEI12</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>90</td><td>50</td></tr>", html);
+            Assert.Contains("<tr><td>2</td><td>PANB22</td><td>Acme PANB22</td><td>G01</td><td>Acme Group</td><td>27</td><td>Steel</td><td>Yes</td><td>8</td></tr>", html);
+            Assert.Contains("<tr><td>2</td><td>PANB32</td><td>Acme PANB32</td><td>5</td><td>2</td><td>No</td></tr>", html);
             Assert.Contains("<tr><td>1</td><td>PANN1</td><td>Acme PANN1</td><td>4</td><td>3</td><td>Wilful non-disclosure</td><td>D. Director</td><td>01234567</td><td>Active</td></tr>", html);
             Assert.Contains("<tr><th>Name</th><td>R. Rao</td></tr>", html);
 
             Assert.Equal(new[] { "CRILC_Render.html" }, new ClsCustomRendering().CRILCRendering(5, instance, RenderingType.HtmlRendering));
             Assert.Equal(html, Squeeze(File.ReadAllText(repository + "Render/5/CRILC_Render.html")));
+            Assert.Equal("", new ClsCustomRendering().CRILCRendering(5, repository + "Missing_Instance.xml"));
 
             Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCHtmlRendering(6, instance));
             string older = File.ReadAllText(repository + "Render/6/CRILC_Render.html");
@@ -100,10 +112,51 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void OlderCrilcHtmlFillsEachRowFromItsOwnContext()
+        {
+            string repository = Settings("false");
+            string plain = "asof_" + Date, b5 = "asof_BORROWERINFORMATION_B5", g1 = "asof_GROUPINFORMATION_G1", g2 = "asof_GROUPINFORMATION_G2";
+            string c1 = "asof_CURRENTACCOUNTINFORMATION_C1", n2 = "fromto_" + Date + "_2024-03-01_NONCOOPERATIVEBORROWERREPORTINGDETAILS_N2";
+            string instance = WriteInstance(repository, "CRILC",
+                Context(plain, new string[0]), Context(Tier1, new[] { "BfcTierType=TierIMember" }),
+                Context(b5, new string[0], "BorrowerIt=B5", "CustomerPermanentAccountNumberAxis=PANB5", "CustomerNameAxis=Acme PANB5"),
+                Context(g1, new string[0], "GroupIt=G1", "GroupBorrowerCode=G01", "GroupAxis=Group One"),
+                Context(g2, new string[0], "GroupIt=G2", "GroupBorrowerCode=G02"),
+                Context(c1, new string[0], "CustomerPermanentAccountNumberAxis=PANC1", "CustomerNameAxis=Acme PANC1"),
+                Context("asof_CURRENTACCOUNTINFORMATION_C2", new string[0], "CustomerPermanentAccountNumberAxis=PANC2", "CustomerNameAxis=Acme PANC2"),
+                Context(n2, new string[0], "CustomerPermanentAccountNumberAxis=PANN2", "CustomerNameAxis=Acme PANN2", "NameOfDirectorAxis=D. Two"),
+                Fact("ReturnName", plain, "CRILC"), Fact("RegulatoryCapital", Tier1, "250000000"),
+                Fact("LegalEntityIdentifier", b5, "LEI5"), Fact("AggregateExposure", b5, "700000"), Fact("AmountWrittenOffOutstandingInTheBooksOfTheBank", g1, "500000"),
+                Fact("BalanceInCurrentAccounts", g2, "900000"), Fact("TotalCreditSummationDuringTheReportingPeriod", c1, "300000"),
+                Fact("ReasonsForCategorisingAsNonCooperativeBorrower", n2, "Wilful non-disclosure"));
+
+            Assert.Equal("CRILC_Render.html", new ClsCustomRendering().CRILCHtmlRendering(4, instance));
+
+            string html = Squeeze(File.ReadAllText(repository + "Render/4/CRILC_Render.html"));
+            Func<string, string, string> section = (from, to) => html.Substring(html.IndexOf(from), html.IndexOf(to) - html.IndexOf(from));
+            string sec1 = section("Section 1 -", "Section 2 -"), sec2 = section("Section 2 -", "Section 3 -"), sec3 = section("Section 3 -", "Section 4:"), sec4 = section("Section 4:", "Sign Info");
+            Assert.Contains("<tr><th>Return Name</th><td>CRILC</td></tr>", html);
+            Assert.Contains("<tr><th>Regulatory Tier-I Capital of previous March</th><td>250000000</td></tr>", html);
+            Assert.Contains("<tr><td>1</td><td>PANB5</td><td>Acme PANB5</td><td>LEI5</td><td>700000</td></tr>", sec1);
+            Assert.Contains("<tr><td>Total</td><td>G01</td><td>Group One</td><td>500000</td></tr><tr><td>Total</td><td>G02</td><td>900000</td></tr>", sec1);
+            Assert.Contains("<tr><td>Total</td><td>G01</td><td>Group One</td><td>500000</td></tr><tr><td>Total</td><td>G02</td></tr>", sec2);
+            Assert.Contains("<br><tr><td>1</td><td>PANC1</td><td>Acme PANC1</td><td>300000</td></tr><br><tr><td>2</td><td>PANC2</td><td>Acme PANC2</td></tr><br><tr><td>Total</td></tr><br><tr><td>Total</td><td>900000</td></tr></table>", sec3);
+            Assert.Contains("<tr><td>1</td><td>PANN2</td><td>Acme PANN2</td><td>Wilful non-disclosure</td><td>D. Two</td></tr>", sec4);
+        }
+
+        [Fact]
         public void CrilcBothFillsACopyOfTheTemplateAndWritesTheHtml()
         {
             string repository = Settings("false");
-            string instance = WriteCrilcInstance(repository, "ctxt");
+            // The totals of Sections 1 and 3 sit in non-typed asof_ contexts after the two tier
+            // contexts; the fromto_ borrower has no asof_ twin.
+            string total1 = "asof_" + Date + "_LargeBorrowalAccountsMember", total3 = "asof_" + Date + "_ReportingOfBalanceInCurrentAccountMember";
+            string fromto = "fromto_" + Date + "_2024-03-01_NonCooperativeBorrowersMember_N1";
+            string instance = WriteCrilcInstance(repository, "ctxt", Context(total1, new[] { "ReportingSectionAxis=LargeBorrowalAccountsMember", "OperationsAxis=GlobalMember" })
+                + Context(total3, new[] { "ReportingSectionAxis=CurrentAccountMember" })
+                + Context(fromto, new[] { "ReportingSectionAxis=NonCooperativeBorrowersMember" }, "CustomerPermanentAccountNumberAxis=PANN1", "CustomerNameAxis=Acme PANN1", "NameOfDirectorAxis=D. Director")
+                + Fact("AggregateExposure", total1, "2500000") + Fact("TotalCreditSummationDuringTheReportingPeriod", total3, "300000") + Fact("BalanceInCurrentAccounts", total3, "120000")
+                + Fact("AggregateExposure", fromto, "400000") + Fact("ReasonsForCategorisingAsNonCooperativeBorrower", fromto, "Wilful non-disclosure"));
             string template = repository + "BaseRenderer/9/RenderingTemp.xlsx";
             Directory.CreateDirectory(Path.GetDirectoryName(template));
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RenderingTemp.xlsx"), template);
@@ -120,6 +173,9 @@ namespace Program.Tests
                 Assert.Equal(new[] { "2", "PANB2", "No", "700000" }, new[] { "A13", "B13", "J13", "L13" }.Select(a => cell("Sec-2 WriteOff", a)));
                 Assert.Equal(new[] { "PANB3", "300000", "120000", "Yes" }, new[] { "B31", "D31", "F31", "H31" }.Select(a => cell("Sec-3_CurrAcc", a)));
                 Assert.Equal(new[] { "PANB1", "Acme PANB1", "2500000" }, new[] { "A7", "B7", "C7" }.Select(a => cell("Sec-4 NonCo-op Borr", a)));
+                Assert.Equal(new[] { "2500000", "120000" }, new[] { "BK19", "BS19" }.Select(a => cell("Sec-1 Exp_LargeBorr", a)));
+                Assert.Equal(new[] { "300000", "120000" }, new[] { "D27", "F27" }.Select(a => cell("Sec-3_CurrAcc", a)));
+                Assert.Equal(new[] { "PANN1", "Acme PANN1", "400000", "Wilful non-disclosure", "D. Director" }, new[] { "A10", "B10", "C10", "E10", "F10" }.Select(a => cell("Sec-4 NonCo-op Borr", a)));
             }
             using (var original = new XLWorkbook(template))
             {
@@ -183,6 +239,7 @@ namespace Program.Tests
         [InlineData(13, 0, "x", null)]
         [InlineData(14, 0, "a@b.org", "user name")]
         [InlineData(15, 0, "31-03-2024 10.00", "a|b")]
+        [InlineData(15, 0, "r_rao 31.03.2024", "a<b>")]
         [InlineData(-10, 0, "ab|cd|0123456789", "ab|cd|12345")]
         public void ValidateAcceptsAndRejectsByRuleType(int type, int length, string valid, string invalid)
         {
