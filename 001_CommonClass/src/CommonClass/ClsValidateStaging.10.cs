@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Globalization;
 using System.Data.SqlClient;
 using System.Xml.Linq;
 using Renci.SshNet;
@@ -73,7 +72,7 @@ namespace CommonClass
                               where x.Attribute("PreLnkBaseId").Value == FieldPID
                               where x.Attribute(FieldName).Value.ToString().Trim() != ""
                               where x.Attribute(FieldName).Value.ToString().Contains('-')
-                              where DateTime.TryParseExact(x.Attribute(FieldName).Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _)
+                              where IsDate(x.Attribute(FieldName).Value.ToString())
                               where x.Attribute(FieldName).Value.ToString().Split('-')[0].Length == 4 && x.Attribute(FieldName).Value.ToString().Split('-')[1].Length == 2 && x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2
                               where Convert.ToDateTime(x.Attribute(FieldName).Value.ToString()) > dtPeriodEndedDate
                               select new { PanNo = x.Attribute(PrimaryField).Value, ReportedValue = x.Attribute(FieldName).Value };

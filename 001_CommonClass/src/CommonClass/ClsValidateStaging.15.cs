@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using System.Data;
+using System.Globalization;
 using CommonClass;
 using Serilog;
 
@@ -48,6 +49,12 @@ namespace CommonClass
         private static string GetSheetName(string SheetId)
         {
             return int.TryParse(SheetId, out int IntSheetId) ? Enum.GetName(typeof(SheetDetail), IntSheetId) : SheetId;
+        }
+
+        // True for a real date written yyyy-mm-dd, as the date rules ask for.
+        private static bool IsDate(string Value)
+        {
+            return DateTime.TryParseExact(Value, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
         }
 
         private string GetReturnAttributeValue(string returnFileWithPath, string returnId, string attributeName)

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Data.OleDb;
 using System.Collections;
-using System.Globalization;
 
 namespace CommonClass
 {
@@ -256,7 +255,7 @@ namespace CommonClass
                     // dash, such as "2023-01", or an impossible date such as "2023-02-30" is reported
                     // before its segments are read.
                     var ErrorDetails = from trDay in tradeDays
-                                       where (trDay.Attribute("PreLnkBaseId").Value == FieldPID && trDay.Attribute(FieldName).Value.ToString().Trim() != "" && (trDay.Attribute(FieldName).Value.ToString().Contains("-") == true && (!DateTime.TryParseExact(trDay.Attribute(FieldName).Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)))
+                                       where (trDay.Attribute("PreLnkBaseId").Value == FieldPID && trDay.Attribute(FieldName).Value.ToString().Trim() != "" && (trDay.Attribute(FieldName).Value.ToString().Contains("-") == true && (!IsDate(trDay.Attribute(FieldName).Value.ToString()) || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)))
                                        select new
                                        {
                                            PanNo = trDay.Attribute(PrimaryField).Value,

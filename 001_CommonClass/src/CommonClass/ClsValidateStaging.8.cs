@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using System.Configuration;
@@ -89,7 +88,7 @@ namespace CommonClass
                             // only by a MAN rule, never also as a bad format.
                             var NoRecord = from q in ObjXDocStagging.Descendants("Row")
                                            where q.Attribute("PreLnkBaseId").Value == strFieldpid
-                                           where q.Attribute("Value").Value.ToString().Trim() != "" && q.Attribute("Code").Value.ToString().Trim() == strTypevalCode && (!DateTime.TryParseExact(q.Attribute("Value").Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) || q.Attribute("Value").Value.ToString().Split('-')[0].Length > 4 || q.Attribute("Value").Value.ToString().Split('-')[0].Length < 4 ||
+                                           where q.Attribute("Value").Value.ToString().Trim() != "" && q.Attribute("Code").Value.ToString().Trim() == strTypevalCode && (!IsDate(q.Attribute("Value").Value.ToString()) || q.Attribute("Value").Value.ToString().Split('-')[0].Length > 4 || q.Attribute("Value").Value.ToString().Split('-')[0].Length < 4 ||
                                               q.Attribute("Value").Value.ToString().Split('-')[1].Length > 2 || q.Attribute("Value").Value.ToString().Split('-')[1].Length < 2 || q.Attribute("Value").Value.ToString().Split('-')[2].Length > 2 || q.Attribute("Value").Value.ToString().Split('-')[2].Length < 2)
                                            select new
                                            {
@@ -187,7 +186,7 @@ namespace CommonClass
                         {
                             var NoRecord = from q in ObjXDocStagging.Descendants("Row")
                                            where q.Attribute("PreLnkBaseId").Value == strFieldpid
-                                           where q.Attribute("Value").Value.ToString().Trim() != "" && q.Attribute("Code").Value.ToString().Trim() == strTypevalCode && (!DateTime.TryParseExact(q.Attribute("Value").Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) || q.Attribute("Value").Value.ToString().Split('-')[0].Length > 4 || q.Attribute("Value").Value.ToString().Split('-')[0].Length < 4 ||
+                                           where q.Attribute("Value").Value.ToString().Trim() != "" && q.Attribute("Code").Value.ToString().Trim() == strTypevalCode && (!IsDate(q.Attribute("Value").Value.ToString()) || q.Attribute("Value").Value.ToString().Split('-')[0].Length > 4 || q.Attribute("Value").Value.ToString().Split('-')[0].Length < 4 ||
                                               q.Attribute("Value").Value.ToString().Split('-')[1].Length > 2 || q.Attribute("Value").Value.ToString().Split('-')[1].Length < 2 || q.Attribute("Value").Value.ToString().Split('-')[2].Length > 2 || q.Attribute("Value").Value.ToString().Split('-')[2].Length < 2)
                                            select new
                                            {

@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using Serilog;
 using System;
 using System.IO;
-using System.Globalization;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Xml.Linq;
@@ -53,7 +52,7 @@ namespace CommonClass
                     var ErrList = (from x in StaggingExcelData.Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID)
                                    where x.Attribute(FieldName).Value.ToString().Trim() != ""
                                    && x.Attribute(FieldName).Value.Contains('-')
-                                   && (!DateTime.TryParseExact(x.Attribute(FieldName).Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) || x.Attribute(FieldName).Value.ToString().Split('-').Length != 3 ||
+                                   && (!IsDate(x.Attribute(FieldName).Value.ToString()) || x.Attribute(FieldName).Value.ToString().Split('-').Length != 3 ||
                                    x.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || x.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 ||
                                    x.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || x.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 ||
                                    x.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || x.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)
@@ -120,7 +119,7 @@ namespace CommonClass
                                     x.Attribute(FieldName).Value.ToString().Split('-')[0].Length == 4 &&
                                     x.Attribute(FieldName).Value.ToString().Split('-')[1].Length == 2 &&
                                     x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2 &&
-                                    DateTime.TryParseExact(x.Attribute(FieldName).Value.ToString(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) &&
+                                    IsDate(x.Attribute(FieldName).Value.ToString()) &&
                                     Convert.ToDateTime(x.Attribute(FieldName).Value) > DateTime.Now
                                     select new
                                     {
