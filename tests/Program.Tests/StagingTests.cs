@@ -460,8 +460,10 @@ namespace Program.Tests
             }, report);
             Assert.Equal(1, Validate("", "", out report, head: head, dataSource: "DB"));
             Assert.Equal(new[] { "CRILC_GeneralInformation|Date of audit|2024-04||Date of auditShould be in the format (yyyy-mm-dd)." }, report);
-            // A return without its reporting date row is checked against today.
-            Assert.Equal(0, Validate(rules, "<Row PreLnkBaseId='2' PAN='CCCPC3333C' DateOfNPA='2024-04-30'/>", out _, head: HeadRows.Substring(HeadRows.IndexOf("<Row", 1))));
+            // A return without its reporting date row is checked against today, and says the date is missing.
+            Assert.Equal(1, Validate(rules, "<Row PreLnkBaseId='2' PAN='CCCPC3333C' DateOfNPA='2024-04-30'/><Row PreLnkBaseId='2' PAN='DDDPD4444D' DateOfNPA='2999-01-01'/>",
+                out report, head: HeadRows.Substring(HeadRows.IndexOf("<Row", 1))));
+            Assert.Equal(new[] { "Sec_1_Exp_LargeBorr|DateOfNPA|2999-01-01||DateOfNPAReport ended date Can't be null, PAN:DDDPD4444D" }, report);
 
             rules = "<Row ValType='19' FormId='1021' FieldName='ValueDate' FieldPID='2' PrimaryField='Ref' SheetID='23'/>";
             Assert.Equal(1, Validate(rules, "<Row PreLnkBaseId='2' Ref='R1' ValueDate='2024-02-30'/><Row PreLnkBaseId='2' Ref='R2' ValueDate='2024-13-01'/>", out report, 1021, ""));

@@ -38,6 +38,7 @@ namespace CommonClass
                 // stays whatever the previous config row set, which starts as now.
                 if (i.Attribute("SysDate").Value == "0")
                 {
+                    ErrMesString = "should not be greater than Report ended date, ";
                     if (FormId.ToString() == "1009")
                     {
                         // Convert.ToDateTime returns DateTime.MinValue for null, so a missing
@@ -53,10 +54,9 @@ namespace CommonClass
                         }
                         else
                         {
-                            ErrMesString = "Report ended date Can't be null";
+                            ErrMesString = "Report ended date Can't be null, ";
                         }
                     }
-                    ErrMesString = "should not be greater than Report ended date, ";
 
                 }
                 else
