@@ -12,7 +12,7 @@ namespace evvoNex
             // Only bare names are relocated; RepositoryPath needs a trailing backslash, and a
             // missing setting leaves a relative "Logger\" path.
             if(string.IsNullOrEmpty(Path.GetDirectoryName(filename))) filename = ConfigurationManager.AppSettings["RepositoryPath"] + @"Logger\" + filename;
-            var logger = new LoggerConfiguration()
+            return new LoggerConfiguration()
                          .WriteTo.File(filename,
                                        logLevel,
                                        outputTemplate: "{Timestamp:yyyy/MM/dd HH:mm:ss} [{Level:u3}] [{ThreadId}] [{SourceContext:l}] {Message:lj} {NewLine}{Exception}{NewLine}",
@@ -20,7 +20,6 @@ namespace evvoNex
                         .MinimumLevel.Is(logLevel)
                         .Enrich.WithThreadId()
                         .CreateLogger();
-            return logger;
         }
     }
 }
