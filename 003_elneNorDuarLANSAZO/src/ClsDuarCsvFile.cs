@@ -40,7 +40,7 @@ namespace elneNorDuar_LANSAZO
         public string PropPubStrFun1Id { get; set; }
         public string PropPubStrFun1Name { get; set; }
         public string PropPubStrFun2Id { get; set; }
-        public string ProPubStrFun2Name { get; set; }
+        public string PropPubStrFun2Name { get; set; }
 
 
 
