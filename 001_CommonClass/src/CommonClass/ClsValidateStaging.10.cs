@@ -26,17 +26,17 @@ namespace CommonClass
             ErrMesString = "should not be greater than system date, ";
             DateTime dtPeriodEndedDate = DateTime.Now;
 
-            foreach (var i in objval)
+            foreach (var rule in objval)
             {
-                FieldName = i.Attribute("FieldName").Value;
-                FieldPID = i.Attribute("FieldPID").Value;
-                PrimaryField = i.Attribute("PrimaryField").Value;
-                SheetId = i.Attribute("SheetID").Value;
+                FieldName = rule.Attribute("FieldName").Value;
+                FieldPID = rule.Attribute("FieldPID").Value;
+                PrimaryField = rule.Attribute("PrimaryField").Value;
+                SheetId = rule.Attribute("SheetID").Value;
 
                 // With SysDate "0" the limit is the reporting date taken from the staging row with
                 // PreLnkBaseId 1 and Code ReportingDate. For forms not listed below, the limit
                 // stays whatever the previous config row set, which starts as now.
-                if (i.Attribute("SysDate").Value == "0")
+                if (rule.Attribute("SysDate").Value == "0")
                 {
                     ErrMesString = "should not be greater than Report ended date, ";
                     if (FormId.ToString() == "1009")
@@ -112,12 +112,12 @@ namespace CommonClass
 
                 var objRow = ObjXDocStagging.Descendants("Row");
 
-                foreach (var i in objval)
+                foreach (var rule in objval)
                 {
-                    FieldName = i.Attribute("FieldName").Value;
-                    FieldPID = i.Attribute("FieldPID").Value;
-                    PrimaryField = i.Attribute("PrimaryField").Value;
-                    SheetId = i.Attribute("SheetID").Value;
+                    FieldName = rule.Attribute("FieldName").Value;
+                    FieldPID = rule.Attribute("FieldPID").Value;
+                    PrimaryField = rule.Attribute("PrimaryField").Value;
+                    SheetId = rule.Attribute("SheetID").Value;
 
 
                     // Values that are empty or whitespace after trimming count as missing here.
@@ -134,12 +134,12 @@ namespace CommonClass
 
                     // Materialised once so the join and Except below work on one fixed set of
                     // blank rows.
-                    var ff = firstNot.ToArray();
+                    var blankRows = firstNot.ToArray();
 
 
                     // Pairs each blank row with every row of the same key that does hold a value
                     // in this field.
-                    var ress = from X in ff
+                    var blankRowsFilledElsewhere = from X in blankRows
                                join Y in ObjXDocStagging.Descendants("Row").Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID) on X.PanNo equals (string)Y.Attribute(PrimaryField)
                                where Y.Attribute(FieldName).Value.Trim() != ""
                                select new
@@ -150,11 +150,11 @@ namespace CommonClass
                     // Anonymous types compare by value, so Except drops each blank entry whose key
                     // has a value in another row and collapses repeats. Only keys with no filled
                     // row are reported, once each.
-                    var total = ff.ToList().Except(ress);
+                    var missingRows = blankRows.ToList().Except(blankRowsFilledElsewhere);
 
-                    if (total.Count() > 0)
+                    if (missingRows.Count() > 0)
                     {
-                        foreach (var j in total)
+                        foreach (var j in missingRows)
                         {
                             iErrCount = iErrCount + 1;
 
@@ -196,22 +196,22 @@ namespace CommonClass
 
             try
             {
-                foreach (var i in objval)
+                foreach (var rule in objval)
                 {
-                    SheetId = i.Attribute("SheetID").Value;
-                    FieldName = i.Attribute("FieldName").Value;
-                    FieldPID = i.Attribute("FieldPID").Value;
+                    SheetId = rule.Attribute("SheetID").Value;
+                    FieldName = rule.Attribute("FieldName").Value;
+                    FieldPID = rule.Attribute("FieldPID").Value;
 
 
-                    var Cns = objRow.Where(dr => dr.Attribute("PreLnkBaseId").Value == FieldPID).Select(q => q.Attribute(FieldName).Value).ToList();
+                    var fieldValues = objRow.Where(dr => dr.Attribute("PreLnkBaseId").Value == FieldPID).Select(q => q.Attribute(FieldName).Value).ToList();
 
                     // Only exact empty strings are removed, so blank cells never count as
                     // duplicates of each other.
-                    Cns.RemoveAll(x => x == "");
+                    fieldValues.RemoveAll(x => x == "");
 
                     // Each group keeps all but its first copy, so values A, A, A, B give two
                     // errors for A and none for B. Matching is exact and case-sensitive.
-                    var dupe = Cns.GroupBy(s => s).SelectMany(grp => grp.Skip(1)).ToList();
+                    var dupe = fieldValues.GroupBy(s => s).SelectMany(grp => grp.Skip(1)).ToList();
 
                     if (dupe.Count() > 0)
                     {

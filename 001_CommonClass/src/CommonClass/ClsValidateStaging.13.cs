@@ -23,8 +23,8 @@ namespace CommonClass
             string SheetID = "";
 
             // Every config Row must carry ValType and FormId attributes. A missing one throws on
-            // .Value before the try block, so it is not wrapped at 82.
-            IEnumerable<XElement> MyIDs = from Mydatas in ObjXDocValConfig.Descendants("Row") where ((string)Mydatas.Attribute("ValType").Value == "64" && (string)Mydatas.Attribute("FormId").Value == FormId.ToString() ) select Mydatas;
+            // .Value before the try block, so it is not wrapped.
+            IEnumerable<XElement> MyIDs = from Mydatas in ObjXDocValConfig.Descendants("Row") where (Mydatas.Attribute("ValType").Value == "64" && Mydatas.Attribute("FormId").Value == FormId.ToString() ) select Mydatas;
 
             var MyRows = ObjXDocStagging.Descendants("Row");
 
@@ -38,10 +38,10 @@ namespace CommonClass
                     string PrimaryField = SingleID.Attribute("PrimaryField").Value;
                     SheetID = SingleID.Attribute("SheetID").Value;
 
-                    var myroww = MyRows.Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID);
+                    var fieldRows = MyRows.Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID);
                     // Rows are grouped on the pair of field values, and Skip(1) keeps
                     // every repeat after the first. Three rows sharing a pair yield two entries
-                    // here, which the Distinct at 54 collapses back to one error.
+                    // here, which the Distinct below collapses back to one error.
                     var duplicates = MyRows
     .Where(x => x.Attribute("PreLnkBaseId").Value == FieldPID)
     .GroupBy(x => new { Field1 = x.Attribute(FieldName1).Value, Field2 = x.Attribute(FieldName2).Value })
@@ -54,7 +54,7 @@ namespace CommonClass
                         string CIN = element.Attribute(FieldName1).Value;
                         string Default = element.Attribute(FieldName2).Value;
                         // The pipe joins the pair so that Distinct works on one string. It is
-                        // split apart again at 59.
+                        // split apart again below.
                         dt.Rows.Add(CIN + "|" + Default);
                     }
 
@@ -110,7 +110,7 @@ namespace CommonClass
 
             // Selects the ValType 62 rules for this form. It has the same attribute requirements
             // as the ValType 64 query.
-            IEnumerable<XElement> MyIDs = from Mydatas in ObjXDocValConfig.Descendants("Row") where (((string)Mydatas.Attribute("ValType").Value == "62") && ((string)Mydatas.Attribute("FormId").Value == FormId.ToString())) select Mydatas;
+            IEnumerable<XElement> MyIDs = from Mydatas in ObjXDocValConfig.Descendants("Row") where ((Mydatas.Attribute("ValType").Value == "62") && (Mydatas.Attribute("FormId").Value == FormId.ToString())) select Mydatas;
             var MyRows = ObjXDocStagging.Descendants("Row");
 
             try
@@ -123,12 +123,12 @@ namespace CommonClass
                     string PrimaryField = SingleID.Attribute("PrimaryField").Value;
                     SheetID = SingleID.Attribute("SheetID").Value;
 
-                    var myroww = from myro in MyRows where (myro.Attribute("PreLnkBaseId").Value == FieldPID) select myro;
+                    var fieldRows = from row in MyRows where (row.Attribute("PreLnkBaseId").Value == FieldPID) select row;
                     var duplicates = MyRows
                                         .Where(x => x.Attribute("PreLnkBaseId").Value == "1")
                                         .GroupBy(x => x.Attribute("PAN").Value + x.Attribute("DateofDefault").Value)
                                         .SelectMany(g => g.Skip(1));
-                    var dataList = myroww
+                    var dataList = fieldRows
                                         .GroupBy(S => S.Attribute(FieldName1).Value.ToString(), S => S.Attribute(FieldName2).Value.ToString())
                                         .SelectMany(grp => grp.Skip(1));
                 }
@@ -159,13 +159,13 @@ namespace CommonClass
 
 
             // If the form has no IsCims value or it is not a boolean, the non-CIMS master file is
-            // used at 208.
+            // used.
             if (!bool.TryParse(GetReturnAttributeValue(RepositoryPath + "Returns.xml", FormId.ToString(), "IsCims"), out bool IsCims))
             {
                 IsCims = false;
             }
             XDocument MSource;
-            IEnumerable<XElement> MyIDs = from Mydatas in ObjXDocValConfig.Descendants("Row") where ((string)Mydatas.Attribute("ValType").Value == "65" && (string)Mydatas.Attribute("FormId").Value == FormId.ToString()) select Mydatas;
+            IEnumerable<XElement> MyIDs = from Mydatas in ObjXDocValConfig.Descendants("Row") where (Mydatas.Attribute("ValType").Value == "65" && Mydatas.Attribute("FormId").Value == FormId.ToString()) select Mydatas;
             var MyRows = ObjXDocStagging.Descendants("Row");
 
             try

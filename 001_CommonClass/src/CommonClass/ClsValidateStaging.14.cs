@@ -30,11 +30,10 @@ namespace CommonClass
             int ErrCnt = 0;
             string RepositoryPath = ConfigurationManager.AppSettings["RepositoryPath"];
             string InstancePath = ConfigurationManager.AppSettings["InstancePath"];
-            string ReturnCD =ReturnCode;
             // ErrFile is built by plain concatenation, so each config value must already end with
             // its separator. For example, "D:\Repo\" + "Inst\" + "R1" + "\" gives
             // "D:\Repo\Inst\R1\", and ErrorFileName is appended when saving.
-            string ErrFile = RepositoryPath + InstancePath + ReturnCD + Path.DirectorySeparatorChar;
+            string ErrFile = RepositoryPath + InstancePath + ReturnCode + Path.DirectorySeparatorChar;
 
             // Each mapping Row must carry both SecA and SecB attributes, or the reads below throw.
             // This load and the staging load run before the try, so a missing or malformed file is

@@ -120,10 +120,10 @@ namespace CommonClass
 
                     if (FIdata.Count() > 0)
                     {
-                        foreach (var ww in FIdata)
+                        foreach (var item in FIdata)
                         {
                             iErrCount = iErrCount + 1;
-                            xmlRecordError.Root.Add(new XElement("Error", new XAttribute("ErrorNo", iErrCount.ToString()), new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId))), new XAttribute("ColumnName", FieldName), new XAttribute("ReportedValue", ww.ReportedValue.ToString()), new XAttribute("ExpectedValue", ""), new XAttribute("Description", ErrMsg + ": Field:-" + FieldName + "," + PrimaryField + ":" + ww.PanNo)));
+                            xmlRecordError.Root.Add(new XElement("Error", new XAttribute("ErrorNo", iErrCount.ToString()), new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId))), new XAttribute("ColumnName", FieldName), new XAttribute("ReportedValue", item.ReportedValue.ToString()), new XAttribute("ExpectedValue", ""), new XAttribute("Description", ErrMsg + ": Field:-" + FieldName + "," + PrimaryField + ":" + item.PanNo)));
                         }
                     }
                 }

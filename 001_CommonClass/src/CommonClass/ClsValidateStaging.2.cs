@@ -128,16 +128,16 @@ namespace CommonClass
 
                         if (OtherFieldPID != "")
                         {
-                            foreach (var row in dr.Attribute("OtherFieldName").Value.Split('|'))
+                            foreach (var partField in dr.Attribute("OtherFieldName").Value.Split('|'))
                             {
-                                string sPart = StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == OtherFieldPID).Attributes(row).FirstOrDefault().Value;
+                                string sPart = StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == OtherFieldPID).Attributes(partField).FirstOrDefault().Value;
                                 sRegCapNCCSD = Convert.ToDecimal(sPart.Trim() == "" ? "0" : sPart) + sRegCapNCCSD;
                             }
                         }
 
-                        foreach (var row in SumField)
+                        foreach (var partField in SumField)
                         {
-                            string sPart = StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == SumFieldPID).Attributes(row).FirstOrDefault().Value;
+                            string sPart = StagRow.Where(x => x.Attribute("PreLnkBaseId").Value == SumFieldPID).Attributes(partField).FirstOrDefault().Value;
                             sRegCapNCCSD = Convert.ToDecimal(sPart.Trim() == "" ? "0" : sPart) + sRegCapNCCSD;
                         }
 
@@ -171,7 +171,7 @@ namespace CommonClass
                             var objResult = (from row in StagRow
                                             where row.Attribute("PreLnkBaseId").Value == FieldPID
                                             where Math.Round(Convert.ToDecimal(!string.IsNullOrEmpty(row.Attribute(FieldName).Value) ? row.Attribute(FieldName).Value : "0"), 4) !=
-                                            Math.Round(Convert.ToDecimal(Math.Round(Convert.ToDecimal(!string.IsNullOrEmpty(row.Attribute(CalField).Value) ? row.Attribute(CalField).Value : "0"), 2) / Math.Round(sRegCapNCCSD, 2)), 4)
+                                            Math.Round(Math.Round(Convert.ToDecimal(!string.IsNullOrEmpty(row.Attribute(CalField).Value) ? row.Attribute(CalField).Value : "0"), 2) / Math.Round(sRegCapNCCSD, 2), 4)
                                             select new { PanNo1 = row.Attribute(PrimaryField).Value, ReportedValue = row.Attribute(FieldName).Value, ExpectedValue = Math.Round(Math.Round(Convert.ToDecimal(!string.IsNullOrEmpty(row.Attribute(CalField).Value) ? row.Attribute(CalField).Value : "0"), 2) / Math.Round(sRegCapNCCSD, 2), 4) }).ToArray();
                             if (objResult.Count() > 0)
                             {

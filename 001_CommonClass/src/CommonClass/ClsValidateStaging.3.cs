@@ -232,7 +232,7 @@ namespace CommonClass
                         iWrnCount = iWrnCount + 1;
                         xmlRecordError.Root.Add(new XElement("Warning",
                         new XAttribute("No", iWrnCount.ToString()),
-                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), 3)),
+                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), SheetDetail.SectionA)),
                         new XAttribute("ColumnName", ""),
                         new XAttribute("ReportedValue", ""),
                         new XAttribute("ExpectedValue", ""),
@@ -244,7 +244,7 @@ namespace CommonClass
                         iWrnCount = iWrnCount + 1;
                         xmlRecordError.Root.Add(new XElement("Warning",
                         new XAttribute("No", iWrnCount.ToString()),
-                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), 4)),
+                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), SheetDetail.SectionB)),
                         new XAttribute("ColumnName", ""),
                         new XAttribute("ReportedValue", ""),
                         new XAttribute("ExpectedValue", ""),
@@ -256,7 +256,7 @@ namespace CommonClass
                         iWrnCount = iWrnCount + 1;
                         xmlRecordError.Root.Add(new XElement("Warning",
                         new XAttribute("No", iWrnCount.ToString()),
-                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), 5)),
+                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), SheetDetail.SectionCOverSea)),
                         new XAttribute("ColumnName", ""),
                         new XAttribute("ReportedValue", ""),
                         new XAttribute("ExpectedValue", ""),
@@ -268,7 +268,7 @@ namespace CommonClass
                         iWrnCount = iWrnCount + 1;
                         xmlRecordError.Root.Add(new XElement("Warning",
                         new XAttribute("No", iWrnCount.ToString()),
-                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), 6)),
+                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), SheetDetail.SectionCDomestic)),
                         new XAttribute("ColumnName", ""),
                         new XAttribute("ReportedValue", ""),
                         new XAttribute("ExpectedValue", ""),
@@ -280,7 +280,7 @@ namespace CommonClass
                         iWrnCount = iWrnCount + 1;
                         xmlRecordError.Root.Add(new XElement("Warning",
                         new XAttribute("No", iWrnCount.ToString()),
-                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), 7)),
+                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), SheetDetail.SectionCGlobal)),
                         new XAttribute("ColumnName", ""),
                         new XAttribute("ReportedValue", ""),
                         new XAttribute("ExpectedValue", ""),
@@ -317,14 +317,14 @@ namespace CommonClass
                         // Convert.ToDecimal parses using the current culture, and non-numeric text
                         // in any involved column or in CompareValue throws instead of being
                         // skipped.
-                        var qrySingleFlaggedPlayer = (from q in StagingQuery
+                        var qryOverLimit = (from q in StagingQuery
                                                       where
                                        q.Attribute("PreLnkBaseId").Value == FieldPID && Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(FieldName).Value) ? q.Attribute(FieldName).Value : "0") > Convert.ToDecimal(CompareValue) * (Math.Max(Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(Field[0]).Value) ? q.Attribute(Field[0]).Value : "0"), Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(Field[1]).Value) ? q.Attribute(Field[1]).Value : "0")))
                                                       select new { ReportedValue = q.Attribute(PrimaryField).Value, PanNo = q.Attribute(FieldName).Value }).ToArray();
 
-                        if (qrySingleFlaggedPlayer.Count() > 0)
+                        if (qryOverLimit.Count() > 0)
                         {
-                            foreach (var rs in qrySingleFlaggedPlayer)
+                            foreach (var rs in qryOverLimit)
                             {
                                 iWrnCount = iWrnCount + 1;
                                 xmlRecordError.Root.Add(new XElement("Warning",
@@ -341,14 +341,14 @@ namespace CommonClass
                     {
                         // Here OtherField names a single attribute. If that attribute is empty it
                         // counts as 0, so any positive FieldName value is flagged.
-                        var qrySingleFlaggedPlayer = (from q in StagingQuery
+                        var qryOverLimit = (from q in StagingQuery
                                                       where
                                       q.Attribute("PreLnkBaseId").Value == FieldPID && Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(FieldName).Value) ? q.Attribute(FieldName).Value : "0") > Convert.ToDecimal(CompareValue) * Convert.ToDecimal(!string.IsNullOrEmpty(q.Attribute(OtherField).Value) ? q.Attribute(OtherField).Value : "0")
                                                       select new { ReportedValue = q.Attribute(PrimaryField).Value, PanNo = q.Attribute(FieldName).Value }).ToArray();
 
-                        if (qrySingleFlaggedPlayer.Count() > 0)
+                        if (qryOverLimit.Count() > 0)
                         {
-                            foreach (var rs in qrySingleFlaggedPlayer)
+                            foreach (var rs in qryOverLimit)
                             {
                                 iWrnCount = iWrnCount + 1;
                                 xmlRecordError.Root.Add(new XElement("Warning",

@@ -422,10 +422,10 @@ using System.Xml.Linq;
                                 String sFieldValue = PLId.Attribute(FieldName).Value;
                                 DateTime AsstVal = Convert.ToDateTime(PLId.Attribute(FieldName).Value);                             
                               
-                                DateTime AsstVal1 = Convert.ToDateTime(ObjXDocStagging.Descendants("Row").Where(d => d.Attribute("PreLnkBaseId").Value == "1" && d.Attribute("Code").Value == "ReportingDate").            
+                                DateTime reportingDate = Convert.ToDateTime(ObjXDocStagging.Descendants("Row").Where(d => d.Attribute("PreLnkBaseId").Value == "1" && d.Attribute("Code").Value == "ReportingDate").            
                                 Select(c => c.Attribute("Value").Value).FirstOrDefault());
 
-                                if (AsstVal > AsstVal1)
+                                if (AsstVal > reportingDate)
                                 {
                                     string PrimaryField = PLId.Attribute(PrimaryExcelColumn).Value;
                                     string ReportedValue = PLId.Attribute(FieldName).Value;
@@ -445,10 +445,10 @@ using System.Xml.Linq;
                                 String sFieldValue = PLId.Attribute(FieldName).Value;
                                 DateTime AsstVal = Convert.ToDateTime(PLId.Attribute("DateOfAddmissionInNCLT").Value);
 
-                                DateTime AsstVal1 = Convert.ToDateTime(ObjXDocStagging.Descendants("Row").Where(d => d.Attribute("PreLnkBaseId").Value == "1" && d.Attribute("Code").Value == "ReportingDate").
+                                DateTime reportingDate = Convert.ToDateTime(ObjXDocStagging.Descendants("Row").Where(d => d.Attribute("PreLnkBaseId").Value == "1" && d.Attribute("Code").Value == "ReportingDate").
                                 Select(c => c.Attribute("Value").Value).FirstOrDefault());
 
-                                if (AsstVal > AsstVal1)
+                                if (AsstVal > reportingDate)
                                 {
                                     string PrimaryField = PLId.Attribute(PrimaryExcelColumn).Value;
                                     string ReportedValue = PLId.Attribute(FieldName).Value;

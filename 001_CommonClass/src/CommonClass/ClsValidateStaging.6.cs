@@ -18,13 +18,13 @@ namespace CommonClass
         public void FnMantatoryWithCondition(ref System.Xml.Linq.XDocument ObjXDocStagging, ref System.Xml.Linq.XDocument ObjXDocValConfig, ref System.Xml.Linq.XDocument xmlRecordError, ref int iErrCount, string ErrorFile, int FormId)
         {
             string sField = "";
-            string sPrimaryField = "";
+            string sFieldPID = "";
             string sCompareFld = "";
             string sCompareFldVal = "";
             string sStaggingPrimaryField = "";
             string[] sarrCompareFldVal = new string[1] { "" };
             string RecordID = string.Empty;
-            string sPID;
+            string sSheetID;
             // This query is deferred and runs inside the try below. A config row lacking ValType
             // or FormId is therefore logged and rethrown like any other failure. FormId is
             // compared as text, so "07" in the config does not match 7.
@@ -36,12 +36,12 @@ namespace CommonClass
                 foreach (XElement row_valconfig in ValConfigRows)
                 {
                     sField = row_valconfig.Attribute("FieldName").Value;
-                    sPrimaryField = row_valconfig.Attribute("FieldPID").Value;
+                    sFieldPID = row_valconfig.Attribute("FieldPID").Value;
                     sCompareFld = row_valconfig.Attribute("CompareField").Value;
                     sCompareFldVal = row_valconfig.Attribute("CompareValue").Value;
                     string Mandatory = row_valconfig.Attribute("Mandatory").Value;
                     sStaggingPrimaryField = row_valconfig.Attribute("PrimaryField").Value;
-                    sPID = row_valconfig.Attribute("SheetID").Value;
+                    sSheetID = row_valconfig.Attribute("SheetID").Value;
                     sarrCompareFldVal = sCompareFldVal.Split('|');
 
                     // Type 62 rules for any other FieldName are read but produce no errors.
@@ -59,17 +59,14 @@ namespace CommonClass
                             // compare value is matched exactly and case-sensitively without
                             // trimming, while the checked field and SMA status are trimmed.
                             var IdentifyRecords = (from row_staging in StaggingRows
-                                                   where row_staging.Attribute("PreLnkBaseId").Value == sPrimaryField
+                                                   where row_staging.Attribute("PreLnkBaseId").Value == sFieldPID
                                                    where sarrCompareFldVal.Contains(row_staging.Attribute(sCompareFld).Value.ToString())
                                                    && row_staging.Attribute(sField).Value.ToString().Trim() == ""
                                                    && (row_staging.Attribute("SpecialMentionAccountsSMA").Value.ToString().Trim() == "SMA-0" || row_staging.Attribute("SpecialMentionAccountsSMA").Value.ToString().Trim() == "SMA-1" || row_staging.Attribute("SpecialMentionAccountsSMA").Value.ToString().Trim() == "SMA-2")
                                                    select new
                                                    {
                                                        // Here the key column comes from the rule's
-                                                       // PrimaryField attribute. sPrimaryField holds
-                                                       // FieldPID and is compared with PreLnkBaseId.
-                                                       // FnMandatoryWithCodeAndValue names these the other
-                                                       // way round.
+                                                       // PrimaryField attribute.
                                                        PanNo = row_staging.Attribute(sStaggingPrimaryField).Value,
                                                        ReportedValue = row_staging.Attribute(sField).Value,
                                                        CompareFldVal = row_staging.Attribute(sCompareFld).Value,
@@ -88,7 +85,7 @@ namespace CommonClass
 
                                     xmlRecordError.Root.Add(
                                                        new XElement("Error", new XAttribute("ErrorNo", iErrCount.ToString()),
-                                                       new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sPID))),
+                                                       new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sSheetID))),
                                                        new XAttribute("ColumnName", sField),
                                                        new XAttribute("ReportedValue", ErrorRows.ReportedValue),
                                                        new XAttribute("ExpectedValue", ""),
@@ -116,11 +113,11 @@ namespace CommonClass
         /// </summary>
         public void FnMandatoryWithCodeAndValue(ref System.Xml.Linq.XDocument ObjXDocStagging, ref System.Xml.Linq.XDocument ObjXDocValConfig, ref System.Xml.Linq.XDocument xmlRecordError, ref int iErrCount, string ErrorFile, int FormId)
         {
-            string sField = "";
+            string sFieldPID = "";
             string sPrimaryField = "";
             string sErrMsg = "";
-            string sPID;
-            XAttribute[] Duplicates = new XAttribute[] { };
+            string sSheetID;
+            XAttribute[] blankRowKeys = new XAttribute[] { };
             string[] strFields = new string[] { "" };
             // Only type 2 rules for this form are used. Their FieldPID selects staging rows by
             // PreLnkBaseId.
@@ -134,10 +131,10 @@ namespace CommonClass
                 {
                     string strColType = row_valconfig.Attribute("ValType").Value;
                     string strfield = row_valconfig.Attribute("FieldName").Value;
-                    sField = row_valconfig.Attribute("FieldPID").Value;
+                    sFieldPID = row_valconfig.Attribute("FieldPID").Value;
                     sErrMsg = row_valconfig.Attribute("ErrorMsg").Value;
                     sPrimaryField = row_valconfig.Attribute("PrimaryField").Value;
-                    sPID = row_valconfig.Attribute("SheetID").Value;
+                    sSheetID = row_valconfig.Attribute("SheetID").Value;
                     // Several columns can be listed with '|'. Each is checked on its own, so a row
                     // blank in two listed columns yields two errors.
                     strFields = strfield.Split('|');
@@ -148,18 +145,18 @@ namespace CommonClass
                         // Each entry is the row's key attribute, not the row. A row without the
                         // PrimaryField attribute gives a null entry, and the method fails when
                         // building its description. Values holding only whitespace count as blank.
-                        Duplicates = (from row in StaggingRows
-                                      where row.Attribute("PreLnkBaseId").Value == sField && row.Attribute(strFld).Value.Trim() == ""
+                        blankRowKeys = (from row in StaggingRows
+                                      where row.Attribute("PreLnkBaseId").Value == sFieldPID && row.Attribute(strFld).Value.Trim() == ""
                                       select row.Attribute(sPrimaryField)).ToArray();
-                        if (Duplicates.Count() > 0)
+                        if (blankRowKeys.Count() > 0)
                         {
-                            foreach (var ErrorRows in Duplicates)
+                            foreach (var ErrorRows in blankRowKeys)
                             {
                                 iErrCount = iErrCount + 1;
 
                                 xmlRecordError.Root.Add(
                                                    new XElement("Error", new XAttribute("ErrorNo", iErrCount.ToString()),
-                                                   new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sPID))),
+                                                   new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sSheetID))),
                                                    new XAttribute("ColumnName", strFld),
                                                      new XAttribute("ReportedValue", ""),
                                                    new XAttribute("ExpectedValue", ""),
@@ -192,7 +189,7 @@ namespace CommonClass
             string sPrimaryField = "";
             string sCompareFld = "";
             string[] strArrAddFields = new string[1] { "" };
-            string sPID = "";
+            string sSheetID = "";
             IEnumerable<XElement> ValConfigRows = from x in ObjXDocValConfig.Descendants("Row")
                                                   where x.Attribute("ValType").Value == "15" && x.Attribute("FormId").Value == FormId.ToString()
                                                   select x;
@@ -205,7 +202,7 @@ namespace CommonClass
                     sFieldPID = row_valconfig.Attribute("FieldPID").Value;
                     sCompareFld = row_valconfig.Attribute("AddFieldName").Value;
                     sPrimaryField = row_valconfig.Attribute("PrimaryField").Value;
-                    sPID = row_valconfig.Attribute("SheetID").Value;
+                    sSheetID = row_valconfig.Attribute("SheetID").Value;
                     // AddFieldName must split into at least eight column names, or the query
                     // throws IndexOutOfRangeException. Names past the eighth are neither summed
                     // nor shown in the description.
@@ -253,7 +250,7 @@ namespace CommonClass
 
                             xmlRecordError.Root.Add(
                                                new XElement("Error", new XAttribute("ErrorNo", iErrCount.ToString()),
-                                               new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sPID))),
+                                               new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sSheetID))),
                                                new XAttribute("ColumnName", sField),
                                                new XAttribute("ReportedValue", ErrorRows.ReportedValue),
                                                new XAttribute("ExpectedValue", ErrorRows.ExpectedValue),
@@ -269,7 +266,7 @@ namespace CommonClass
             {
                 // Nothing is logged here. The caller gets the sheet name and field of the rule
                 // being checked, prefixed to the full text of the inner exception.
-                throw new SystemException("Sheet:-" + GetSheetName(sPID) + "|" + sField + "|" + e.ToString(), e);
+                throw new SystemException("Sheet:-" + GetSheetName(sSheetID) + "|" + sField + "|" + e.ToString(), e);
             }
         }
 
@@ -283,7 +280,7 @@ namespace CommonClass
             string sPrimaryField = "";
             string sCompareFld = "";
             string[] strArrAddFields = new string[1] { "" };
-            string sPID = "";
+            string sSheetID = "";
             IEnumerable<XElement> ValConfigRows = from x in ObjXDocValConfig.Descendants("Row")
                                                   where x.Attribute("ValType").Value == "16" && x.Attribute("FormId").Value == FormId.ToString()
                                                   select x;
@@ -296,7 +293,7 @@ namespace CommonClass
                     sFieldPID = row_valconfig.Attribute("FieldPID").Value;
                     sCompareFld = row_valconfig.Attribute("AddFieldName").Value;
                     sPrimaryField = row_valconfig.Attribute("PrimaryField").Value;
-                    sPID = row_valconfig.Attribute("SheetID").Value;
+                    sSheetID = row_valconfig.Attribute("SheetID").Value;
                     // This is the same rule with six parts. At least six names are required, and
                     // any past the sixth are ignored.
                     strArrAddFields = sCompareFld.Split('|');
@@ -331,7 +328,7 @@ namespace CommonClass
 
                             xmlRecordError.Root.Add(
                                                new XElement("Error", new XAttribute("ErrorNo", iErrCount.ToString()),
-                                               new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sPID))),
+                                               new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(sSheetID))),
                                                new XAttribute("ColumnName", sField),
                                                new XAttribute("ReportedValue", ErrorRows.ReportedValue),
                                                new XAttribute("ExpectedValue", ErrorRows.ExpectedValue),
@@ -345,7 +342,7 @@ namespace CommonClass
             }
             catch (Exception e)
             {
-                throw new SystemException("Sheet:-" + GetSheetName(sPID) + "|" + sField + "|" + e.ToString(), e);
+                throw new SystemException("Sheet:-" + GetSheetName(sSheetID) + "|" + sField + "|" + e.ToString(), e);
             }
         }
 

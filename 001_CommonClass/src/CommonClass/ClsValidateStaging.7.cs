@@ -32,7 +32,7 @@ namespace CommonClass
             IEnumerable<XElement> AllneRow = from p in ObjXDocValConfig.Descendants("Row")
                                              where p.Attribute("ValType").Value == "18" && p.Attribute("FormId").Value == FormId.ToString()
                                              select p;
-            IEnumerable<XElement> tradeDays = ObjXDocStagging.Descendants("Row");
+            IEnumerable<XElement> stagingRows = ObjXDocStagging.Descendants("Row");
 
 
             try
@@ -61,12 +61,12 @@ namespace CommonClass
                         // last in each group, so an overlong value is reported before
                         // Convert.ToDecimal sees it. An empty value is taken as "0" and passes
                         // here.
-                        var ErrorDetails = from trDay in tradeDays
-                                           where trDay.Attribute("PreLnkBaseId").Value == FieldPID && (trDay.Attribute(FieldName).Value.ToString().Contains(".") == true && ((trDay.Attribute(FieldName).Value.ToString().Split('.')[1].Length > DecimalLegth) || (trDay.Attribute(FieldName).Value.ToString().Split('.')[0].Length > ValLegth) || (Convert.ToDecimal(!string.IsNullOrEmpty(trDay.Attribute(FieldName).Value) ? trDay.Attribute(FieldName).Value : "0") < 0)) || (trDay.Attribute(FieldName).Value.ToString().Contains(".") == false && (trDay.Attribute(FieldName).Value.ToString().Length > ValLegth || Convert.ToDecimal(!string.IsNullOrEmpty(trDay.Attribute(FieldName).Value) ? trDay.Attribute(FieldName).Value : "0") < 0)))
+                        var ErrorDetails = from stagingRow in stagingRows
+                                           where stagingRow.Attribute("PreLnkBaseId").Value == FieldPID && (stagingRow.Attribute(FieldName).Value.ToString().Contains(".") == true && ((stagingRow.Attribute(FieldName).Value.ToString().Split('.')[1].Length > DecimalLegth) || (stagingRow.Attribute(FieldName).Value.ToString().Split('.')[0].Length > ValLegth) || (Convert.ToDecimal(!string.IsNullOrEmpty(stagingRow.Attribute(FieldName).Value) ? stagingRow.Attribute(FieldName).Value : "0") < 0)) || (stagingRow.Attribute(FieldName).Value.ToString().Contains(".") == false && (stagingRow.Attribute(FieldName).Value.ToString().Length > ValLegth || Convert.ToDecimal(!string.IsNullOrEmpty(stagingRow.Attribute(FieldName).Value) ? stagingRow.Attribute(FieldName).Value : "0") < 0)))
                                            select new
                                            {
-                                               PanNo = trDay.Attribute(PrimaryField).Value,
-                                               ReportedValue = trDay.Attribute(FieldName).Value
+                                               PanNo = stagingRow.Attribute(PrimaryField).Value,
+                                               ReportedValue = stagingRow.Attribute(FieldName).Value
                                            };
 
 
@@ -99,12 +99,12 @@ namespace CommonClass
                         // Any value containing a dot is flagged, as is any value whose length
                         // differs from ValLegth. An empty value therefore fails whenever ValLegth
                         // is above zero. No sign check is made in this branch.
-                        var ErrorDetails = from trDay in tradeDays
-                                           where trDay.Attribute("PreLnkBaseId").Value == FieldPID && (trDay.Attribute(FieldName).Value.ToString().Contains(".") == true || trDay.Attribute(FieldName).Value.ToString().Split('.')[0].Length != ValLegth)
+                        var ErrorDetails = from stagingRow in stagingRows
+                                           where stagingRow.Attribute("PreLnkBaseId").Value == FieldPID && (stagingRow.Attribute(FieldName).Value.ToString().Contains(".") == true || stagingRow.Attribute(FieldName).Value.ToString().Split('.')[0].Length != ValLegth)
                                            select new
                                            {
-                                               PanNo = trDay.Attribute(PrimaryField).Value,
-                                               ReportedValue = trDay.Attribute(FieldName).Value
+                                               PanNo = stagingRow.Attribute(PrimaryField).Value,
+                                               ReportedValue = stagingRow.Attribute(FieldName).Value
                                            };
 
 
@@ -150,7 +150,7 @@ namespace CommonClass
             IEnumerable<XElement> AllneRow = from p in ObjXDocValConfig.Descendants("Row")
                                              where p.Attribute("ValType").Value == "17" && p.Attribute("FormId").Value == FormId.ToString()
                                              select p;
-            IEnumerable<XElement> tradeDays = ObjXDocStagging.Descendants("Row");
+            IEnumerable<XElement> stagingRows = ObjXDocStagging.Descendants("Row");
 
 
             try
@@ -166,12 +166,12 @@ namespace CommonClass
                     // Empty values count as 0 on both sides. So 150 against 100 is flagged, while
                     // an empty FieldName against 100 is not. A non-numeric value throws, and the
                     // catch below reports it.
-                    var ErrorDetails = from trDay in tradeDays
-                                       where trDay.Attribute("PreLnkBaseId").Value == FieldPID && (Convert.ToDecimal(!string.IsNullOrEmpty(trDay.Attribute(FieldName).Value) ? trDay.Attribute(FieldName).Value : "0") > Convert.ToDecimal(!string.IsNullOrEmpty(trDay.Attribute(OtherFieldName).Value) ? trDay.Attribute(OtherFieldName).Value : "0"))
+                    var ErrorDetails = from stagingRow in stagingRows
+                                       where stagingRow.Attribute("PreLnkBaseId").Value == FieldPID && (Convert.ToDecimal(!string.IsNullOrEmpty(stagingRow.Attribute(FieldName).Value) ? stagingRow.Attribute(FieldName).Value : "0") > Convert.ToDecimal(!string.IsNullOrEmpty(stagingRow.Attribute(OtherFieldName).Value) ? stagingRow.Attribute(OtherFieldName).Value : "0"))
                                        select new
                                        {
-                                           PanNo = trDay.Attribute(PrimaryField).Value,
-                                           ReportedValue = trDay.Attribute(FieldName).Value
+                                           PanNo = stagingRow.Attribute(PrimaryField).Value,
+                                           ReportedValue = stagingRow.Attribute(FieldName).Value
                                        };
 
 
@@ -185,9 +185,9 @@ namespace CommonClass
                         }
                     }
 
-                    var ErrorValue = from trDay in tradeDays
-                                     where (trDay.Attribute("PreLnkBaseId").Value == FieldPID)
-                                     select trDay;
+                    var ErrorValue = from stagingRow in stagingRows
+                                     where (stagingRow.Attribute("PreLnkBaseId").Value == FieldPID)
+                                     select stagingRow;
                     // This check only runs when the overseas-branch field is configured as the
                     // FieldName of a compare rule. A row can get both this error and the
                     // comparison error above.
@@ -238,7 +238,7 @@ namespace CommonClass
             IEnumerable<XElement> AllneRow = from p in ObjXDocValConfig.Descendants("Row")
                                              where p.Attribute("ValType").Value == "19" && p.Attribute("FormId").Value == FormId.ToString()
                                              select p;
-            IEnumerable<XElement> tradeDays = ObjXDocStagging.Descendants("Row");
+            IEnumerable<XElement> stagingRows = ObjXDocStagging.Descendants("Row");
 
 
             try
@@ -254,12 +254,12 @@ namespace CommonClass
                     // lengths 4, 2 and 2. "2023-1-05" fails on the month, and a value with a single
                     // dash, such as "2023-01", or an impossible date such as "2023-02-30" is reported
                     // before its segments are read.
-                    var ErrorDetails = from trDay in tradeDays
-                                       where (trDay.Attribute("PreLnkBaseId").Value == FieldPID && trDay.Attribute(FieldName).Value.ToString().Trim() != "" && (trDay.Attribute(FieldName).Value.ToString().Contains("-") == true && (!IsDate(trDay.Attribute(FieldName).Value.ToString()) || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || trDay.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)))
+                    var ErrorDetails = from stagingRow in stagingRows
+                                       where (stagingRow.Attribute("PreLnkBaseId").Value == FieldPID && stagingRow.Attribute(FieldName).Value.ToString().Trim() != "" && (stagingRow.Attribute(FieldName).Value.ToString().Contains("-") == true && (!IsDate(stagingRow.Attribute(FieldName).Value.ToString()) || stagingRow.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || stagingRow.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || stagingRow.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || stagingRow.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2 || stagingRow.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || stagingRow.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2)))
                                        select new
                                        {
-                                           PanNo = trDay.Attribute(PrimaryField).Value,
-                                           ReportedValue = trDay.Attribute(FieldName).Value
+                                           PanNo = stagingRow.Attribute(PrimaryField).Value,
+                                           ReportedValue = stagingRow.Attribute(FieldName).Value
                                        };
 
 
@@ -277,12 +277,12 @@ namespace CommonClass
                     // Non-blank values with no dash at all are caught by this second query. Their
                     // errors follow all the dash-format errors for the same rule, with the same
                     // description.
-                    var ErrorDetailsOther = from trDay in tradeDays
-                                            where (trDay.Attribute("PreLnkBaseId").Value == FieldPID && trDay.Attribute(FieldName).Value.ToString().Trim() != "" && trDay.Attribute(FieldName).Value.ToString().Contains("-") == false)
+                    var ErrorDetailsOther = from stagingRow in stagingRows
+                                            where (stagingRow.Attribute("PreLnkBaseId").Value == FieldPID && stagingRow.Attribute(FieldName).Value.ToString().Trim() != "" && stagingRow.Attribute(FieldName).Value.ToString().Contains("-") == false)
                                             select new
                                             {
-                                                PanNo = trDay.Attribute(PrimaryField).Value,
-                                                ReportedValue = trDay.Attribute(FieldName).Value
+                                                PanNo = stagingRow.Attribute(PrimaryField).Value,
+                                                ReportedValue = stagingRow.Attribute(FieldName).Value
                                             };
 
 

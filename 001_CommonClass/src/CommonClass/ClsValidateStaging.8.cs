@@ -31,13 +31,13 @@ namespace CommonClass
             try
             {
 
-                foreach (XElement obj in typeNoVal)
+                foreach (XElement rule in typeNoVal)
                 {
-                    strSheetCode = obj.Attribute("SheetID").Value;
-                    strTypevalCode = obj.Attribute("Code").Value;
-                    strTypeVal = obj.Attribute("TypeVal").Value;
-                    strFieldpid = obj.Attribute("FieldPID").Value;
-                    StrDesc = obj.Attribute("Desc").Value;
+                    strSheetCode = rule.Attribute("SheetID").Value;
+                    strTypevalCode = rule.Attribute("Code").Value;
+                    strTypeVal = rule.Attribute("TypeVal").Value;
+                    strFieldpid = rule.Attribute("FieldPID").Value;
+                    StrDesc = rule.Attribute("Desc").Value;
                     // The comparison is exact and case-sensitive. A source other than "DB" or
                     // "Excel" applies no checks at all.
                     if (IsEnableMastersSource == "DB")
@@ -288,61 +288,61 @@ namespace CommonClass
             // For any other FormId both ids stay empty.
             if (FormId == 1039)
             {
-                var klm = (from x in typeNoVal where x.Attribute("Code").Value == "1005" select x).First();
-                strAuditFieldpid = klm.Attribute("FieldPID").Value;
-                var klmdate = (from x in typeNoVal where x.Attribute("Code").Value == "1006" select x).First();
-                strAuditDtFieldpid = klmdate.Attribute("FieldPID").Value;
-                strAuditCode = klm.Attribute("Code").Value;
-                strAuditDtCode = klmdate.Attribute("Code").Value;
-                strSheetCode = klm.Attribute("SheetID").Value;
+                var auditStatusRule = (from x in typeNoVal where x.Attribute("Code").Value == "1005" select x).First();
+                strAuditFieldpid = auditStatusRule.Attribute("FieldPID").Value;
+                var auditDateRule = (from x in typeNoVal where x.Attribute("Code").Value == "1006" select x).First();
+                strAuditDtFieldpid = auditDateRule.Attribute("FieldPID").Value;
+                strAuditCode = auditStatusRule.Attribute("Code").Value;
+                strAuditDtCode = auditDateRule.Attribute("Code").Value;
+                strSheetCode = auditStatusRule.Attribute("SheetID").Value;
             }
             if (FormId == 2039 || FormId == 2066 || FormId == 2067 || FormId == 2068 || FormId == 2098)
             {
-                var klm = (from x in typeNoVal where x.Attribute("Code").Value == "1004" select x).First();
-                strAuditFieldpid = klm.Attribute("FieldPID").Value;
-                var klmdate = (from x in typeNoVal where x.Attribute("Code").Value == "1005" select x).First();
-                strAuditDtFieldpid = klmdate.Attribute("FieldPID").Value;
-                strAuditCode = klm.Attribute("Code").Value;
-                strAuditDtCode = klmdate.Attribute("Code").Value;
-                strSheetCode = klm.Attribute("SheetID").Value;
+                var auditStatusRule = (from x in typeNoVal where x.Attribute("Code").Value == "1004" select x).First();
+                strAuditFieldpid = auditStatusRule.Attribute("FieldPID").Value;
+                var auditDateRule = (from x in typeNoVal where x.Attribute("Code").Value == "1005" select x).First();
+                strAuditDtFieldpid = auditDateRule.Attribute("FieldPID").Value;
+                strAuditCode = auditStatusRule.Attribute("Code").Value;
+                strAuditDtCode = auditDateRule.Attribute("Code").Value;
+                strSheetCode = auditStatusRule.Attribute("SheetID").Value;
             }
             // First() throws InvalidOperationException when no staging row has this PreLnkBaseId
             // and Code. The same applies to the date row below.
-            var klmauditvalue = (from q in ObjXDocStagging.Descendants("Row")
+            var auditStatusRow = (from q in ObjXDocStagging.Descendants("Row")
                                  where q.Attribute("PreLnkBaseId").Value == strAuditFieldpid && q.Attribute("Code").Value.ToString().Trim() == strAuditCode
                                  select q).First();
-            var klmauditdtvalue = (from q in ObjXDocStagging.Descendants("Row")
+            var auditDateRow = (from q in ObjXDocStagging.Descendants("Row")
                                    where q.Attribute("PreLnkBaseId").Value == strAuditDtFieldpid && q.Attribute("Code").Value.ToString().Trim() == strAuditDtCode
                                    select q).First();
             // The status is compared after ToUpper, so any casing of "Audited" matches. The date
             // is not trimmed, so a whitespace-only date counts as given.
-            if (klmauditvalue.Attribute("Value").Value.ToUpper() == "AUDITED" && string.IsNullOrEmpty(klmauditdtvalue.Attribute("Value").Value))
+            if (auditStatusRow.Attribute("Value").Value.ToUpper() == "AUDITED" && string.IsNullOrEmpty(auditDateRow.Attribute("Value").Value))
             {
                 iErrCount = iErrCount + 1;
                 // Both errors name the date field, not the status field, since the date is the
                 // value that is missing or not allowed.
-                string strpanstaff = klmauditdtvalue.Attribute("CodeDescription").Value;
-                string strpanvalue = klmauditdtvalue.Attribute("Value").Value;
+                string strDateDescription = auditDateRow.Attribute("CodeDescription").Value;
+                string strDateValue = auditDateRow.Attribute("Value").Value;
                 xmlRecordError.Root.Add(new XElement("Error", new XAttribute("ErrorNo", iErrCount.ToString()),
                 new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(strSheetCode))),
-                new XAttribute("ColumnName", strpanstaff),
-                new XAttribute("ReportedValue", strpanvalue),
+                new XAttribute("ColumnName", strDateDescription),
+                new XAttribute("ReportedValue", strDateValue),
                 new XAttribute("ExpectedValue", ""),
-                new XAttribute("Description", strpanstaff + " Is Mandatory.")));
+                new XAttribute("Description", strDateDescription + " Is Mandatory.")));
             }
             // Only the hyphenated spelling "UN-AUDITED" triggers this rule. Any status other than
             // the two checked values adds no error.
-            if (klmauditvalue.Attribute("Value").Value.ToUpper() == "UN-AUDITED" && !string.IsNullOrEmpty(klmauditdtvalue.Attribute("Value").Value))
+            if (auditStatusRow.Attribute("Value").Value.ToUpper() == "UN-AUDITED" && !string.IsNullOrEmpty(auditDateRow.Attribute("Value").Value))
             {
                 iErrCount = iErrCount + 1;
-                string strpanstaff = klmauditdtvalue.Attribute("CodeDescription").Value;
-                string strpanvalue = klmauditdtvalue.Attribute("Value").Value;
+                string strDateDescription = auditDateRow.Attribute("CodeDescription").Value;
+                string strDateValue = auditDateRow.Attribute("Value").Value;
                 xmlRecordError.Root.Add(new XElement("Error", new XAttribute("ErrorNo", iErrCount.ToString()),
                 new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(strSheetCode))),
-                new XAttribute("ColumnName", strpanstaff),
-                new XAttribute("ReportedValue", strpanvalue),
+                new XAttribute("ColumnName", strDateDescription),
+                new XAttribute("ReportedValue", strDateValue),
                 new XAttribute("ExpectedValue", ""),
-                new XAttribute("Description", "When Report status is Un-Audited " + strpanstaff + " Must not be reported.")));
+                new XAttribute("Description", "When Report status is Un-Audited " + strDateDescription + " Must not be reported.")));
             }
         }
     }

@@ -204,7 +204,7 @@ namespace CommonClass
                     System.Data.DataTable dtPanDB = new ClsSqlQuerys().FunPubStaReturnDataSet(selectStatement).Tables[0];
 
                     List<string> PanAssignedBranchs = dtPanDB.AsEnumerable().Select(row => row.Field<string>(MasterField)).ToList();
-                    var xmlDoc = dtPanDB.Select().OrderBy(row => row[MasterField]);
+                    var masterRows = dtPanDB.Select().OrderBy(row => row[MasterField]);
 
 
                     IEnumerable<XElement> CollRowStagging = ObjXDocStagging.Descendants("Row").
@@ -212,13 +212,13 @@ namespace CommonClass
 
                     // The master columns are cast from object to string, so MasterFieldCompare and
                     // MasterField must hold strings. A DBNull value throws InvalidCastException.
-                    var GrpMasterReported = CollRowStagging.Join(xmlDoc.AsEnumerable(),
+                    var GrpMasterReported = CollRowStagging.Join(masterRows.AsEnumerable(),
                                                    X => (string)X.Attribute(CompareFieldName),
                                                    Y => (string)Y[MasterFieldCompare],
                                                    (X, Y) => new { X, Y })
                                                     .Where(b => (string)b.X.Attribute(FieldName) != (string)b.Y[MasterField]).Select(b => new { PanNo = b.X.Attribute(PrimaryField).Value, ReportedValue = b.X.Attribute(FieldName).Value, ExpectedValue = b.Y[MasterField].ToString() });
 
-                    var GrpMasterMismatch = GrpMasterReported.Join(xmlDoc.AsEnumerable(),
+                    var GrpMasterMismatch = GrpMasterReported.Join(masterRows.AsEnumerable(),
                                                    X => X.PanNo,
                                                    Y => (string)Y[MasterFieldCompare],
                                                    (X, Y) => new { X, Y })
@@ -278,17 +278,17 @@ namespace CommonClass
                     xmlDoc = XDocument.Load(RepositoryPath + @"MasterFile.xml");
                 }
 
-                var businessrules = xmlDoc.Descendants(DescdMaster).Descendants("Row");
+                var masterRows = xmlDoc.Descendants(DescdMaster).Descendants("Row");
                 IEnumerable<XElement> CollRowStagging = ObjXDocStagging.Descendants("Row").
                                                         Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID);
 
-                var GrpMasterReported = CollRowStagging.Join(businessrules,
+                var GrpMasterReported = CollRowStagging.Join(masterRows,
                                            X => (string)X.Attribute(CompareFieldName),
                                            Y => (string)Y.Attribute(MasterFieldCompare),
                                            (X, Y) => new { X, Y }).
                                             Where(b => (string)b.X.Attribute(FieldName) != (string)b.Y.Attribute(MasterField)).Select(b => new { PanNo = b.X.Attribute(PrimaryField).Value, ReportedValue = b.X.Attribute(FieldName).Value, ExpectedValue = b.Y.Attribute(MasterField).Value });
 
-                var GrpMasterMismatch = GrpMasterReported.Join(businessrules,
+                var GrpMasterMismatch = GrpMasterReported.Join(masterRows,
                                            X => X.PanNo,
                                            Y => (string)Y.Attribute(MasterFieldCompare),
                                            (X, Y) => new { X, Y }).

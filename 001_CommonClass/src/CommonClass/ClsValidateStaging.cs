@@ -58,12 +58,12 @@ namespace CommonClass
                             .FirstOrDefault(e => ((string)e.Attribute("PreLnkBaseId")) == "0" && ((string)e.Attribute("Code")) == "NILREPORTING");
                         if (row != null)
                         {
-                            var b = row.Attribute("Value")?.Value;
+                            var nilReportingText = row.Attribute("Value")?.Value;
 
                             // bool.TryParse ignores case and surrounding whitespace, so "True" or
                             // " false " parse. "1", "Y" or an empty Value fall through, and the
                             // method then returns false.
-                            if (bool.TryParse(b, out bool bolValue))
+                            if (bool.TryParse(nilReportingText, out bool bolValue))
                             {
                                 return bolValue;
                             }
@@ -130,7 +130,7 @@ namespace CommonClass
             // end with a directory separator.
             string strErrFilePath = ErrorFilePath + ErrorFileName;
             int iRetValue = 0;
-            var _XDocst = new XDocument(new XDeclaration("1.0", "utf-8", "yes")
+            var xmlRecordError = new XDocument(new XDeclaration("1.0", "utf-8", "yes")
                     , new XElement("Document"));
             XDocument ObjXDocValConfig = null;
             // A nil return switches to the reduced rule set. Any failure while detecting it yields
@@ -152,39 +152,39 @@ namespace CommonClass
                 // the result is only ever 0 or 1.
                 if (FormId == 1021)//With return = 1021 
                 {
-                    FnMandatoryValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnValidateMaster(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnDateFormatForBEF(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnLengthBEF(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
+                    FnMandatoryValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnValidateMaster(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnDateFormatForBEF(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnLengthBEF(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
 
                 }
                 else if (FormId == 2066 || FormId == 2067 || FormId == 2068)
                 {
-                    FnAuthorisedSignatoryGE(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnGEAuditedUnaudited(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnValidateMaster(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnValidateTop1000Borrower(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
+                    FnAuthorisedSignatoryGE(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnGEAuditedUnaudited(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnValidateMaster(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnValidateTop1000Borrower(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
                 }
                 else
                 {
-                    FnAuthorisedSignatoryGE(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnTotalValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnMandatoryValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnRegulatoryValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnTEAndTCEValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnEnableDisable(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnAdditionAndSub(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnAdditionAndSubFor3(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnCompareFields(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnCompareMINCalculation(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnCheckDecimal(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
+                    FnAuthorisedSignatoryGE(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnTotalValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnMandatoryValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnRegulatoryValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnTEAndTCEValidate(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnEnableDisable(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnAdditionAndSub(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnAdditionAndSubFor3(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnCompareFields(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnCompareMINCalculation(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnCheckDecimal(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
 
-                    FnValidateMaster(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnValidateCompare(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnValidateGroup(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnCheckUnique(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnCheckNegative(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                    FnDuplicatePanRDB(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
+                    FnValidateMaster(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnValidateCompare(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnValidateGroup(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnCheckUnique(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnCheckNegative(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                    FnDuplicatePanRDB(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
 
                     //CRILC
                     switch (FormId)
@@ -194,43 +194,43 @@ namespace CommonClass
                         case 1039:
                         case 2039:
                         case 2098:
-                            FnGEAuditedUnaudited(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnAdditionCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnAdditionCrilc2(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnCompareTwoFieldsForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnLengthForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnDateFormatForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnCompareDateWithSysForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnValidateSec4ForDirectors(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnLengthForCrilcDirectors(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnEnableDisableForDateSMA(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnMatchRegExpForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnDateLessThan(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnMantatoryWithCondition(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
-                            FnValidateTop1000Borrower(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
+                            FnGEAuditedUnaudited(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnAdditionCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnAdditionCrilc2(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnCompareTwoFieldsForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnLengthForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnDateFormatForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnCompareDateWithSysForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnValidateSec4ForDirectors(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnLengthForCrilcDirectors(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnEnableDisableForDateSMA(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnMatchRegExpForCrilc(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnDateLessThan(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnMantatoryWithCondition(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
+                            FnValidateTop1000Borrower(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
                             break;
                         default:
                             // Every form that reaches this switch, other than the three above,
                             // gets this check instead.
-                            FnTCEValForRlc(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
+                            FnTCEValForRlc(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
                             break;
                     }
-                    FnCompareTwoSheetvalueForCRILC(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
+                    FnCompareTwoSheetvalueForCRILC(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
 
                     // Warnings go to warnCount rather than errCount. They can only produce code 2
                     // and never turn a run into 1, even though they share the same report
                     // document.
-                    FnWarnings(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref warnCount, strErrFilePath, FormId);
-                    FnWarningsForGreaterOrLessThan(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref warnCount, strErrFilePath, FormId);
+                    FnWarnings(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref warnCount, strErrFilePath, FormId);
+                    FnWarningsForGreaterOrLessThan(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref warnCount, strErrFilePath, FormId);
                     // This check runs after the warnings but counts toward errCount, so its
                     // findings make the result 1.
-                    FnValidateSec4(ref ObjXdocStagging, ref ObjXDocValConfig, ref _XDocst, ref errCount, strErrFilePath, FormId);
+                    FnValidateSec4(ref ObjXdocStagging, ref ObjXDocValConfig, ref xmlRecordError, ref errCount, strErrFilePath, FormId);
                 }
 
                 if (errCount > 0)
                 {
                     iRetValue = 1;
-                    _XDocst.Save(strErrFilePath);
+                    xmlRecordError.Save(strErrFilePath);
                 }
                 // Return codes: 0 means clean, 1 means at least one error, and 2 means warnings
                 // but no errors. The error file is written only for 1 or 2, so a clean run leaves
@@ -238,7 +238,7 @@ namespace CommonClass
                 if (errCount == 0 && warnCount > 0)
                 {
                     iRetValue = 2;
-                    _XDocst.Save(strErrFilePath);
+                    xmlRecordError.Save(strErrFilePath);
                 }
             }
             catch (Exception ex) { throw ex; }
@@ -256,12 +256,12 @@ namespace CommonClass
             string Decimal = "", ErrMessage = "", SheetID = "";
             // Every ValType 1 row must carry ValType, FormId, FieldName, TotalFieldName, FieldPID,
             // TotalPID, Decimal, ErrorMsg and SheetID; a missing one throws.
-            var regexConfig = ObjXDocValConfig.Descendants("Row").Where(
+            var totalConfig = ObjXDocValConfig.Descendants("Row").Where(
                  q => q.Attribute("ValType").Value == "1" && q.Attribute("FormId").Value == FormId.ToString());
             var ddSourceRows = ObjXDocStagging.Descendants("Row");
             try
             {
-                foreach (var x in regexConfig)
+                foreach (var x in totalConfig)
                 {
                     var valType = x.Attribute("ValType").Value;
                     FieldName = x.Attribute("FieldName").Value;
@@ -387,7 +387,7 @@ namespace CommonClass
                         // field add three errors.
                         if (ddSourceFields.Count() > 0)
                         {
-                            foreach (var bb in ddSourceFields)
+                            foreach (var blankRowKey in ddSourceFields)
                             {
                                 iErrCount++;
                                 xmlRecordError.Root.Add(new XElement("Error",
@@ -396,7 +396,7 @@ namespace CommonClass
                                 new XAttribute("ColumnName", strFieldName),
                                 new XAttribute("ReportedValue", ""),
                                 new XAttribute("ExpectedValue", ""),
-                                new XAttribute("Description", ErrMessage + ": Field:-" + strFieldName + "," + PrimaryField + ":" + bb.Value)));
+                                new XAttribute("Description", ErrMessage + ": Field:-" + strFieldName + "," + PrimaryField + ":" + blankRowKey.Value)));
                             }
 
                         }

@@ -179,7 +179,7 @@ namespace CommonClass
                     // numeric value. A pattern of ten characters requires length 10, while the
                     // text "10" would require length 2.
                     var ErrList = (from x in StaggingExcelData.Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID)
-                                   where x.Attribute(FieldName).Value.ToString().Length != Convert.ToInt32(CompareLength.Length)
+                                   where x.Attribute(FieldName).Value.ToString().Length != CompareLength.Length
                                    select new
                                    {
                                        PanNo = x.Attribute(PrimaryField).Value,
