@@ -58,96 +58,96 @@ namespace WelmeTro
                     // Renaming either sheet tab in the template makes the Sheets lookup fail.
                     switch (objVarPubClsContextRef.PropPubStrPrimaryElementHashCode)
                     {
-                        case 201:
+                        case constReturnName:
                             Worksheet varXLGenWorkSheet1 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet1.Activate();
                             varXLGenWorkSheet1.Range["B4", "B4"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 202:
+                        case constReturnCode:
                             Worksheet varXLGenWorkSheet2 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet2.Activate();
                             varXLGenWorkSheet2.Range["B5", "B5"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 203:
+                        case constNameOfReportingInstitution:
                             Worksheet varXLGenWorkSheet3 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet3.Activate();
                             varXLGenWorkSheet3.Range["B6", "B6"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 204:
+                        case constBankCode:
                             Worksheet varXLGenWorkSheet4 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet4.Activate();
                             varXLGenWorkSheet4.Range["B7", "B7"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 207:
+                        case constReportStatus:
                             Worksheet varXLGenWorkSheet5 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet5.Activate();
                             varXLGenWorkSheet5.Range["B10", "B10"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 212:
+                        case constReportingPeriodStartDate:
                             Worksheet varXLGenWorkSheet6 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet6.Activate();
                             varXLGenWorkSheet6.Range["B15", "B15"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 205:
+                        case constReportForThePeriodEnded:
                             Worksheet varXLGenWorkSheet7 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet7.Activate();
                             varXLGenWorkSheet7.Range["B8", "B8"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 206:
+                        case constReportingFrequency:
                             Worksheet varXLGenWorkSheet8 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet8.Activate();
                             varXLGenWorkSheet8.Range["B9", "B9"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 208:
+                        case constDateOfAudit:
                             Worksheet varXLGenWorkSheet9 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet9.Activate();
                             varXLGenWorkSheet9.Range["B11", "B11"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 209:
+                        case constReturnVersion:
                             Worksheet varXLGenWorkSheet10 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet10.Activate();
                             varXLGenWorkSheet10.Range["B12", "B12"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
                         // Code 12 only activates the sheet and writes no cell.
-                        case 12:
+                        case constDateOfReport:
                             Worksheet varXLGenWorkSheet11 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet11.Activate();
                             break;
-                        case 210:
+                        case constWhetherNilReporting:
                             Worksheet varXLGenWorkSheet12 = excelWorkBook.Sheets["General Information"] as Worksheet;
                             varXLGenWorkSheet12.Activate();
                             varXLGenWorkSheet12.Range["B13", "B13"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 214:
+                        case constNameOfSignatory:
                             Worksheet varXLGenWorkSheet13 = excelWorkBook.Sheets["Authorised Signatory"] as Worksheet;
                             varXLGenWorkSheet13.Activate();
                             varXLGenWorkSheet13.Range["B4", "B4"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 215:
+                        case constDesignationOfSignatory:
                             Worksheet varXLGenWorkSheet14 = excelWorkBook.Sheets["Authorised Signatory"] as Worksheet;
                             varXLGenWorkSheet14.Activate();
                             varXLGenWorkSheet14.Range["B5", "B5"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 216:
+                        case constAuthorisedSignatoryMobileNumber:
                             Worksheet varXLGenWorkSheet15 = excelWorkBook.Sheets["Authorised Signatory"] as Worksheet;
                             varXLGenWorkSheet15.Activate();
                             varXLGenWorkSheet15.Range["B6", "B6"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
                         // 218 is written to B7 and 217 to B8, so the signatory rows do not follow
                         // code order.
-                        case 218:
+                        case constEMailIDOfAuthorisedReportingOfficial:
                             Worksheet varXLGenWorkSheet16 = excelWorkBook.Sheets["Authorised Signatory"] as Worksheet;
                             varXLGenWorkSheet16.Activate();
                             varXLGenWorkSheet16.Range["B7", "B7"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
-                        case 217:
+                        case constAuthorisedSignatoryLandlineNumber:
                             Worksheet varXLGenWorkSheet17 = excelWorkBook.Sheets["Authorised Signatory"] as Worksheet;
                             varXLGenWorkSheet17.Activate();
                             varXLGenWorkSheet17.Range["B8", "B8"].Value2 = objVarPubClsContextRef.PropPubStrValue;
                             break;
                         // These codes are matched on purpose and write nothing. Codes missing from
                         // the switch behave the same way.
-                        case 4:
+                        case constValidationStatus:
                             //not used
                             break;
                         case 13:
@@ -156,16 +156,16 @@ namespace WelmeTro
                         case 14:
                             //not used
                             break;
-                        case 15:
+                        case constPlaceOfSignature:
                             //not used
                             break;
-                        case 16:
+                        case constDateOfDocumentAuthorisation:
                             //not used
                             break;
-                        case 211:
+                        case constGeneralRemarks:
                             //not used
                             break;
-                        case 213:
+                        case constNameOfRegisteredOffice:
                             //not used
                             break;
                     }
@@ -260,25 +260,25 @@ namespace WelmeTro
                     {
                         switch (varClsDimDom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 Sec_4[irow, 1] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 Sec_4[irow, 2] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1005:
+                            case constGroupBorrowerCode:
                                 Sec_4[irow, 5] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1006:
+                            case constGroupAxis:
                                 Sec_4[irow, 6] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1007:
+                            case constIndustryCodeAxis:
                                 Sec_4[irow, 7] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1008:
+                            case constIndustryNameAxis:
                                 Sec_4[irow, 8] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1011:
+                            case constLeadBankNameAxis:
                                 Sec_4[irow, 11] = varClsDimDom.PropPubStrDomain;
                                 break;
                             default:
@@ -295,210 +295,210 @@ namespace WelmeTro
                         // empty.
                         switch (objVarPubClsContextRef.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1003:
+                            case constLegalEntityIdentifier:
                                 Sec_4[irow, 3] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1004:
+                            case constCorporateIdentityNumber:
                                 Sec_4[irow, 4] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1009:
+                            case constSectorCodeMaster:
                                 Sec_4[irow, 9] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1010:
+                            case constBankingArrangementMaster:
                                 Sec_4[irow, 10] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1012:
+                            case constInternalRating:
                                 Sec_4[irow, 12] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1013:
+                            case constExternalRating:
                                 Sec_4[irow, 13] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1014:
+                            case constAssetClassificationRLCMaster:
                                 Sec_4[irow, 14] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1015:
+                            case constDateOfNPAClassifiaction:
                                 Sec_4[irow, 15] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1016:
+                            case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
                                 Sec_4[irow, 16] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1017:
+                            case constBorrowerClassificationMaster:
                                 Sec_4[irow, 17] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1018:
+                            case constDateOfClassificationAsWilfulDefault:
                                 Sec_4[irow, 18] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1019:
+                            case constWhetherClassifiedAsRFAOrFraud:
                                 Sec_4[irow, 19] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1020:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 Sec_4[irow, 20] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1021:
+                            case constNPADueToForeignCountryRegulation:
                                 Sec_4[irow, 21] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1022:
+                            case constTypeOfSMAMaster:
                                 Sec_4[irow, 22] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1023:
+                            case constDateOfSMAClassifiaction:
                                 Sec_4[irow, 23] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1024:
+                            case constResolutionPlanStatusMaster:
                                 Sec_4[irow, 24] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1025:
+                            case constDateOfFilingWithNCLT:
                                 Sec_4[irow, 25] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1026:
+                            case constDateOfAdmissionInNCLT:
                                 Sec_4[irow, 26] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1027:
+                            case constLoanBuyoutOrTakeoverStatusMaster:
                                 Sec_4[irow, 27] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1028:
+                            case constDateOfBuyoutOrTakeover:
                                 Sec_4[irow, 28] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1029:
+                            case constWhetherHavingCCOrODFacility:
                                 Sec_4[irow, 29] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1030:
+                            case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                                 Sec_4[irow, 30] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1031:
+                            case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                                 Sec_4[irow, 31] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1032:
+                            case constAggregateLimitSanctionedForFundedExposure:
                                 Sec_4[irow, 32] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1033:
+                            case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
                                 Sec_4[irow, 33] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1034:
+                            case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
                                 Sec_4[irow, 34] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1035:
+                            case constAmountOutstandingForFundedExposureForInlandBills:
                                 Sec_4[irow, 35] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1036:
+                            case constAmountOutstandingForFundedExposureForPackingCredit:
                                 Sec_4[irow, 36] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1037:
+                            case constAmountOutstandingForFundedExposureForExportBills:
                                 Sec_4[irow, 37] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1038:
+                            case constAmountOutstandingForFundedExposureForTermLoan:
                                 Sec_4[irow, 38] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1039:
+                            case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
                                 Sec_4[irow, 39] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1040:
+                            case constAmountOutstandingForFundedExposureForOtherFundedExposures:
                                 Sec_4[irow, 40] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1041:
+                            case constAggregateAmountOutstandingForFundedExposure:
                                 Sec_4[irow, 41] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1042:
+                            case constAmountEligibleForNettingFromFundedExposure:
                                 Sec_4[irow, 42] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1043:
+                            case constFundedCreditExposure:
                                 Sec_4[irow, 43] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1044:
+                            case constAggregateAmountOutstandingForSecuredFundedExposure:
                                 Sec_4[irow, 44] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1045:
+                            case constAggregateLimitSanctionedForNonFundedExposure:
                                 Sec_4[irow, 45] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1046:
+                            case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
                                 Sec_4[irow, 46] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1047:
+                            case constAmountOutstandingForNonFundedExposureForGuarantees:
                                 Sec_4[irow, 47] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1048:
+                            case constAmountOutstandingForNonFundedExposureForAcceptances:
                                 Sec_4[irow, 48] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1049:
+                            case constAmountOfForeignExchangeContracts:
                                 Sec_4[irow, 49] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1050:
+                            case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
                                 Sec_4[irow, 50] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1051:
+                            case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
                                 Sec_4[irow, 51] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1052:
+                            case constAggregateAmountOutstandingForNonFundedExposure:
                                 Sec_4[irow, 52] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1053:
+                            case constAmountEligibleForNettingFromNonFundedExposure:
                                 Sec_4[irow, 53] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1054:
+                            case constNonFundedCreditExposure:
                                 Sec_4[irow, 54] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1055:
+                            case constAggregateLimitSanctioned:
                                 Sec_4[irow, 55] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1056:
+                            case constAggregateAmountOutstanding:
                                 Sec_4[irow, 56] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1057:
+                            case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
                                 Sec_4[irow, 57] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1058:
+                            case constAggregateCreditExposure:
                                 Sec_4[irow, 58] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1059:
+                            case constAggregateCreditExposurePostCRMAndPostCCF:
                                 Sec_4[irow, 59] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1060:
+                            case constAggregateCreditExposureAsPercentageOfCapitalFunds:
                                 Sec_4[irow, 60] = (Convert.ToDouble(objVarPubClsContextRef.PropPubStrValue) * 100).ToString();
                                 break;
-                            case 1061:
+                            case constAggregateInvestmentExposure:
                                 Sec_4[irow, 61] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1062:
+                            case constAggregateExposure:
                                 Sec_4[irow, 62] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1063:
+                            case constOfTotalExposureForeignCurrencyExposure:
                                 Sec_4[irow, 63] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1064:
+                            case constAggregateExposurePostCRMAndPostCCF:
                                 Sec_4[irow, 64] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1065:
+                            case constAggregateExposureAsPercentageOfCapitalFunds:
                                 // Scaled by 100 in the same way as code 1060, not through
                                 // ValueAfterDivision.
                                 Sec_4[irow, 65] = (Convert.ToDouble(objVarPubClsContextRef.PropPubStrValue) * 100).ToString();
                                 break;
-                            case 1066:
+                            case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
                                 Sec_4[irow, 66] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1067:
+                            case constAmountOfAggregateProvisionsHeldForNPAs:
                                 Sec_4[irow, 67] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1068:
+                            case constDICGCAndOtherClaims:
                                 Sec_4[irow, 68] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1069:
+                            case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
                                 Sec_4[irow, 69] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1070:
+                            case constBalanceInCurrentAccounts:
                                 Sec_4[irow, 70] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1071:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                                 Sec_4[irow, 71] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 Sec_4[irow, 72] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1073:
+                            case constWriteOffThroughSettlement:
                                 Sec_4[irow, 73] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1074:
+                            case constOtherWriteOffs:
                                 Sec_4[irow, 74] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1075:
+                            case constAggregateWriteOffs:
                                 Sec_4[irow, 75] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
 
@@ -546,35 +546,35 @@ namespace WelmeTro
 
                 foreach (string cText in lstStr_Sec_6)
                 {
-                    var ListClsContextRefSec4 = lstVarPubClsContextRefs.Where(u => u.PropPubStrContextRef.Equals("asof_" + cText));
+                    var ListClsContextRefSec6 = lstVarPubClsContextRefs.Where(u => u.PropPubStrContextRef.Equals("asof_" + cText));
 
                     // The suffix was taken from a context in this list, so First always finds a
                     // match. Dimension columns are filled only if the context carries typed
                     // members.
-                    var varClsContextSec4 = lstVarPubAllConstructs.Where(u => u.PropPubStrContextID.Equals("asof_" + cText)).First();
-                    foreach (ClsDimDom objVarPubClsDimDom in varClsContextSec4.PropPubLstTypedDimDom)
+                    var varClsContextSec6 = lstVarPubAllConstructs.Where(u => u.PropPubStrContextID.Equals("asof_" + cText)).First();
+                    foreach (ClsDimDom objVarPubClsDimDom in varClsContextSec6.PropPubLstTypedDimDom)
                     {
                         switch (objVarPubClsDimDom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 Sec_6[i, 1] = objVarPubClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 Sec_6[i, 2] = objVarPubClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1005:
+                            case constGroupBorrowerCode:
                                 Sec_6[i, 5] = objVarPubClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1006:
+                            case constGroupAxis:
                                 Sec_6[i, 6] = objVarPubClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1007:
+                            case constIndustryCodeAxis:
                                 Sec_6[i, 7] = objVarPubClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1008:
+                            case constIndustryNameAxis:
                                 Sec_6[i, 8] = objVarPubClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1011:
+                            case constLeadBankNameAxis:
                                 Sec_6[i, 11] = objVarPubClsDimDom.PropPubStrDomain;
                                 break;
                             default:
@@ -582,218 +582,218 @@ namespace WelmeTro
                         }
                     }
 
-                    foreach (ClsContextRef objVarPubClsContextRef in ListClsContextRefSec4)
+                    foreach (ClsContextRef objVarPubClsContextRef in ListClsContextRefSec6)
                     {
                         switch (objVarPubClsContextRef.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1003:
+                            case constLegalEntityIdentifier:
                                 Sec_6[i, 3] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1004:
+                            case constCorporateIdentityNumber:
                                 Sec_6[i, 4] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1009:
+                            case constSectorCodeMaster:
                                 Sec_6[i, 9] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1010:
+                            case constBankingArrangementMaster:
                                 Sec_6[i, 10] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1012:
+                            case constInternalRating:
                                 Sec_6[i, 12] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1013:
+                            case constExternalRating:
                                 Sec_6[i, 13] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1014:
+                            case constAssetClassificationRLCMaster:
                                 Sec_6[i, 14] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1015:
+                            case constDateOfNPAClassifiaction:
                                 Sec_6[i, 15] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1016:
+                            case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
                                 Sec_6[i, 16] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1017:
+                            case constBorrowerClassificationMaster:
                                 Sec_6[i, 17] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
                             // In this row codes 1018–1021 do not follow the code minus 1000 rule
                             // used by the typed rows. 1021 goes to index 18, and 1018, 1019 and
                             // 1020 move one place right to 19, 20 and 21. Keep this order if the
                             // template columns are rearranged.
-                            case 1021:
+                            case constNPADueToForeignCountryRegulation:
                                 Sec_6[i, 18] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1018:
+                            case constDateOfClassificationAsWilfulDefault:
                                 Sec_6[i, 19] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1019:
+                            case constWhetherClassifiedAsRFAOrFraud:
                                 Sec_6[i, 20] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1020:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 Sec_6[i, 21] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1022:
+                            case constTypeOfSMAMaster:
                                 Sec_6[i, 22] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1023:
+                            case constDateOfSMAClassifiaction:
                                 Sec_6[i, 23] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1024:
+                            case constResolutionPlanStatusMaster:
                                 Sec_6[i, 24] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1025:
+                            case constDateOfFilingWithNCLT:
                                 Sec_6[i, 25] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1026:
+                            case constDateOfAdmissionInNCLT:
                                 Sec_6[i, 26] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1027:
+                            case constLoanBuyoutOrTakeoverStatusMaster:
                                 Sec_6[i, 27] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1028:
+                            case constDateOfBuyoutOrTakeover:
                                 Sec_6[i, 28] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1029:
+                            case constWhetherHavingCCOrODFacility:
                                 Sec_6[i, 29] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1030:
+                            case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                                 Sec_6[i, 30] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1031:
+                            case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                                 Sec_6[i, 31] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1032:
+                            case constAggregateLimitSanctionedForFundedExposure:
                                 Sec_6[i, 32] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1033:
+                            case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
                                 Sec_6[i, 33] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1034:
+                            case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
                                 Sec_6[i, 34] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1035:
+                            case constAmountOutstandingForFundedExposureForInlandBills:
                                 Sec_6[i, 35] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1036:
+                            case constAmountOutstandingForFundedExposureForPackingCredit:
                                 Sec_6[i, 36] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1037:
+                            case constAmountOutstandingForFundedExposureForExportBills:
                                 Sec_6[i, 37] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1038:
+                            case constAmountOutstandingForFundedExposureForTermLoan:
                                 Sec_6[i, 38] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1039:
+                            case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
                                 Sec_6[i, 39] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1040:
+                            case constAmountOutstandingForFundedExposureForOtherFundedExposures:
                                 Sec_6[i, 40] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1041:
+                            case constAggregateAmountOutstandingForFundedExposure:
                                 Sec_6[i, 41] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1042:
+                            case constAmountEligibleForNettingFromFundedExposure:
                                 Sec_6[i, 42] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1043:
+                            case constFundedCreditExposure:
                                 Sec_6[i, 43] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1044:
+                            case constAggregateAmountOutstandingForSecuredFundedExposure:
                                 Sec_6[i, 44] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1045:
+                            case constAggregateLimitSanctionedForNonFundedExposure:
                                 Sec_6[i, 45] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1046:
+                            case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
                                 Sec_6[i, 46] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1047:
+                            case constAmountOutstandingForNonFundedExposureForGuarantees:
                                 Sec_6[i, 47] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1048:
+                            case constAmountOutstandingForNonFundedExposureForAcceptances:
                                 Sec_6[i, 48] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1049:
+                            case constAmountOfForeignExchangeContracts:
                                 Sec_6[i, 49] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1050:
+                            case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
                                 Sec_6[i, 50] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1051:
+                            case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
                                 Sec_6[i, 51] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1052:
+                            case constAggregateAmountOutstandingForNonFundedExposure:
                                 Sec_6[i, 52] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1053:
+                            case constAmountEligibleForNettingFromNonFundedExposure:
                                 Sec_6[i, 53] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1054:
+                            case constNonFundedCreditExposure:
                                 Sec_6[i, 54] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1055:
+                            case constAggregateLimitSanctioned:
                                 Sec_6[i, 55] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1056:
+                            case constAggregateAmountOutstanding:
                                 Sec_6[i, 56] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1057:
+                            case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
                                 Sec_6[i, 57] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1058:
+                            case constAggregateCreditExposure:
                                 Sec_6[i, 58] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1059:
+                            case constAggregateCreditExposurePostCRMAndPostCCF:
                                 Sec_6[i, 59] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1060:
+                            case constAggregateCreditExposureAsPercentageOfCapitalFunds:
                                 // Scaled by 100 as in the typed rows, e.g. "0.125" becomes "12.5".
                                 Sec_6[i, 60] = (Convert.ToDouble(objVarPubClsContextRef.PropPubStrValue) * 100).ToString();
                                 break;
-                            case 1061:
+                            case constAggregateInvestmentExposure:
                                 Sec_6[i, 61] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1062:
+                            case constAggregateExposure:
                                 Sec_6[i, 62] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1063:
+                            case constOfTotalExposureForeignCurrencyExposure:
                                 Sec_6[i, 63] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1064:
+                            case constAggregateExposurePostCRMAndPostCCF:
                                 Sec_6[i, 64] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1065:
+                            case constAggregateExposureAsPercentageOfCapitalFunds:
                                 // Scaled by 100 as in the typed rows.
                                 Sec_6[i, 65] = (Convert.ToDouble(objVarPubClsContextRef.PropPubStrValue) * 100).ToString();
                                 break;
-                            case 1066:
+                            case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
                                 Sec_6[i, 66] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1067:
+                            case constAmountOfAggregateProvisionsHeldForNPAs:
                                 Sec_6[i, 67] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1068:
+                            case constDICGCAndOtherClaims:
                                 Sec_6[i, 68] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1069:
+                            case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
                                 Sec_6[i, 69] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1070:
+                            case constBalanceInCurrentAccounts:
                                 Sec_6[i, 70] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1071:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                                 Sec_6[i, 71] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 Sec_6[i, 72] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1073:
+                            case constWriteOffThroughSettlement:
                                 Sec_6[i, 73] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1074:
+                            case constOtherWriteOffs:
                                 Sec_6[i, 74] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1075:
+                            case constAggregateWriteOffs:
                                 Sec_6[i, 75] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
 
@@ -844,22 +844,22 @@ namespace WelmeTro
                     {
                         switch (varClsDimDom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 Sec_7[ii, 1] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 Sec_7[ii, 2] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1005:
+                            case constGroupBorrowerCode:
                                 Sec_7[ii, 3] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1006:
+                            case constGroupAxis:
                                 Sec_7[ii, 4] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1007:
+                            case constIndustryCodeAxis:
                                 Sec_7[ii, 5] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1008:
+                            case constIndustryNameAxis:
                                 Sec_7[ii, 6] = varClsDimDom.PropPubStrDomain;
                                 break;
                         }
@@ -872,31 +872,31 @@ namespace WelmeTro
                         // text.
                         switch (objVarPubClsContextRef.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1017:
+                            case constBorrowerClassificationMaster:
                                 Sec_7[ii, 7] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1018:
+                            case constDateOfClassificationAsWilfulDefault:
                                 Sec_7[ii, 8] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1019:
+                            case constWhetherClassifiedAsRFAOrFraud:
                                 Sec_7[ii, 9] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1020:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 Sec_7[ii, 10] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1071:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                                 Sec_7[ii, 11] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 Sec_7[ii, 12] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1073:
+                            case constWriteOffThroughSettlement:
                                 Sec_7[ii, 13] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1074:
+                            case constOtherWriteOffs:
                                 Sec_7[ii, 14] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1075:
+                            case constAggregateWriteOffs:
                                 Sec_7[ii, 15] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
                             default:
@@ -955,22 +955,22 @@ namespace WelmeTro
                     {
                         switch (varClsDimDom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 Sec_8[iii, 0] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 Sec_8[iii, 1] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1005:
+                            case constGroupBorrowerCode:
                                 Sec_8[iii, 2] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1006:
+                            case constGroupAxis:
                                 Sec_8[iii, 3] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1007:
+                            case constIndustryCodeAxis:
                                 Sec_8[iii, 4] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1008:
+                            case constIndustryNameAxis:
                                 Sec_8[iii, 5] = varClsDimDom.PropPubStrDomain;
                                 break;
                         }
@@ -982,31 +982,31 @@ namespace WelmeTro
                     {
                         switch (objVarPubClsContextRef.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1017:
+                            case constBorrowerClassificationMaster:
                                 Sec_8[iii, 7] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1018:
+                            case constDateOfClassificationAsWilfulDefault:
                                 Sec_8[iii, 8] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1019:
+                            case constWhetherClassifiedAsRFAOrFraud:
                                 Sec_8[iii, 9] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1020:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 Sec_8[iii, 10] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1071:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                                 Sec_8[iii, 11] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 Sec_8[iii, 12] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1073:
+                            case constWriteOffThroughSettlement:
                                 Sec_8[iii, 13] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1074:
+                            case constOtherWriteOffs:
                                 Sec_8[iii, 14] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1075:
+                            case constAggregateWriteOffs:
                                 Sec_8[iii, 15] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
                             default:
@@ -1059,10 +1059,10 @@ namespace WelmeTro
                     {
                         switch (varClsDimDom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 Sec_11[l, 1] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 Sec_11[l, 2] = varClsDimDom.PropPubStrDomain;
                                 break;
                         }
@@ -1074,19 +1074,19 @@ namespace WelmeTro
                     {
                         switch (objVarPubClsContextRef.PropPubStrPrimaryElementHashCode)
                         {
-                            case 83:
+                            case constTotalCreditSummationDuringTheReportingPeriod:
                                 Sec_11[l, 3] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 84:
+                            case constTotalDebitSummationDuringTheReportingPeriod:
                                 Sec_11[l, 4] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1070:
+                            case constBalanceInCurrentAccounts:
                                 Sec_11[l, 5] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1029:
+                            case constWhetherHavingCCOrODFacility:
                                 Sec_11[l, 6] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 110:
+                            case constOnlyCurrentAccount:
                                 Sec_11[l, 7] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
                             default:
@@ -1140,10 +1140,10 @@ namespace WelmeTro
                     {
                         switch (varClsDimDom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 Sec_12[ll, 1] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 Sec_12[ll, 2] = varClsDimDom.PropPubStrDomain;
                                 break;
                         }
@@ -1155,19 +1155,19 @@ namespace WelmeTro
                     {
                         switch (objVarPubClsContextRef.PropPubStrPrimaryElementHashCode)
                         {
-                            case 83:
+                            case constTotalCreditSummationDuringTheReportingPeriod:
                                 Sec_12[ll, 3] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 84:
+                            case constTotalDebitSummationDuringTheReportingPeriod:
                                 Sec_12[ll, 4] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1070:
+                            case constBalanceInCurrentAccounts:
                                 Sec_12[ll, 5] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1029:
+                            case constWhetherHavingCCOrODFacility:
                                 Sec_12[ll, 6] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 110:
+                            case constOnlyCurrentAccount:
                                 Sec_12[ll, 7] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
                             default:
@@ -1226,13 +1226,13 @@ namespace WelmeTro
                     {
                         switch (varClsDimDom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 Sec_15[i15, 0] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 Sec_15[i15, 1] = varClsDimDom.PropPubStrDomain;
                                 break;
-                            case 95:
+                            case constNameOfDirectorAxis:
                                 Sec_15[i15, 5] = varClsDimDom.PropPubStrDomain;
                                 break;
                         }
@@ -1244,19 +1244,19 @@ namespace WelmeTro
                         // to E, G and H as text.
                         switch (objVarPubClsContextRef.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1056:
+                            case constAggregateAmountOutstanding:
                                 Sec_15[i15, 3] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
-                            case 85:
+                            case constReasonsForCategorisingAsNonCooperativeBorrower:
                                 Sec_15[i15, 4] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 86:
+                            case constDirectorIdentificationNumber:
                                 Sec_15[i15, 6] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 87:
+                            case constStatusOfDirectorMaster:
                                 Sec_15[i15, 7] = objVarPubClsContextRef.PropPubStrValue;
                                 break;
-                            case 1062:
+                            case constAggregateExposure:
                                 Sec_15[i15, 2] = ValueAfterDivision(objVarPubClsContextRef.PropPubStrValue, divider).ToString();
                                 break;
                         }

@@ -40,9 +40,8 @@ namespace WelmeTro
             // "CRILC_Instance.xml" becomes "CRILC_Render.html". Replace strips every occurrence of
             // the extension text and of "_Instance", not only trailing ones. A path with no
             // extension gives an empty strFileExt, and Replace then throws ArgumentException.
-            string strRenderName = strInstanceFileName.Replace(strFileExt, "").Replace("_Instance", "_Render") + ".html";
 
-            string strHtmlFileName = strRenderName;
+            string strHtmlFileName = strInstanceFileName.Replace(strFileExt, "").Replace("_Instance", "_Render") + ".html";
 
             if (!Directory.Exists(strResultBasePath))
             {
@@ -84,7 +83,7 @@ namespace WelmeTro
                 // repeated row.
                 switch (objValue.PropPubStrPrimaryElementHashCode)
                 {
-                    case 201:
+                    case constReturnName:
 
                         strCRILCHtml_IL += "<tr><th>Return Name</th>";
 
@@ -93,28 +92,28 @@ namespace WelmeTro
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 202:
+                    case constReturnCode:
 
                         strCRILCHtml_IL += "<tr><th>Return Code</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 203:
+                    case constNameOfReportingInstitution:
 
                         strCRILCHtml_IL += "<tr><th>Name Of Reporting Institution</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 4:
+                    case constValidationStatus:
 
                         strCRILCHtml_IL += "<tr><th>Validation Status</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 204:
+                    case constBankCode:
 
                         strCRILCHtml_IL += "<tr><th>Bank Code</th>";
 
@@ -122,84 +121,84 @@ namespace WelmeTro
                         break;
 
 
-                    case 207:
+                    case constReportStatus:
 
                         strCRILCHtml_IL += "<tr><th>Report Status</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 212:
+                    case constReportingPeriodStartDate:
 
                         strCRILCHtml_IL += "<tr><th>Reporting Period Start Date</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 205:
+                    case constReportForThePeriodEnded:
 
                         strCRILCHtml_IL += "<tr><th>Report For The Period Ended</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 206:
+                    case constReportingFrequency:
 
                         strCRILCHtml_IL += "<tr><th>Reporting Frequency</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 208:
+                    case constDateOfAudit:
 
                         strCRILCHtml_IL += "<tr><th>Date Of Audit</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 209:
+                    case constReturnVersion:
 
                         strCRILCHtml_IL += "<tr><th>Return Version</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 12:
+                    case constDateOfReport:
 
                         strCRILCHtml_IL += "<tr><th>Date Of Report</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 210:
+                    case constWhetherNilReporting:
 
                         strCRILCHtml_IL += "<tr><th>Whether Nil Reporting</th>";
 
                         strCRILCHtml_IL += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 214:
+                    case constNameOfSignatory:
 
                         strCRILCHtml_Sign += "<tr><th>Name Of Signatory</th>";
 
                         strCRILCHtml_Sign += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 215:
+                    case constDesignationOfSignatory:
 
                         strCRILCHtml_Sign += "<tr><th>Designation Of Signatory</th>";
 
                         strCRILCHtml_Sign += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 15:
+                    case constPlaceOfSignature:
 
                         strCRILCHtml_Sign += "<tr><th>Place Of Signature</th>";
 
                         strCRILCHtml_Sign += "<td>" + System.Net.WebUtility.HtmlEncode(objValue.PropPubStrValue) + "</td></tr>";
                         break;
 
-                    case 16:
+                    case constDateOfDocumentAuthorisation:
 
                         strCRILCHtml_Sign += "<tr><th>Date Of Document Authorisation</th>";
 
@@ -207,7 +206,7 @@ namespace WelmeTro
                         break;
 
 
-                    case 216:
+                    case constAuthorisedSignatoryMobileNumber:
 
                         strCRILCHtml_Sign += "<tr><th>Mobile No Of Signatory</th>";
 
@@ -215,7 +214,7 @@ namespace WelmeTro
                         break;
 
 
-                    case 218:
+                    case constEMailIDOfAuthorisedReportingOfficial:
 
                         strCRILCHtml_Sign += "<tr><th>Email Id Of Signatory</th>";
 
@@ -223,7 +222,7 @@ namespace WelmeTro
                         break;
 
 
-                    case 217:
+                    case constAuthorisedSignatoryLandlineNumber:
 
                         strCRILCHtml_Sign += "<tr><th>Landline No Of Signatory</th>";
 
@@ -239,11 +238,11 @@ namespace WelmeTro
                         break;
 
 
-                    case 211:
+                    case constGeneralRemarks:
                         break;
 
 
-                    case 213:
+                    case constNameOfRegisteredOffice:
                         break;
 
 
@@ -292,12 +291,12 @@ namespace WelmeTro
                 }
             }
 
-            foreach (var TierIMembertype in lstBfcTierTypeIL)
+            foreach (var tierMemberType in lstBfcTierTypeIL)
             {
 
                 // A fact whose contextRef carries no member, such as asof_<date>, is passed over
                 // before its first dimension entry is read.
-                foreach (ClsContextRef objContextBfcFltrIL in objContxtReflist_IL.Where(x => x.PropPubLstDimDom.Count > 0 && x.PropPubLstDimDom[0].PropPubStrDomain == TierIMembertype))
+                foreach (ClsContextRef objContextBfcFltrIL in objContxtReflist_IL.Where(x => x.PropPubLstDimDom.Count > 0 && x.PropPubLstDimDom[0].PropPubStrDomain == tierMemberType))
                 {
                     // Only elements whose names contain "CapitalInfusion" or "RegulatoryCapital"
                     // give rows, one per matching fact and in fact order. Other facts in the tier
@@ -479,31 +478,31 @@ namespace WelmeTro
                     // 4, the Group Code column.
                     switch (item.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             strIL1[nRowCount, 0] = item.PropPubStrDomain;
                             break;
 
-                        case 1002:
+                        case constCustomerNameAxis:
                             strIL1[nRowCount, 1] = item.PropPubStrDomain;
                             break;
 
-                        case 1005:
+                        case constGroupBorrowerCode:
                             strIL1[nRowCount, 4] = item.PropPubStrDomain;
                             break;
 
-                        case 1006:
+                        case constGroupAxis:
                             strIL1[nRowCount, 5] = item.PropPubStrDomain;
                             break;
 
-                        case 1007:
+                        case constIndustryCodeAxis:
                             strIL1[nRowCount, 6] = item.PropPubStrDomain;
                             break;
 
-                        case 1008:
+                        case constIndustryNameAxis:
                             strIL1[nRowCount, 7] = item.PropPubStrDomain;
                             break;
 
-                        case 1011:
+                        case constLeadBankNameAxis:
                             strIL1[nRowCount, 10] = item.PropPubStrDomain;
                             break;
 
@@ -521,283 +520,283 @@ namespace WelmeTro
                 {
                     switch (item.PropPubStrPrimaryElementHashCode)
                     {
-                        case 1003:
+                        case constLegalEntityIdentifier:
                             strIL1[nRowCount, 2] = item.PropPubStrValue;
                             break;
 
 
-                        case 1004:
+                        case constCorporateIdentityNumber:
                             strIL1[nRowCount, 3] = item.PropPubStrValue;
                             break;
 
-                        case 1009:
+                        case constSectorCodeMaster:
                             strIL1[nRowCount, 8] = item.PropPubStrValue;
                             break;
 
-                        case 1010:
+                        case constBankingArrangementMaster:
                             strIL1[nRowCount, 9] = item.PropPubStrValue;
                             break;
 
-                        case 1012:
+                        case constInternalRating:
                             strIL1[nRowCount, 11] = item.PropPubStrValue;
                             break;
 
-                        case 1013:
+                        case constExternalRating:
                             strIL1[nRowCount, 12] = item.PropPubStrValue;
                             break;
 
-                        case 1014:
+                        case constAssetClassificationRLCMaster:
                             strIL1[nRowCount, 13] = item.PropPubStrValue;
                             break;
 
-                        case 1015:
+                        case constDateOfNPAClassifiaction:
                             strIL1[nRowCount, 14] = item.PropPubStrValue;
                             break;
 
-                        case 1016:
+                        case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
                             strIL1[nRowCount, 15] = item.PropPubStrValue;
                             break;
 
-                        case 1017:
+                        case constBorrowerClassificationMaster:
                             strIL1[nRowCount, 16] = item.PropPubStrValue;
                             break;
 
-                        case 1018:
+                        case constDateOfClassificationAsWilfulDefault:
                             strIL1[nRowCount, 17] = item.PropPubStrValue;
                             break;
 
-                        case 1019:
+                        case constWhetherClassifiedAsRFAOrFraud:
                             strIL1[nRowCount, 18] = item.PropPubStrValue;
                             break;
 
-                        case 1020:
+                        case constDateOfClassificationAsRFAOrFraud:
                             strIL1[nRowCount, 19] = item.PropPubStrValue;
                             break;
 
-                        case 1021:
+                        case constNPADueToForeignCountryRegulation:
                             strIL1[nRowCount, 20] = item.PropPubStrValue;
                             break;
 
-                        case 1022:
+                        case constTypeOfSMAMaster:
                             strIL1[nRowCount, 21] = item.PropPubStrValue;
                             break;
 
-                        case 1023:
+                        case constDateOfSMAClassifiaction:
                             strIL1[nRowCount, 22] = item.PropPubStrValue;
                             break;
 
-                        case 1024:
+                        case constResolutionPlanStatusMaster:
                             strIL1[nRowCount, 23] = item.PropPubStrValue;
                             break;
 
-                        case 1025:
+                        case constDateOfFilingWithNCLT:
                             strIL1[nRowCount, 24] = item.PropPubStrValue;
                             break;
 
-                        case 1026:
+                        case constDateOfAdmissionInNCLT:
                             strIL1[nRowCount, 25] = item.PropPubStrValue;
                             break;
 
-                        case 1027:
+                        case constLoanBuyoutOrTakeoverStatusMaster:
                             strIL1[nRowCount, 26] = item.PropPubStrValue;
                             break;
 
-                        case 1028:
+                        case constDateOfBuyoutOrTakeover:
                             strIL1[nRowCount, 27] = item.PropPubStrValue;
                             break;
 
                         // Index 28 is the CC/OD flag and is the last text column. Everything after
                         // it except 59, 64 and 71 is an amount.
-                        case 1029:
+                        case constWhetherHavingCCOrODFacility:
                             strIL1[nRowCount, 28] = item.PropPubStrValue;
                             break;
 
-                        case 1030:
+                        case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                             strIL1[nRowCount, 29] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1031:
+                        case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                             strIL1[nRowCount, 30] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1032:
+                        case constAggregateLimitSanctionedForFundedExposure:
                             strIL1[nRowCount, 31] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1033:
+                        case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
                             strIL1[nRowCount, 32] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1034:
+                        case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
                             strIL1[nRowCount, 33] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1035:
+                        case constAmountOutstandingForFundedExposureForInlandBills:
                             strIL1[nRowCount, 34] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1036:
+                        case constAmountOutstandingForFundedExposureForPackingCredit:
                             strIL1[nRowCount, 35] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
 
-                        case 1037:
+                        case constAmountOutstandingForFundedExposureForExportBills:
                             strIL1[nRowCount, 36] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1038:
+                        case constAmountOutstandingForFundedExposureForTermLoan:
                             strIL1[nRowCount, 37] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1039:
+                        case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
                             strIL1[nRowCount, 38] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1040:
+                        case constAmountOutstandingForFundedExposureForOtherFundedExposures:
                             strIL1[nRowCount, 39] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1041:
+                        case constAggregateAmountOutstandingForFundedExposure:
                             strIL1[nRowCount, 40] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1042:
+                        case constAmountEligibleForNettingFromFundedExposure:
                             strIL1[nRowCount, 41] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1043:
+                        case constFundedCreditExposure:
                             strIL1[nRowCount, 42] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1044:
+                        case constAggregateAmountOutstandingForSecuredFundedExposure:
                             strIL1[nRowCount, 43] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1045:
+                        case constAggregateLimitSanctionedForNonFundedExposure:
                             strIL1[nRowCount, 44] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1046:
+                        case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
                             strIL1[nRowCount, 45] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1047:
+                        case constAmountOutstandingForNonFundedExposureForGuarantees:
                             strIL1[nRowCount, 46] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1048:
+                        case constAmountOutstandingForNonFundedExposureForAcceptances:
                             strIL1[nRowCount, 47] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1049:
+                        case constAmountOfForeignExchangeContracts:
                             strIL1[nRowCount, 48] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1050:
+                        case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
                             strIL1[nRowCount, 49] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1051:
+                        case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
                             strIL1[nRowCount, 50] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1052:
+                        case constAggregateAmountOutstandingForNonFundedExposure:
                             strIL1[nRowCount, 51] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1053:
+                        case constAmountEligibleForNettingFromNonFundedExposure:
                             strIL1[nRowCount, 52] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1054:
+                        case constNonFundedCreditExposure:
                             strIL1[nRowCount, 53] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1055:
+                        case constAggregateLimitSanctioned:
                             strIL1[nRowCount, 54] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1056:
+                        case constAggregateAmountOutstanding:
                             strIL1[nRowCount, 55] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1057:
+                        case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
                             strIL1[nRowCount, 56] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1058:
+                        case constAggregateCreditExposure:
                             strIL1[nRowCount, 57] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1059:
+                        case constAggregateCreditExposurePostCRMAndPostCCF:
                             strIL1[nRowCount, 58] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
 
-                        case 1060:
+                        case constAggregateCreditExposureAsPercentageOfCapitalFunds:
                             strIL1[nRowCount, 59] = (Convert.ToDouble(item.PropPubStrValue) * 100).ToString();
                             break;
 
-                        case 1061:
+                        case constAggregateInvestmentExposure:
                             strIL1[nRowCount, 60] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1062:
+                        case constAggregateExposure:
                             strIL1[nRowCount, 61] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1063:
+                        case constOfTotalExposureForeignCurrencyExposure:
                             strIL1[nRowCount, 62] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1064:
+                        case constAggregateExposurePostCRMAndPostCCF:
                             strIL1[nRowCount, 63] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1065:
+                        case constAggregateExposureAsPercentageOfCapitalFunds:
                             strIL1[nRowCount, 64] = (Convert.ToDouble(item.PropPubStrValue) * 100).ToString();
                             break;
 
-                        case 1066:
+                        case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
                             strIL1[nRowCount, 65] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1067:
+                        case constAmountOfAggregateProvisionsHeldForNPAs:
                             strIL1[nRowCount, 66] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1068:
+                        case constDICGCAndOtherClaims:
                             strIL1[nRowCount, 67] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1069:
+                        case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
                             strIL1[nRowCount, 68] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1070:
+                        case constBalanceInCurrentAccounts:
                             strIL1[nRowCount, 69] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
 
-                        case 1071:
+                        case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                             strIL1[nRowCount, 70] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1072:
+                        case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                             // Index 71 is the write-off date, so it is copied without scaling.
                             strIL1[nRowCount, 71] = item.PropPubStrValue;
                             break;
 
-                        case 1073:
+                        case constWriteOffThroughSettlement:
                             strIL1[nRowCount, 72] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
 
-                        case 1074:
+                        case constOtherWriteOffs:
                             strIL1[nRowCount, 73] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1075:
+                        case constAggregateWriteOffs:
                             strIL1[nRowCount, 74] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
@@ -828,11 +827,11 @@ namespace WelmeTro
             //group
             var Group_Info = objContxt_Il.Where(x => x.PropPubStrContextID.Contains("GROUPINFORMATION")).ToList();
             lstasof_str = new List<string>();
-            List<ClsContext> l2 = Group_Info.Where(x => x.PropPubStrContextID.Contains("asof") && x.PropPubLstTypedDimDom.Any(y => y.PropPubStrDimension == "GroupIt")).ToList();
+            List<ClsContext> lstGroupContexts = Group_Info.Where(x => x.PropPubStrContextID.Contains("asof") && x.PropPubLstTypedDimDom.Any(y => y.PropPubStrDimension == "GroupIt")).ToList();
             nCount = 0;
-            if (l2.Count > 0)
+            if (lstGroupContexts.Count > 0)
             {
-                foreach (ClsContext item in l2)
+                foreach (ClsContext item in lstGroupContexts)
                 {
                     if (item.PropPubStrContextID.StartsWith("asof_"))
                     {
@@ -851,31 +850,31 @@ namespace WelmeTro
                 {
                     switch (itemG.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             strIL1[nRowCount, 0] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1002:
+                        case constCustomerNameAxis:
                             strIL1[nRowCount, 1] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1005:
+                        case constGroupBorrowerCode:
                             strIL1[nRowCount, 4] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1006:
+                        case constGroupAxis:
                             strIL1[nRowCount, 5] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1007:
+                        case constIndustryCodeAxis:
                             strIL1[nRowCount, 6] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1008:
+                        case constIndustryNameAxis:
                             strIL1[nRowCount, 7] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1011:
+                        case constLeadBankNameAxis:
                             strIL1[nRowCount, 10] = itemG.PropPubStrDomain;
                             break;
 
@@ -889,278 +888,278 @@ namespace WelmeTro
                 {
                     switch (itemG.PropPubStrPrimaryElementHashCode)
                     {
-                        case 1003:
+                        case constLegalEntityIdentifier:
                             strIL1[nRowCount, 2] = itemG.PropPubStrValue;
                             break;
 
 
-                        case 1004:
+                        case constCorporateIdentityNumber:
                             strIL1[nRowCount, 3] = itemG.PropPubStrValue;
                             break;
 
-                        case 1009:
+                        case constSectorCodeMaster:
                             strIL1[nRowCount, 8] = itemG.PropPubStrValue;
                             break;
 
-                        case 1010:
+                        case constBankingArrangementMaster:
                             strIL1[nRowCount, 9] = itemG.PropPubStrValue;
                             break;
 
-                        case 1012:
+                        case constInternalRating:
                             strIL1[nRowCount, 11] = itemG.PropPubStrValue;
                             break;
 
-                        case 1013:
+                        case constExternalRating:
                             strIL1[nRowCount, 12] = itemG.PropPubStrValue;
                             break;
 
-                        case 1014:
+                        case constAssetClassificationRLCMaster:
                             strIL1[nRowCount, 13] = itemG.PropPubStrValue;
                             break;
 
-                        case 1015:
+                        case constDateOfNPAClassifiaction:
                             strIL1[nRowCount, 14] = itemG.PropPubStrValue;
                             break;
 
-                        case 1016:
+                        case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
                             strIL1[nRowCount, 15] = itemG.PropPubStrValue;
                             break;
 
-                        case 1017:
+                        case constBorrowerClassificationMaster:
                             strIL1[nRowCount, 16] = itemG.PropPubStrValue;
                             break;
 
-                        case 1018:
+                        case constDateOfClassificationAsWilfulDefault:
                             strIL1[nRowCount, 17] = itemG.PropPubStrValue;
                             break;
 
-                        case 1019:
+                        case constWhetherClassifiedAsRFAOrFraud:
                             strIL1[nRowCount, 18] = itemG.PropPubStrValue;
                             break;
 
-                        case 1020:
+                        case constDateOfClassificationAsRFAOrFraud:
                             strIL1[nRowCount, 19] = itemG.PropPubStrValue;
                             break;
 
-                        case 1021:
+                        case constNPADueToForeignCountryRegulation:
                             strIL1[nRowCount, 20] = itemG.PropPubStrValue;
                             break;
 
-                        case 1022:
+                        case constTypeOfSMAMaster:
                             strIL1[nRowCount, 21] = itemG.PropPubStrValue;
                             break;
 
-                        case 1023:
+                        case constDateOfSMAClassifiaction:
                             strIL1[nRowCount, 22] = itemG.PropPubStrValue;
                             break;
 
-                        case 1024:
+                        case constResolutionPlanStatusMaster:
                             strIL1[nRowCount, 23] = itemG.PropPubStrValue;
                             break;
 
-                        case 1025:
+                        case constDateOfFilingWithNCLT:
                             strIL1[nRowCount, 24] = itemG.PropPubStrValue;
                             break;
 
-                        case 1026:
+                        case constDateOfAdmissionInNCLT:
                             strIL1[nRowCount, 25] = itemG.PropPubStrValue;
                             break;
 
-                        case 1027:
+                        case constLoanBuyoutOrTakeoverStatusMaster:
                             strIL1[nRowCount, 26] = itemG.PropPubStrValue;
                             break;
 
-                        case 1028:
+                        case constDateOfBuyoutOrTakeover:
                             strIL1[nRowCount, 27] = itemG.PropPubStrValue;
                             break;
 
-                        case 1029:
+                        case constWhetherHavingCCOrODFacility:
                             strIL1[nRowCount, 28] = itemG.PropPubStrValue;
                             break;
 
-                        case 1030:
+                        case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                             strIL1[nRowCount, 29] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1031:
+                        case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                             strIL1[nRowCount, 30] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1032:
+                        case constAggregateLimitSanctionedForFundedExposure:
                             strIL1[nRowCount, 31] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1033:
+                        case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
                             strIL1[nRowCount, 32] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1034:
+                        case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
                             strIL1[nRowCount, 33] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1035:
+                        case constAmountOutstandingForFundedExposureForInlandBills:
                             strIL1[nRowCount, 34] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1036:
+                        case constAmountOutstandingForFundedExposureForPackingCredit:
                             strIL1[nRowCount, 35] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1037:
+                        case constAmountOutstandingForFundedExposureForExportBills:
                             strIL1[nRowCount, 36] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1038:
+                        case constAmountOutstandingForFundedExposureForTermLoan:
                             strIL1[nRowCount, 37] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1039:
+                        case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
                             strIL1[nRowCount, 38] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1040:
+                        case constAmountOutstandingForFundedExposureForOtherFundedExposures:
                             strIL1[nRowCount, 39] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1041:
+                        case constAggregateAmountOutstandingForFundedExposure:
                             strIL1[nRowCount, 40] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1042:
+                        case constAmountEligibleForNettingFromFundedExposure:
                             strIL1[nRowCount, 41] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1043:
+                        case constFundedCreditExposure:
                             strIL1[nRowCount, 42] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1044:
+                        case constAggregateAmountOutstandingForSecuredFundedExposure:
                             strIL1[nRowCount, 43] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1045:
+                        case constAggregateLimitSanctionedForNonFundedExposure:
                             strIL1[nRowCount, 44] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1046:
+                        case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
                             strIL1[nRowCount, 45] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1047:
+                        case constAmountOutstandingForNonFundedExposureForGuarantees:
                             strIL1[nRowCount, 46] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1048:
+                        case constAmountOutstandingForNonFundedExposureForAcceptances:
                             strIL1[nRowCount, 47] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1049:
+                        case constAmountOfForeignExchangeContracts:
                             strIL1[nRowCount, 48] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1050:
+                        case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
                             strIL1[nRowCount, 49] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1051:
+                        case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
                             strIL1[nRowCount, 50] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1052:
+                        case constAggregateAmountOutstandingForNonFundedExposure:
                             strIL1[nRowCount, 51] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1053:
+                        case constAmountEligibleForNettingFromNonFundedExposure:
                             strIL1[nRowCount, 52] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1054:
+                        case constNonFundedCreditExposure:
                             strIL1[nRowCount, 53] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1055:
+                        case constAggregateLimitSanctioned:
                             strIL1[nRowCount, 54] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1056:
+                        case constAggregateAmountOutstanding:
                             strIL1[nRowCount, 55] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1057:
+                        case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
                             strIL1[nRowCount, 56] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1058:
+                        case constAggregateCreditExposure:
                             strIL1[nRowCount, 57] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1059:
+                        case constAggregateCreditExposurePostCRMAndPostCCF:
                             strIL1[nRowCount, 58] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1060:
+                        case constAggregateCreditExposureAsPercentageOfCapitalFunds:
                             // This is the same ratio-to-percent conversion as for borrowers, with
                             // the same culture and parsing rules.
                             strIL1[nRowCount, 59] = (Convert.ToDouble(itemG.PropPubStrValue) * 100).ToString();
                             break;
 
-                        case 1061:
+                        case constAggregateInvestmentExposure:
                             strIL1[nRowCount, 60] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1062:
+                        case constAggregateExposure:
                             strIL1[nRowCount, 61] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1063:
+                        case constOfTotalExposureForeignCurrencyExposure:
                             strIL1[nRowCount, 62] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1064:
+                        case constAggregateExposurePostCRMAndPostCCF:
                             strIL1[nRowCount, 63] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1065:
+                        case constAggregateExposureAsPercentageOfCapitalFunds:
                             strIL1[nRowCount, 64] = (Convert.ToDouble(itemG.PropPubStrValue) * 100).ToString();
                             break;
 
-                        case 1066:
+                        case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
                             strIL1[nRowCount, 65] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1067:
+                        case constAmountOfAggregateProvisionsHeldForNPAs:
                             strIL1[nRowCount, 66] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1068:
+                        case constDICGCAndOtherClaims:
                             strIL1[nRowCount, 67] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1069:
+                        case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
                             strIL1[nRowCount, 68] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1070:
+                        case constBalanceInCurrentAccounts:
                             strIL1[nRowCount, 69] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1071:
+                        case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                             strIL1[nRowCount, 70] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1072:
+                        case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                             strIL1[nRowCount, 71] = itemG.PropPubStrValue;
                             break;
 
-                        case 1073:
+                        case constWriteOffThroughSettlement:
                             strIL1[nRowCount, 72] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1074:
+                        case constOtherWriteOffs:
                             strIL1[nRowCount, 73] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1075:
+                        case constAggregateWriteOffs:
                             strIL1[nRowCount, 74] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
@@ -1226,12 +1225,12 @@ namespace WelmeTro
             // The same borrower filter as section 1 is used, so sections 1 and 2 list the same
             // borrowers in the same order.
             List<ClsContext> lstIL2 = objContxt_Il.Where(x => x.PropPubStrContextID.Contains("BORROWERINFORMATION")).ToList();
-            // temp is lazy and is evaluated by the loop below. The Count test checks lstIL2, not
-            // temp.
-            var temp = lstIL2.Where(x => x.PropPubStrContextID.Contains("asof") && x.PropPubLstTypedDimDom.Any(y => y.PropPubStrDimension == "BorrowerIt"));
+            // borrowerContexts is lazy and is evaluated by the loop below. The Count test checks
+            // lstIL2, not borrowerContexts.
+            var borrowerContexts = lstIL2.Where(x => x.PropPubStrContextID.Contains("asof") && x.PropPubLstTypedDimDom.Any(y => y.PropPubStrDimension == "BorrowerIt"));
             if (lstIL2.Count() > 0)
             {
-                foreach (ClsContext item in temp)
+                foreach (ClsContext item in borrowerContexts)
                 {
                     if (item.PropPubStrContextID.StartsWith("asof_"))
                     {
@@ -1252,27 +1251,27 @@ namespace WelmeTro
                 {
                     switch (item.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             strIL1[nRowCount, 0] = item.PropPubStrDomain;
                             break;
 
-                        case 1002:
+                        case constCustomerNameAxis:
                             strIL1[nRowCount, 1] = item.PropPubStrDomain;
                             break;
 
-                        case 1005:
+                        case constGroupBorrowerCode:
                             strIL1[nRowCount, 2] = item.PropPubStrDomain;
                             break;
 
-                        case 1006:
+                        case constGroupAxis:
                             strIL1[nRowCount, 3] = item.PropPubStrDomain;
                             break;
 
-                        case 1007:
+                        case constIndustryCodeAxis:
                             strIL1[nRowCount, 4] = item.PropPubStrDomain;
                             break;
 
-                        case 1008:
+                        case constIndustryNameAxis:
                             strIL1[nRowCount, 5] = item.PropPubStrDomain;
                             break;
 
@@ -1287,42 +1286,42 @@ namespace WelmeTro
 
                     switch (item.PropPubStrPrimaryElementHashCode)
                     {
-                        case 1017:
+                        case constBorrowerClassificationMaster:
                             strIL1[nRowCount, 6] = item.PropPubStrValue;
                             break;
 
 
-                        case 1018:
+                        case constDateOfClassificationAsWilfulDefault:
                             strIL1[nRowCount, 7] = item.PropPubStrValue;
                             break;
 
-                        case 1019:
+                        case constWhetherClassifiedAsRFAOrFraud:
                             strIL1[nRowCount, 8] = item.PropPubStrValue;
                             break;
 
-                        case 1020:
+                        case constDateOfClassificationAsRFAOrFraud:
                             strIL1[nRowCount, 9] = item.PropPubStrValue;
                             break;
 
-                        case 1071:
+                        case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                             strIL1[nRowCount, 10] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
                         // 1072 is the write-off date, copied without scaling.
-                        case 1072:
+                        case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                             strIL1[nRowCount, 11] = item.PropPubStrValue;
                             break;
 
-                        case 1073:
+                        case constWriteOffThroughSettlement:
                             strIL1[nRowCount, 12] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
 
-                        case 1074:
+                        case constOtherWriteOffs:
                             strIL1[nRowCount, 13] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1075:
+                        case constAggregateWriteOffs:
                             strIL1[nRowCount, 14] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
@@ -1371,27 +1370,27 @@ namespace WelmeTro
                 {
                     switch (itemG.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             strIL1[nRowCount, 0] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1002:
+                        case constCustomerNameAxis:
                             strIL1[nRowCount, 1] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1005:
+                        case constGroupBorrowerCode:
                             strIL1[nRowCount, 2] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1006:
+                        case constGroupAxis:
                             strIL1[nRowCount, 3] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1007:
+                        case constIndustryCodeAxis:
                             strIL1[nRowCount, 4] = itemG.PropPubStrDomain;
                             break;
 
-                        case 1008:
+                        case constIndustryNameAxis:
                             strIL1[nRowCount, 5] = itemG.PropPubStrDomain;
                             break;
 
@@ -1404,41 +1403,41 @@ namespace WelmeTro
                 {
                     switch (itemG.PropPubStrPrimaryElementHashCode)
                     {
-                        case 1017:
+                        case constBorrowerClassificationMaster:
                             strIL1[nRowCount, 6] = itemG.PropPubStrValue;
                             break;
 
 
-                        case 1018:
+                        case constDateOfClassificationAsWilfulDefault:
                             strIL1[nRowCount, 7] = itemG.PropPubStrValue;
                             break;
 
-                        case 1019:
+                        case constWhetherClassifiedAsRFAOrFraud:
                             strIL1[nRowCount, 8] = itemG.PropPubStrValue;
                             break;
 
-                        case 1020:
+                        case constDateOfClassificationAsRFAOrFraud:
                             strIL1[nRowCount, 9] = itemG.PropPubStrValue;
                             break;
 
-                        case 1071:
+                        case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                             strIL1[nRowCount, 10] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1072:
+                        case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                             strIL1[nRowCount, 11] = itemG.PropPubStrValue;
                             break;
 
-                        case 1073:
+                        case constWriteOffThroughSettlement:
                             strIL1[nRowCount, 12] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
 
-                        case 1074:
+                        case constOtherWriteOffs:
                             strIL1[nRowCount, 13] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1075:
+                        case constAggregateWriteOffs:
                             strIL1[nRowCount, 14] = ValueAfterDivision(itemG.PropPubStrValue, divider).ToString();
                             break;
 
@@ -1491,11 +1490,11 @@ namespace WelmeTro
             List<string> lstasof_str_IL3 = new List<string>();
             // A current-account row needs only an "asof_" ID containing CURRENTACCOUNTINFORMATION.
             // Unlike sections 1 and 2, no typed dimension is required.
-            var temp3 = objContxt_Il.Where(x => x.PropPubStrContextID.Contains("CURRENTACCOUNTINFORMATION"));
+            var currentAccountContexts = objContxt_Il.Where(x => x.PropPubStrContextID.Contains("CURRENTACCOUNTINFORMATION"));
             nCount = 0;
-            if (temp3.Count() > 0)
+            if (currentAccountContexts.Count() > 0)
             {
-                foreach (ClsContext item in temp3.Where(x => x.PropPubStrContextID.Contains("asof")))
+                foreach (ClsContext item in currentAccountContexts.Where(x => x.PropPubStrContextID.Contains("asof")))
                 {
                     if (item.PropPubStrContextID.StartsWith("asof_"))
                     {
@@ -1516,11 +1515,11 @@ namespace WelmeTro
                 {
                     switch (item1.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             str_IL3[nRowCount, 0] = (item1.PropPubStrDomain);
                             break;
 
-                        case 1002:
+                        case constCustomerNameAxis:
                             str_IL3[nRowCount, 1] = (item1.PropPubStrDomain);
                             break;
 
@@ -1537,23 +1536,23 @@ namespace WelmeTro
                     // and CC/OD columns of section 1.
                     switch (item1.PropPubStrPrimaryElementHashCode)
                     {
-                        case 83:
+                        case constTotalCreditSummationDuringTheReportingPeriod:
                             str_IL3[nRowCount, 2] = ValueAfterDivision(item1.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 84:
+                        case constTotalDebitSummationDuringTheReportingPeriod:
                             str_IL3[nRowCount, 3] = ValueAfterDivision(item1.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1070:
+                        case constBalanceInCurrentAccounts:
                             str_IL3[nRowCount, 4] = ValueAfterDivision(item1.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1029:
+                        case constWhetherHavingCCOrODFacility:
                             str_IL3[nRowCount, 5] = (item1.PropPubStrValue);
                             break;
 
-                        case 110:
+                        case constOnlyCurrentAccount:
                             str_IL3[nRowCount, 6] = (item1.PropPubStrValue);
                             break;
 
@@ -1578,11 +1577,11 @@ namespace WelmeTro
             }
             //Group
             lstasof_str_IL3 = new List<string>();
-            var temp5 = objContxt_Il.Where(x => x.PropPubStrContextID.Contains("GROUPINFORMATION"));
+            var groupContexts = objContxt_Il.Where(x => x.PropPubStrContextID.Contains("GROUPINFORMATION"));
             nCount = 0;
-            if (temp5.Count() > 0)
+            if (groupContexts.Count() > 0)
             {
-                foreach (ClsContext item in temp5.Where(x => x.PropPubStrContextID.Contains("asof") && x.PropPubLstTypedDimDom.Any(y => y.PropPubStrDimension == "GroupIt")))
+                foreach (ClsContext item in groupContexts.Where(x => x.PropPubStrContextID.Contains("asof") && x.PropPubLstTypedDimDom.Any(y => y.PropPubStrDimension == "GroupIt")))
                 {
                     if (item.PropPubStrContextID.StartsWith("asof_"))
                     {
@@ -1601,11 +1600,11 @@ namespace WelmeTro
                 {
                     switch (item1.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             str_IL3[nRowCount, 0] = (item1.PropPubStrDomain);
                             break;
 
-                        case 1002:
+                        case constCustomerNameAxis:
                             str_IL3[nRowCount, 1] = (item1.PropPubStrDomain);
                             break;
 
@@ -1619,23 +1618,23 @@ namespace WelmeTro
                 {
                     switch (item1.PropPubStrPrimaryElementHashCode)
                     {
-                        case 83:
+                        case constTotalCreditSummationDuringTheReportingPeriod:
                             str_IL3[nRowCount, 2] = ValueAfterDivision(item1.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 84:
+                        case constTotalDebitSummationDuringTheReportingPeriod:
                             str_IL3[nRowCount, 3] = ValueAfterDivision(item1.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1070:
+                        case constBalanceInCurrentAccounts:
                             str_IL3[nRowCount, 4] = ValueAfterDivision(item1.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 1029:
+                        case constWhetherHavingCCOrODFacility:
                             str_IL3[nRowCount, 5] = (item1.PropPubStrValue);
                             break;
 
-                        case 110:
+                        case constOnlyCurrentAccount:
                             str_IL3[nRowCount, 6] = (item1.PropPubStrValue);
                             break;
 
@@ -1719,17 +1718,16 @@ namespace WelmeTro
                 {
                     switch (item.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             strIL4[nRowCount_IL4, 0] = (item.PropPubStrDomain);
                             break;
 
-                        case 1002:
+                        case constCustomerNameAxis:
                             strIL4[nRowCount_IL4, 1] = (item.PropPubStrDomain);
                             break;
 
-                        // Typed dimension 95 fills the reasons column at index 5. It comes from
-                        // the context, not from a fact.
-                        case 95:
+                        // The director's name at index 5 comes from the context, not from a fact.
+                        case constNameOfDirectorAxis:
                             strIL4[nRowCount_IL4, 5] = (item.PropPubStrDomain);
                             break;
 
@@ -1746,23 +1744,23 @@ namespace WelmeTro
                     // scaled. 85, 86 and 87 are copied as text.
                     switch (item.PropPubStrPrimaryElementHashCode)
                     {
-                        case 1056:
+                        case constAggregateAmountOutstanding:
                             strIL4[nRowCount_IL4, 3] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 85:
+                        case constReasonsForCategorisingAsNonCooperativeBorrower:
                             strIL4[nRowCount_IL4, 4] = (item.PropPubStrValue);
                             break;
 
-                        case 1062:
+                        case constAggregateExposure:
                             strIL4[nRowCount_IL4, 2] = ValueAfterDivision(item.PropPubStrValue, divider).ToString();
                             break;
 
-                        case 86:
+                        case constDirectorIdentificationNumber:
                             strIL4[nRowCount_IL4, 6] = (item.PropPubStrValue);
                             break;
 
-                        case 87:
+                        case constStatusOfDirectorMaster:
                             strIL4[nRowCount_IL4, 7] = (item.PropPubStrValue);
                             break;
 

@@ -172,84 +172,84 @@ namespace WelmeTro
                     {
                         switch (ctx.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1003:
-                            case 1004:
-                            case 1009:
-                            case 1010:
-                            case 1012:
-                            case 1013:
-                            case 1014:
-                            case 1015:
-                            case 1016:
-                            case 1017:
-                            case 1018:
-                            case 1019:
-                            case 1020:
-                            case 1021:
-                            case 1022:
-                            case 1023:
-                            case 1024:
-                            case 1025:
-                            case 1026:
-                            case 1027:
-                            case 1028:
-                            case 1029:
-                            case 1072:
+                            case constLegalEntityIdentifier:
+                            case constCorporateIdentityNumber:
+                            case constSectorCodeMaster:
+                            case constBankingArrangementMaster:
+                            case constInternalRating:
+                            case constExternalRating:
+                            case constAssetClassificationRLCMaster:
+                            case constDateOfNPAClassifiaction:
+                            case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
+                            case constBorrowerClassificationMaster:
+                            case constDateOfClassificationAsWilfulDefault:
+                            case constWhetherClassifiedAsRFAOrFraud:
+                            case constDateOfClassificationAsRFAOrFraud:
+                            case constNPADueToForeignCountryRegulation:
+                            case constTypeOfSMAMaster:
+                            case constDateOfSMAClassifiaction:
+                            case constResolutionPlanStatusMaster:
+                            case constDateOfFilingWithNCLT:
+                            case constDateOfAdmissionInNCLT:
+                            case constLoanBuyoutOrTakeoverStatusMaster:
+                            case constDateOfBuyoutOrTakeover:
+                            case constWhetherHavingCCOrODFacility:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 // HTML-encoding keeps reported text from being read as markup.
                                 tds[ctx.PropPubStrPrimaryElementHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(ctx.PropPubStrValue) + "</td>";
                                 break;
 
-                            case 1030:
-                            case 1031:
-                            case 1032:
-                            case 1033:
-                            case 1034:
-                            case 1035:
-                            case 1036:
-                            case 1037:
-                            case 1038:
-                            case 1039:
-                            case 1040:
-                            case 1041:
-                            case 1042:
-                            case 1043:
-                            case 1044:
-                            case 1045:
-                            case 1046:
-                            case 1047:
-                            case 1048:
-                            case 1049:
-                            case 1050:
-                            case 1051:
-                            case 1052:
-                            case 1053:
-                            case 1054:
-                            case 1055:
-                            case 1056:
-                            case 1057:
-                            case 1058:
-                            case 1059:
-                            case 1061:
-                            case 1062:
-                            case 1063:
-                            case 1064:
-                            case 1066:
-                            case 1067:
-                            case 1068:
-                            case 1069:
-                            case 1070:
-                            case 1071:
-                            case 1073:
-                            case 1074:
-                            case 1075:
+                            case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
+                            case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
+                            case constAggregateLimitSanctionedForFundedExposure:
+                            case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
+                            case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
+                            case constAmountOutstandingForFundedExposureForInlandBills:
+                            case constAmountOutstandingForFundedExposureForPackingCredit:
+                            case constAmountOutstandingForFundedExposureForExportBills:
+                            case constAmountOutstandingForFundedExposureForTermLoan:
+                            case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
+                            case constAmountOutstandingForFundedExposureForOtherFundedExposures:
+                            case constAggregateAmountOutstandingForFundedExposure:
+                            case constAmountEligibleForNettingFromFundedExposure:
+                            case constFundedCreditExposure:
+                            case constAggregateAmountOutstandingForSecuredFundedExposure:
+                            case constAggregateLimitSanctionedForNonFundedExposure:
+                            case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
+                            case constAmountOutstandingForNonFundedExposureForGuarantees:
+                            case constAmountOutstandingForNonFundedExposureForAcceptances:
+                            case constAmountOfForeignExchangeContracts:
+                            case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
+                            case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
+                            case constAggregateAmountOutstandingForNonFundedExposure:
+                            case constAmountEligibleForNettingFromNonFundedExposure:
+                            case constNonFundedCreditExposure:
+                            case constAggregateLimitSanctioned:
+                            case constAggregateAmountOutstanding:
+                            case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
+                            case constAggregateCreditExposure:
+                            case constAggregateCreditExposurePostCRMAndPostCCF:
+                            case constAggregateInvestmentExposure:
+                            case constAggregateExposure:
+                            case constOfTotalExposureForeignCurrencyExposure:
+                            case constAggregateExposurePostCRMAndPostCCF:
+                            case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
+                            case constAmountOfAggregateProvisionsHeldForNPAs:
+                            case constDICGCAndOtherClaims:
+                            case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
+                            case constBalanceInCurrentAccounts:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
+                            case constWriteOffThroughSettlement:
+                            case constOtherWriteOffs:
+                            case constAggregateWriteOffs:
                                 // Amount columns are scaled by divider. The codes listed above are
                                 // text or date columns; they are HTML-encoded and not divided.
                                 tds[ctx.PropPubStrPrimaryElementHashCode - 1001] = "<td>" + ValueAfterDivision(ctx.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
 
                             //these two are percentages
-                            case 1060:
-                            case 1065:
+                            case constAggregateCreditExposureAsPercentageOfCapitalFunds:
+                            case constAggregateExposureAsPercentageOfCapitalFunds:
                                 tds[ctx.PropPubStrPrimaryElementHashCode - 1001] = "<td>" + (Convert.ToDouble(ctx.PropPubStrValue) * 100).ToString() + "</td>";
                                 break;
                         }
@@ -321,15 +321,15 @@ namespace WelmeTro
                         // (Group Code).
                         switch (dim.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
-                            case 1002:
+                            case constCustomerPermanentAccountNumberAxis:
+                            case constCustomerNameAxis:
                                 tds[dim.PropPubStrDimensionHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(dim.PropPubStrDomain) + "</td>";
                                 break;
 
-                            case 1005:
-                            case 1006:
-                            case 1007:
-                            case 1008:
+                            case constGroupBorrowerCode:
+                            case constGroupAxis:
+                            case constIndustryCodeAxis:
+                            case constIndustryNameAxis:
                                 tds[dim.PropPubStrDimensionHashCode - 1003] = "<td>" + WebUtility.HtmlEncode(dim.PropPubStrDomain) + "</td>";
                                 break;
                         }
@@ -357,24 +357,24 @@ namespace WelmeTro
                     {
                         switch (ctx.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1017:
-                            case 1018:
-                            case 1019:
-                            case 1020:
+                            case constBorrowerClassificationMaster:
+                            case constDateOfClassificationAsWilfulDefault:
+                            case constWhetherClassifiedAsRFAOrFraud:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 // Element codes keep the Section 1 numbering with a new offset:
                                 // 1017 − 1011 = tds[6] (Borrower Classified as Wilful Default).
                                 tds[ctx.PropPubStrPrimaryElementHashCode - 1011] = "<td>" + WebUtility.HtmlEncode(ctx.PropPubStrValue) + "</td>";
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 // 1072 is a date, so it is encoded rather than divided. Its slot
                                 // 11 equals the 1072 − 1061 offset that the amount codes below
                                 // use.
                                 tds[11] = "<td>" + WebUtility.HtmlEncode(ctx.PropPubStrValue) + "</td>";
                                 break;
-                            case 1071:
-                            case 1073:
-                            case 1074:
-                            case 1075:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
+                            case constWriteOffThroughSettlement:
+                            case constOtherWriteOffs:
+                            case constAggregateWriteOffs:
                                 // 1071 − 1061 = tds[10] (amount written off), through to 1075 −
                                 // 1061 = tds[14] (Total Write off).
                                 tds[ctx.PropPubStrPrimaryElementHashCode - 1061] = "<td>" + ValueAfterDivision(ctx.PropPubStrValue, divider).ToString() + "</td>";
@@ -465,19 +465,19 @@ namespace WelmeTro
                         // not by offset.
                         switch (ctx.PropPubStrPrimaryElementHashCode)
                         {
-                            case 83:
+                            case constTotalCreditSummationDuringTheReportingPeriod:
                                 tds[2] = "<td>" + ValueAfterDivision(ctx.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
-                            case 84:
+                            case constTotalDebitSummationDuringTheReportingPeriod:
                                 tds[3] = "<td>" + ValueAfterDivision(ctx.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
-                            case 1070:
+                            case constBalanceInCurrentAccounts:
                                 tds[4] = "<td>" + ValueAfterDivision(ctx.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
-                            case 1029:
+                            case constWhetherHavingCCOrODFacility:
                                 tds[5] = "<td>" + WebUtility.HtmlEncode(ctx.PropPubStrValue) + "</td>";
                                 break;
-                            case 110:
+                            case constOnlyCurrentAccount:
                                 tds[6] = "<td>" + WebUtility.HtmlEncode(ctx.PropPubStrValue) + "</td>";
                                 break;
                         }
@@ -544,15 +544,15 @@ namespace WelmeTro
                     // names column, between values taken from elements.
                     switch (dim.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             tds[0] = "<td>" + WebUtility.HtmlEncode(dim.PropPubStrDomain) + "</td>";
                             break;
 
-                        case 1002:
+                        case constCustomerNameAxis:
                             tds[1] = "<td>" + WebUtility.HtmlEncode(dim.PropPubStrDomain) + "</td>";
                             break;
 
-                        case 95:
+                        case constNameOfDirectorAxis:
                             tds[5] = "<td>" + WebUtility.HtmlEncode(dim.PropPubStrDomain) + "</td>";
                             break;
                     }
@@ -567,24 +567,24 @@ namespace WelmeTro
                             // 1062 and 1056 reuse the Section 1 codes for Total Exposure (TE) and
                             // Total Amount Outstanding, and are scaled by divider as they are
                             // there.
-                            case 1062:
+                            case constAggregateExposure:
                                 tds[2] = "<td>" + ValueAfterDivision(ctx.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
 
-                            case 1056:
+                            case constAggregateAmountOutstanding:
                                 tds[3] = "<td>" + ValueAfterDivision(ctx.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
 
                             // 85, 86 and 87 are text and are encoded, not divided.
-                            case 85:
+                            case constReasonsForCategorisingAsNonCooperativeBorrower:
                                 tds[4] = "<td>" + WebUtility.HtmlEncode(ctx.PropPubStrValue) + "</td>";
                                 break;
 
-                            case 86:
+                            case constDirectorIdentificationNumber:
                                 tds[6] = "<td>" + WebUtility.HtmlEncode(ctx.PropPubStrValue) + "</td>";
                                 break;
 
-                            case 87:
+                            case constStatusOfDirectorMaster:
                                 tds[7] = "<td>" + WebUtility.HtmlEncode(ctx.PropPubStrValue) + "</td>";
                                 break;
                         }
