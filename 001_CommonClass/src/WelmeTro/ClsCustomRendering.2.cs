@@ -48,15 +48,15 @@ namespace WelmeTro
                     if (StrData[0] == "asof")
                     {
                         objPubClsContextRef.PropPubStrToDate = StrData[1];
-                        for (int StrCount = 2; StrCount < StrData.Length; StrCount++)
+                        for (int segmentIndex = 2; segmentIndex < StrData.Length; segmentIndex++)
                         {
                             // Segments containing this marker are skipped, so they add no domain.
-                            if (!(StrData[StrCount].Contains("OOOOOOOO")))
+                            if (!(StrData[segmentIndex].Contains("OOOOOOOO")))
                                 LstDimDom.Add(new ClsDimDom()
                                 {
                                     PropPubStrDimension = "",
                                     PropPubStrDimensionHashCode = 0,
-                                    PropPubStrDomain = StrData[StrCount],
+                                    PropPubStrDomain = StrData[segmentIndex],
                                     PropPubStrDomainMember = ""
                                 });
                         }
@@ -65,14 +65,14 @@ namespace WelmeTro
                     {
                         objPubClsContextRef.PropPubStrToDate = StrData[1];
                         objPubClsContextRef.PropPubStrFromDate = StrData[2];
-                        for (int StrCount = 3; StrCount < StrData.Length; StrCount++)//because first 3 character of contexref are asof ,from ,to
+                        for (int segmentIndex = 3; segmentIndex < StrData.Length; segmentIndex++)//because first 3 character of contexref are asof ,from ,to
                         {
-                            if (!(element.Attribute("contextRef").Value.Split('_')[StrCount].Contains("OOOOOOOO")))
+                            if (!(element.Attribute("contextRef").Value.Split('_')[segmentIndex].Contains("OOOOOOOO")))
                                 LstDimDom.Add(new ClsDimDom()
                                 {
                                     PropPubStrDimension = "",
                                     PropPubStrDimensionHashCode = 0,
-                                    PropPubStrDomain = element.Attribute("contextRef").Value.Split('_')[StrCount],
+                                    PropPubStrDomain = element.Attribute("contextRef").Value.Split('_')[segmentIndex],
                                     PropPubStrDomainMember = ""
                                 });
                         }
@@ -85,10 +85,10 @@ namespace WelmeTro
                     objPubClsContextRef.PropPubDecimals = element.Attribute("decimals") != null ? element.Attribute("decimals").Value : "";
                     objPubClsContextRef.PropPubStrPrimaryElement = element.Name.LocalName;
 
-                    ushort loutPutVal = 0;
+                    ushort elementHashCode = 0;
                     // An element absent from the dictionary gets hash code 0.
-                    PubPropDictionary.TryGetValue(element.Name.LocalName, out loutPutVal);
-                    objPubClsContextRef.PropPubStrPrimaryElementHashCode = loutPutVal;
+                    PubPropDictionary.TryGetValue(element.Name.LocalName, out elementHashCode);
+                    objPubClsContextRef.PropPubStrPrimaryElementHashCode = elementHashCode;
 
                     objPubClsContextRef.PropPubStrContextRef = element.Attribute("contextRef").Value;
                     objPubClsContextRef.PropPubStrValue = element.Value;

@@ -23,9 +23,7 @@ namespace WelmeTro
         {
             try
             {
-                string data = strForWrite;
-
-                byte[] buffer = System.Text.Encoding.ASCII.GetBytes(data);
+                byte[] buffer = System.Text.Encoding.ASCII.GetBytes(strForWrite);
                 MemoryStream write = new MemoryStream(buffer);
 
                FileStream outStream = new FileStream(FilePath, FileMode.Append, FileAccess.Write);
@@ -88,7 +86,7 @@ namespace WelmeTro
         /// </summary>
         private void FunPubGetContext(string filePath)
         {
-            string temp; UInt32 count = 0;
+            string contextId; UInt32 count = 0;
             using (XmlReader reader = XmlReader.Create(filePath))
             {
                 while (reader.Read())
@@ -102,7 +100,7 @@ namespace WelmeTro
 
                             ClsContext c = LocalCls.Context;
 
-                            temp = c.PropPubStrContextID = xe.Attribute("id").Value;
+                            contextId = c.PropPubStrContextID = xe.Attribute("id").Value;
 
                             foreach (XElement element in xe.Elements().Elements())
                             {
@@ -130,12 +128,12 @@ namespace WelmeTro
                                         }
                                         else
                                         {
-                                            ushort tmp1 = 0;
+                                            ushort dimensionHashCode = 0;
 
                                             // An unknown explicit dimension is still kept, with
                                             // hash code 0, so it counts toward the member totals
                                             // used to pick sections.
-                                            if (!PubPropDictionary.TryGetValue(element1.Attribute("dimension").Value.Split(':')[1], out tmp1))
+                                            if (!PubPropDictionary.TryGetValue(element1.Attribute("dimension").Value.Split(':')[1], out dimensionHashCode))
                                             {
                                                 logger.Warning("Not present in Dictionary:{value}", element1.Attribute("dimension").Value.Split(':')[1]);
                                             }
@@ -144,7 +142,7 @@ namespace WelmeTro
                                             c.PropPubLstDimDom.Add(new ClsDimDom
                                             {
                                                 PropPubStrDimension = element1.Attribute("dimension").Value.Split(':')[1],
-                                                PropPubStrDimensionHashCode = tmp1,
+                                                PropPubStrDimensionHashCode = dimensionHashCode,
                                                 PropPubStrDomain = element1.Value.Split(':')[1],
                                                 PropPubStrDomainMember = element1.HasElements ? element1.Elements().First().Name.LocalName : null
                                             });
@@ -163,9 +161,9 @@ namespace WelmeTro
 
 
                             //Considering no duplication
-                            contextCollection.Add(temp, LocalCls);
+                            contextCollection.Add(contextId, LocalCls);
                         }
-                        else if (!string.IsNullOrEmpty(temp = reader.GetAttribute("contextRef")))
+                        else if (!string.IsNullOrEmpty(contextId = reader.GetAttribute("contextRef")))
                         {
 
                             XElement xe = XElement.Load(reader.ReadSubtree());
@@ -187,32 +185,32 @@ namespace WelmeTro
                                 // members. For "fromto_T_F_M1", T is the to-date, F is the
                                 // from-date and the members start at index 3. Any other prefix
                                 // gives no dates and no members.
-                                string[] tmp = xe.Attribute("contextRef").Value.Split('_');
+                                string[] contextRefParts = xe.Attribute("contextRef").Value.Split('_');
 
-                                if (tmp[0] == "asof")
+                                if (contextRefParts[0] == "asof")
                                 {
-                                    ccr.PropPubStrToDate = tmp[1];
+                                    ccr.PropPubStrToDate = contextRefParts[1];
 
-                                    for (int i = 2; i < tmp.Length; i++)
+                                    for (int i = 2; i < contextRefParts.Length; i++)
                                     {
                                         // Parts containing "OOOOOOOO" are not added as members.
                                         // The index of each remaining member therefore moves down.
-                                        if (!tmp[i].Contains("OOOOOOOO"))
+                                        if (!contextRefParts[i].Contains("OOOOOOOO"))
                                             ldimdom.Add(new ClsDimDom
                                             {
                                                 PropPubStrDimension = "",
                                                 PropPubStrDimensionHashCode = 0,
-                                                PropPubStrDomain = tmp[i],
+                                                PropPubStrDomain = contextRefParts[i],
                                                 PropPubStrDomainMember = ""
                                             });
                                     }
                                 }
-                                else if (tmp[0] == "fromto")
+                                else if (contextRefParts[0] == "fromto")
                                 {
-                                    ccr.PropPubStrToDate = tmp[1];
-                                    ccr.PropPubStrFromDate = tmp[2];
+                                    ccr.PropPubStrToDate = contextRefParts[1];
+                                    ccr.PropPubStrFromDate = contextRefParts[2];
 
-                                    for (int i = 3; i < tmp.Length; i++)
+                                    for (int i = 3; i < contextRefParts.Length; i++)
                                     {
                                         if (!xe.Attribute("contextRef").Value.Split('_')[i].Contains("OOOOOOOO"))
                                             ldimdom.Add(new ClsDimDom
@@ -232,9 +230,9 @@ namespace WelmeTro
                                 ccr.PropPubDecimals = (xe.Attribute("decimals") != null) ? xe.Attribute("decimals").Value : "";
                                 ccr.PropPubStrPrimaryElement = xe.Name.LocalName;
 
-                                ushort tmp1 = 0;
+                                ushort elementHashCode = 0;
 
-                                if (!PubPropDictionary.TryGetValue(xe.Name.LocalName, out tmp1))
+                                if (!PubPropDictionary.TryGetValue(xe.Name.LocalName, out elementHashCode))
                                 {
 
 
@@ -247,7 +245,7 @@ namespace WelmeTro
                                 }
                                 else
                                 {
-                                    ccr.PropPubStrPrimaryElementHashCode = tmp1;
+                                    ccr.PropPubStrPrimaryElementHashCode = elementHashCode;
 
                                     ccr.PropPubStrContextRef = xe.Attribute("contextRef").Value;
                                     ccr.PropPubStrValue = xe.Value;
@@ -272,8 +270,7 @@ namespace WelmeTro
         private void ParallelHtmlRendering(int intReturnId)
         {
             string generalInfo;
-            string signIndo;
-            StringBuilder temp1 = new StringBuilder();
+            string signInfo;
             List<Task<StringBuilder>> taskList = new List<Task<StringBuilder>>();
 
             // Large-borrower contexts have exactly two explicit members and a matching id.
@@ -310,21 +307,21 @@ namespace WelmeTro
 
             // General info and the signatory come only from contexts that have no members of
             // either kind.
-            var generalInfocCollection = contextCollection.Select(ele => ele.Value)
+            var generalInfoCollection = contextCollection.Select(ele => ele.Value)
                 .Where(e => e.Context.PropPubLstDimDom.Count == 0 && e.Context.PropPubLstTypedDimDom.Count == 0).ToList();
             if (intReturnId == 2098)
             {
-                CRILCHtmlRenderingGeneralInfo_NBFC(generalInfocCollection, out generalInfo, out signIndo);
+                CRILCHtmlRenderingGeneralInfo_NBFC(generalInfoCollection, out generalInfo, out signInfo);
             }
             else {
 
-                CRILCHtmlRenderingGeneralInfo(generalInfocCollection, out generalInfo, out signIndo);
+                CRILCHtmlRenderingGeneralInfo(generalInfoCollection, out generalInfo, out signInfo);
             }
 
-            var otherInfocCollection = contextCollection.Select(e => e.Value)
+            var capitalFundsCollection = contextCollection.Select(e => e.Value)
                .Where(ee => ee.Context.PropPubLstTypedDimDom.Count == 0 && ee.Context.PropPubLstDimDom.Count == 1 && (ee.Context.PropPubStrContextID.Contains("TierIMember") || ee.Context.PropPubStrContextID.Contains("TierIIMember"))).ToList();
 
-            string sCapitalFund = CRILCHtmlRenderingBankCapitalFunds(otherInfocCollection);
+            string sCapitalFund = CRILCHtmlRenderingBankCapitalFunds(capitalFundsCollection);
             Task.WhenAll(taskList).Wait();
             Task.Delay(50).Wait();
             // The append writer fixes the section order: general info, capital funds, large
@@ -334,18 +331,14 @@ namespace WelmeTro
             {
                 writer.WriteLine(generalInfo);
                 writer.WriteLine(sCapitalFund);
-                temp1 = task1.Result;
-                writer.WriteLine(temp1.ToString());
-                temp1 = task2.Result;
-                writer.WriteLine(temp1.ToString());
+                writer.WriteLine(task1.Result.ToString());
+                writer.WriteLine(task2.Result.ToString());
                 if (intReturnId != 2098)
                 {
-                    temp1 = task3.Result;
-                    writer.WriteLine(temp1.ToString());
+                    writer.WriteLine(task3.Result.ToString());
                 }
-                temp1 = task4.Result;
-                writer.WriteLine(temp1.ToString());
-                writer.WriteLine(signIndo);
+                writer.WriteLine(task4.Result.ToString());
+                writer.WriteLine(signInfo);
             }
 
         }
@@ -395,8 +388,8 @@ namespace WelmeTro
 
             // Slots 0–11 form General Information and slots 12–16 form the signatory. Both counts
             // must change if rows are added to str.
-            sGeneralInfo = "<Table><tr><th colspan='2'>General Information</th></tr>" + (string.Join("", str, 0, 12)).ToString() + "</Table></br></br>";
-            sSignInfo = "<Table><tr><th colspan='2'>Authorised Signatory</th></tr>" + (string.Join("", str, 12, 5)).ToString() + "</Table></br></br>";
+            sGeneralInfo = "<Table><tr><th colspan='2'>General Information</th></tr>" + string.Join("", str, 0, 12) + "</Table></br></br>";
+            sSignInfo = "<Table><tr><th colspan='2'>Authorised Signatory</th></tr>" + string.Join("", str, 12, 5) + "</Table></br></br>";
 
 
         }
@@ -436,8 +429,8 @@ namespace WelmeTro
 
             // There are 13 general rows here against 12 in the bank layout, so the signatory
             // starts at slot 13.
-            sGeneralInfo = "<Table><tr><th colspan='2'>General Information</th></tr>" + (string.Join("", str, 0, 13)).ToString() + "</Table></br></br>";
-            sSignInfo = "<Table><tr><th colspan='2'>Authorised Signatory</th></tr>" + (string.Join("", str, 13, 5)).ToString() + "</Table></br></br>";
+            sGeneralInfo = "<Table><tr><th colspan='2'>General Information</th></tr>" + string.Join("", str, 0, 13) + "</Table></br></br>";
+            sSignInfo = "<Table><tr><th colspan='2'>Authorised Signatory</th></tr>" + string.Join("", str, 13, 5) + "</Table></br></br>";
 
 
         }
@@ -447,7 +440,7 @@ namespace WelmeTro
         /// </summary>
         private string CRILCHtmlRenderingBankCapitalFunds(List<ClsCollection> desiredList)
         {
-            string temp = "<Table><tr><th colspan='2'>Capital Funds of the Bank</th></tr>";
+            string capitalFundsHtml = "<Table><tr><th colspan='2'>Capital Funds of the Bank</th></tr>";
             foreach (ClsCollection dr in desiredList)
             {
                 foreach (ClsContextRef element in dr.ContextRefList)
@@ -460,37 +453,37 @@ namespace WelmeTro
                     {
                         if (element.PropPubStrPrimaryElement.Contains("CapitalInfusion"))
                         {
-                            temp += "<tr><th>Tier-I Capital Infusion during the period (April to date)</th>";
+                            capitalFundsHtml += "<tr><th>Tier-I Capital Infusion during the period (April to date)</th>";
                             // Amounts are shown after ValueAfterDivision with divider, not as
                             // filed.
-                            temp += "<td>" + System.Net.WebUtility.HtmlEncode((ValueAfterDivision(element.PropPubStrValue, divider)).ToString()) + "</td></tr>";
+                            capitalFundsHtml += "<td>" + System.Net.WebUtility.HtmlEncode((ValueAfterDivision(element.PropPubStrValue, divider)).ToString()) + "</td></tr>";
                         }
                         if (element.PropPubStrPrimaryElement.Contains("RegulatoryCapital"))
                         {
-                            temp += "<tr><th>Regulatory Tier-I Capital of previous March</th>";
-                            temp += "<td>" + System.Net.WebUtility.HtmlEncode((ValueAfterDivision(element.PropPubStrValue, divider)).ToString()) + "</td></tr>";
+                            capitalFundsHtml += "<tr><th>Regulatory Tier-I Capital of previous March</th>";
+                            capitalFundsHtml += "<td>" + System.Net.WebUtility.HtmlEncode((ValueAfterDivision(element.PropPubStrValue, divider)).ToString()) + "</td></tr>";
                         }
                     }
                     else
                     {
                         if (element.PropPubStrPrimaryElement.Contains("CapitalInfusion"))
                         {
-                            temp += "<tr><th>Tier-II Capital Infusion during the period (April to date)</th>";
-                            temp += "<td>" + System.Net.WebUtility.HtmlEncode((ValueAfterDivision(element.PropPubStrValue, divider)).ToString()) + "</td></tr>";
+                            capitalFundsHtml += "<tr><th>Tier-II Capital Infusion during the period (April to date)</th>";
+                            capitalFundsHtml += "<td>" + System.Net.WebUtility.HtmlEncode((ValueAfterDivision(element.PropPubStrValue, divider)).ToString()) + "</td></tr>";
                         }
                         if (element.PropPubStrPrimaryElement.Contains("RegulatoryCapital"))
                         {
-                            temp += "<tr><th>Regulatory Tier-II Capital of previous March</th>";
-                            temp += "<td>" + System.Net.WebUtility.HtmlEncode((ValueAfterDivision(element.PropPubStrValue, divider)).ToString()) + "</td></tr>";
+                            capitalFundsHtml += "<tr><th>Regulatory Tier-II Capital of previous March</th>";
+                            capitalFundsHtml += "<td>" + System.Net.WebUtility.HtmlEncode((ValueAfterDivision(element.PropPubStrValue, divider)).ToString()) + "</td></tr>";
                         }
                     }
 
 
                 }
             }
-            temp += "<tr><td colspan='2'>Note: The regulatory capital as per extant guidelines on capital adequacy</td></tr> ";
-            temp += "</Table></br></br>";
-            return temp;
+            capitalFundsHtml += "<tr><td colspan='2'>Note: The regulatory capital as per extant guidelines on capital adequacy</td></tr> ";
+            capitalFundsHtml += "</Table></br></br>";
+            return capitalFundsHtml;
         }
         #endregion
     }

@@ -616,21 +616,21 @@ namespace WelmeTro
                 return false;
             }
 
-            int matchWithSize = matchWithLength - 1;
-            int contentSize = contentLength - 1;
+            int matchWithIndex = matchWithLength - 1;
+            int contentIndex = contentLength - 1;
 
-            while (0 <= matchWithSize)
+            while (0 <= matchWithIndex)
             {
-                if (!content.ElementAt(contentSize).Equals(matchWith.ElementAt(matchWithSize)))
+                if (!content.ElementAt(contentIndex).Equals(matchWith.ElementAt(matchWithIndex)))
                 { 
                     return false; 
                 }
 
                 // Downcount
-                matchWithSize--;
+                matchWithIndex--;
                 // Both positions move back together, so each character of matchWith is compared
                 // with the character at the same distance from the end of content.
-                contentSize--;
+                contentIndex--;
             }
 
             return true;

@@ -499,11 +499,11 @@ td:first-child {
             }
             strGenInfo += "</Table>";
             strSignInfo += "</Table>";
-            StringBuilder sbTest = new StringBuilder();
-            sbTest.Append("<Table><tr><th colspan='9'>Non Resident  Deposit</th></tr>");
+            StringBuilder sbDepositTable = new StringBuilder();
+            sbDepositTable.Append("<Table><tr><th colspan='9'>Non Resident  Deposit</th></tr>");
             // The nine header cells match the colspan of 9 in the title row and the nine cells
             // that a complete record produces.
-            sbTest.Append("<tr><th>Sr No</th>" +
+            sbDepositTable.Append("<tr><th>Sr No</th>" +
                 "<th>NRD Code Scheme</th>" +
                 "<th>Account Type</th>" +
                 "<th>Original Maturity</th>" +
@@ -513,7 +513,7 @@ td:first-child {
                 "<th>Record Type</th>" +
                 "<th>Record Amount</th></tr>");
             // The pre-increment below numbers the first row 1.
-            int intSRndr = 0;
+            int intSrNo = 0;
             // Deposit rows are built from the dimensional facts in list order. A
             // NonResidentDepositCodeScheme fact opens a row and bumps the serial number, and a
             // RecordAmount fact closes it. Each record's facts must therefore arrive together and
@@ -526,57 +526,57 @@ td:first-child {
                 {
                     case constNonResidentDepositCodeScheme:
                         {
-                            sbTest.Append("<tr><td>" + ++intSRndr + "</td>");
-                            sbTest.Append("<td>" + strValue + "</td>");
+                            sbDepositTable.Append("<tr><td>" + ++intSrNo + "</td>");
+                            sbDepositTable.Append("<td>" + strValue + "</td>");
                         }
                         break;
                     case constAccountType:
                         {
-                            sbTest.Append("<td>" + strValue + "</td>");
+                            sbDepositTable.Append("<td>" + strValue + "</td>");
                         }
                         break;
                     case constOriginalMaturity:
                         {
-                            sbTest.Append("<td>" + strValue + "</td>");
+                            sbDepositTable.Append("<td>" + strValue + "</td>");
                         }
                         break;
                     case constRemainingMaturity:
                         {
-                            sbTest.Append("<td>" + strValue + "</td>");
+                            sbDepositTable.Append("<td>" + strValue + "</td>");
                         }
                         break;
                     case constCountrySWIFTCode:
                         {
-                            sbTest.Append("<td>" + strValue + "</td>");
+                            sbDepositTable.Append("<td>" + strValue + "</td>");
                         }
                         break;
                     case constAccountCurrencySWIFTCode:
                         {
-                            sbTest.Append("<td>" + strValue + "</td>");
+                            sbDepositTable.Append("<td>" + strValue + "</td>");
                         }
                         break;
                     case constRecordTypeCode:
                         {
-                            sbTest.Append("<td>" + strValue + "</td>");
+                            sbDepositTable.Append("<td>" + strValue + "</td>");
                         }
                         break;
                     case constRecordAmount:
                         {
-                            sbTest.Append("<td>" + strValue + "</td></tr>");
+                            sbDepositTable.Append("<td>" + strValue + "</td></tr>");
                         }
                         break;
                 }
             }
-            sbTest.Append("</table>");
+            sbDepositTable.Append("</table>");
             // The page order is fixed: general info, then deposits, then signatory info. A double
             // break follows each table except the last.
             sb.Append(strGenInfo + "<br><br>");
-            sb.Append(sbTest + "<br><br>");
+            sb.Append(sbDepositTable + "<br><br>");
             sb.Append(strSignInfo);
             // The page name is derived from the instance name: "ABC_Instance.xml" becomes
             // "ABC_Render.html". Replace acts on every occurrence of the extension text and of
             // "_Instance", not only the trailing one.
-            String strTemplateFileName = new FileInfo(StrInstancePath).Name.Replace(new FileInfo(StrInstancePath).Extension, "").Replace("_Instance", "_Render") + ".html";
+            String strRenderFileName = new FileInfo(StrInstancePath).Name.Replace(new FileInfo(StrInstancePath).Extension, "").Replace("_Instance", "_Render") + ".html";
             // The folder path joins RepositoryPath, RenderPath and the return id with no separator
             // added, so the configured values must carry their own trailing separators. Each
             // return gets a folder named by its id.
@@ -587,13 +587,13 @@ td:first-child {
             // File.Create overwrites an existing page of the same name, so rendering a return
             // again replaces its earlier output. StreamWriter writes UTF-8 without a byte order
             // mark.
-            using (StreamWriter outputFile = new StreamWriter(File.Create(ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["RenderPath"] + IntReturnId.ToString() + "\\" + strTemplateFileName)))
+            using (StreamWriter outputFile = new StreamWriter(File.Create(ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["RenderPath"] + IntReturnId.ToString() + "\\" + strRenderFileName)))
             {
                 outputFile.WriteLine(sb.ToString());
             }
             // Only the file name is returned. Callers must rebuild the folder from the same
             // settings and return id.
-            return strTemplateFileName;
+            return strRenderFileName;
 
         }
 
@@ -676,9 +676,9 @@ td:first-child {
 
                     if (subitem.Name.LocalName == "segment")
                     {
-                        foreach (XElement rcm in subitem.Elements())
+                        foreach (XElement member in subitem.Elements())
                         {
-                            if (rcm.Name.LocalName == "typedMember")
+                            if (member.Name.LocalName == "typedMember")
                             {
                                 try
                                 {
@@ -688,15 +688,15 @@ td:first-child {
                                     // element's whole text content, not a QName.
                                     objSegment.PropPubLstTypedDimDom.Add(new ClsDimDom()
                                     {
-                                        PropPubStrDimension = rcm.Attribute("dimension").Value.Split(':')[1],
-                                        PropPubStrDimensionHashCode = PubPropDictionary[rcm.Attribute("dimension").Value.Split(':')[1]],
-                                        PropPubStrDomain = rcm.Value,
-                                        PropPubStrDomainMember = rcm.HasElements ? rcm.Elements().First().Name.LocalName : null
+                                        PropPubStrDimension = member.Attribute("dimension").Value.Split(':')[1],
+                                        PropPubStrDimensionHashCode = PubPropDictionary[member.Attribute("dimension").Value.Split(':')[1]],
+                                        PropPubStrDomain = member.Value,
+                                        PropPubStrDomainMember = member.HasElements ? member.Elements().First().Name.LocalName : null
                                     });
                                 }
                                 catch (Exception ex)
                                 {
-                                    logger.Error(ex, "ClsCustomRendrening: Element name = {name}", rcm.Attribute("dimension").Value.Split(':')[1]);
+                                    logger.Error(ex, "ClsCustomRendrening: Element name = {name}", member.Attribute("dimension").Value.Split(':')[1]);
                                 }
                             }
                             else
@@ -706,16 +706,16 @@ td:first-child {
                                 ushort intHashCode = 0;
                                 // An unknown explicit dimension is logged but still added with
                                 // code 0. The context keeps the member, but no case can match it.
-                                if (!PubPropDictionary.TryGetValue(rcm.Attribute("dimension").Value.Split(':')[1], out intHashCode))
+                                if (!PubPropDictionary.TryGetValue(member.Attribute("dimension").Value.Split(':')[1], out intHashCode))
                                 {
-                                    logger.Error("ClsCustomRendrening: Element not found in dictionary, element name = {name}", rcm.Attribute("dimension").Value.Split(':')[1]);
+                                    logger.Error("ClsCustomRendrening: Element not found in dictionary, element name = {name}", member.Attribute("dimension").Value.Split(':')[1]);
                                 }
                                 objSegment.PropPubLstDimDom.Add(new ClsDimDom()
                                 {
-                                    PropPubStrDimension = rcm.Attribute("dimension").Value.Split(':')[1],
+                                    PropPubStrDimension = member.Attribute("dimension").Value.Split(':')[1],
                                     PropPubStrDimensionHashCode = intHashCode,
-                                    PropPubStrDomain = rcm.Value.Split(':')[1],
-                                    PropPubStrDomainMember = rcm.HasElements ? rcm.Elements().First().Name.LocalName : null
+                                    PropPubStrDomain = member.Value.Split(':')[1],
+                                    PropPubStrDomainMember = member.HasElements ? member.Elements().First().Name.LocalName : null
                                 });
                             }
                         }

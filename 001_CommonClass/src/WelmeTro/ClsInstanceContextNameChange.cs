@@ -16,49 +16,49 @@ namespace WelmeTro
             isSuccess = false;
             try
             {
-                string text = string.Empty;
-                List<string> list = new List<string>();
-                string empty = string.Empty;
-                string path = InsPath + InsNameOrg;
-                string path2 = InsPath + InsFileNew;
-                int num = 0;
+                string contextId = string.Empty;
+                List<string> contextIds = new List<string>();
+                string instanceText = string.Empty;
+                string originalPath = InsPath + InsNameOrg;
+                string newPath = InsPath + InsFileNew;
+                int contextNumber = 0;
                 XmlDocument xmlDocument = new XmlDocument();
-                xmlDocument.Load(path);
+                xmlDocument.Load(originalPath);
                 // Only elements written with the exact "xbrli" prefix are matched.
-                XmlNodeList elementsByTagName = xmlDocument.GetElementsByTagName("xbrli:context");
+                XmlNodeList contextNodes = xmlDocument.GetElementsByTagName("xbrli:context");
                 // Replacement works on the raw text, so every quoted occurrence of the id anywhere
                 // in the file changes, not only contextRef attributes.
-                empty = File.ReadAllText(path);
-                foreach (XmlNode item in elementsByTagName)
+                instanceText = File.ReadAllText(originalPath);
+                foreach (XmlNode contextNode in contextNodes)
                 {
-                    string text2 = string.Empty;
-                    num++;
-                    text2 = "'Ctx_" + num + "'";
-                    if (item.Attributes["id"] != null)
+                    string newContextName = string.Empty;
+                    contextNumber++;
+                    newContextName = "'Ctx_" + contextNumber + "'";
+                    if (contextNode.Attributes["id"] != null)
                     {
-                        text = Convert.ToString(item.Attributes["id"].Value);
+                        contextId = contextNode.Attributes["id"].Value;
                     }
-                    list.Add(text);
+                    contextIds.Add(contextId);
                     // The single-quoted form is tried first, and the new name is always
                     // single-quoted: "c1" becomes 'Ctx_1'.
-                    if (empty.Contains("'" + text + "'"))
+                    if (instanceText.Contains("'" + contextId + "'"))
                     {
-                        empty = empty.Replace("'" + text + "'", text2);
+                        instanceText = instanceText.Replace("'" + contextId + "'", newContextName);
                     }
-                    else if (empty.Contains("\"" + text + "\""))
+                    else if (instanceText.Contains("\"" + contextId + "\""))
                     {
-                        empty = empty.Replace("\"" + text + "\"", text2);
+                        instanceText = instanceText.Replace("\"" + contextId + "\"", newContextName);
                     }
                 }
-                if (File.Exists(path2))
+                if (File.Exists(newPath))
                 {
-                    File.Delete(path2);
-                    File.WriteAllText(path2, empty);
+                    File.Delete(newPath);
+                    File.WriteAllText(newPath, instanceText);
                     isSuccess = true;
                 }
                 else
                 {
-                    File.WriteAllText(path2, empty);
+                    File.WriteAllText(newPath, instanceText);
                     isSuccess = true;
                 }
             }
