@@ -20,7 +20,7 @@ namespace CommonClass
         /// anything. With any other value or no setting, the three master-based methods return
         /// without loading or saving a file.
         /// </summary>
-        string IsEnableMastersSource = System.Configuration.ConfigurationManager.AppSettings["DataSource"];
+        string MastersSource = System.Configuration.ConfigurationManager.AppSettings["DataSource"];
 
         /// <summary>
         /// The table name is concatenated into the query text. This pattern allows only letters,
@@ -44,19 +44,19 @@ namespace CommonClass
                 string fPath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + @"CommodityMaster.xml";
 
                 XElement xStage = XElement.Load(sPath);
-                XElement xMater = XElement.Load(fPath);
+                XElement xMaster = XElement.Load(fPath);
 
                 string plId = "3";// Fixed Commodity Details column
                 // Only rows of the commodity-details block are touched. Each must have a COMMODITY
                 // attribute.
-                IEnumerable<XElement> items2 = from r in xStage.Descendants("Row") where (r.Attribute("PreLnkBaseId").Value == plId) select r;
+                IEnumerable<XElement> commodityRows = from r in xStage.Descendants("Row") where (r.Attribute("PreLnkBaseId").Value == plId) select r;
 
-                foreach (XElement item in items2.Select(r => r))
+                foreach (XElement item in commodityRows.Select(r => r))
                 {
                     //Stage
                     string stgValue = item.Attribute("COMMODITY").Value;
                     // Master
-                    IEnumerable<XElement> details = from r in xMater.Descendants("data") where (r.Attribute("value").Value == stgValue) select r;
+                    IEnumerable<XElement> details = from r in xMaster.Descendants("data") where (r.Attribute("value").Value == stgValue) select r;
                     // If the master lists the same value more than once, only the first match in
                     // document order is used.
                     if (details.Count() > 0)
@@ -80,7 +80,7 @@ namespace CommonClass
         /// </summary>
         public void fn_autoPopulateBorrowerName(string masterPath, string stagepath, string configPath, string returnID, string masterName)
         {
-            if (IsEnableMastersSource == "DB")
+            if (MastersSource == "DB")
             {
                 // Checked before the query is built, because masterName goes straight into the SQL
                 // text.
@@ -89,7 +89,7 @@ namespace CommonClass
                 DataTable masterDataTable = new DataTable();
                 masterDataTable = new ClsSqlQuerys().FunPubStaReturnDataSet("Select * from " + masterName).Tables[0];
                 XElement xfile = XElement.Load(stagepath);
-                XElement xlmaster = XElement.Load(configPath);
+                XElement xconfig = XElement.Load(configPath);
 
                 // Sorted by PAN_NO, but the lookup below compares column 0. PAN_NO must therefore
                 // be the first column, or the sorted scan can skip matches.
@@ -98,25 +98,25 @@ namespace CommonClass
                                                         select s;
 
                 // Source and Target mapping information.
-                IEnumerable<XElement> Detail3 = from r in xlmaster.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
+                IEnumerable<XElement> mappingRows = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
                 // One slot for the key and one for the name per master row. The master must have
                 // exactly two columns, key first, or the second index runs past 1 and throws
                 // IndexOutOfRangeException.
                 string[,] mapParamDt = new string[rowMaster.Count(), 2];
-                int i4 = 0;
-                int j4 = 0;
+                int rowIndex = 0;
+                int columnIndex = 0;
 
                 foreach (DataRow rs in rowMaster)
                 {
                     foreach (DataColumn dt in masterDataTable.Columns)
                     {
-                        mapParamDt[i4, j4] = rs[dt].ToString();
-                        j4++;
+                        mapParamDt[rowIndex, columnIndex] = rs[dt].ToString();
+                        columnIndex++;
                     }
-                    j4 = 0;
-                    i4++;
+                    columnIndex = 0;
+                    rowIndex++;
                 }
-                foreach (XElement tg in Detail3)
+                foreach (XElement tg in mappingRows)
                 {
                     string tfF = tg.Attribute("Field").Value;
                     string plId = tg.Attribute("PLID").Value;
@@ -159,12 +159,12 @@ namespace CommonClass
                 xfile.Save(stagepath);
             } 
             // A separate check rather than an else. Exactly one branch runs for a given setting.
-            if(IsEnableMastersSource == "Excel")
+            if(MastersSource == "Excel")
             {
                 // The master file must contain a PanMaster element, or itemTable is null.
                 XElement itemTable = XElement.Load(masterPath).Element("PanMaster");
                 XElement xfile = XElement.Load(stagepath);
-                XElement xlmaster = XElement.Load(configPath);
+                XElement xconfig = XElement.Load(configPath);
 
                 // Attributes are copied in document order. Each master Row must have exactly two
                 // attributes, PanNo first and the name second.
@@ -173,22 +173,22 @@ namespace CommonClass
                                                          select s;
 
                 // Source and Target mapping information.
-                IEnumerable<XElement> Detail3 = from r in xlmaster.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
+                IEnumerable<XElement> mappingRows = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
                 string[,] mapParamDt = new string[rowMaster.Count(), 2];
-                int i4 = 0;
-                int j4 = 0;
+                int rowIndex = 0;
+                int columnIndex = 0;
 
                 foreach (XElement rs in rowMaster)
                 {
                     foreach (XAttribute dt in rs.Attributes())
                     {
-                        mapParamDt[i4, j4] = dt.Value.ToString();
-                        j4++;
+                        mapParamDt[rowIndex, columnIndex] = dt.Value.ToString();
+                        columnIndex++;
                     }
-                    j4 = 0;
-                    i4++;
+                    columnIndex = 0;
+                    rowIndex++;
                 }
-                foreach (XElement tg in Detail3)
+                foreach (XElement tg in mappingRows)
                 {
                     string tfF = tg.Attribute("Field").Value;
                     string plId = tg.Attribute("PLID").Value;
@@ -230,7 +230,7 @@ namespace CommonClass
             // in.
             string defPath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + @"\AutoPopulateGrupName.xml";
 
-            if (IsEnableMastersSource == "DB")
+            if (MastersSource == "DB")
             {
                 if (!fn_isSafeTableName(masterName))
                     throw new ArgumentException("Invalid master table name.", "masterName");
@@ -246,22 +246,22 @@ namespace CommonClass
                                                         orderby s["CODE"]
                                                         select s;
 
-                IEnumerable<XElement> Detail3 = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
+                IEnumerable<XElement> mappingRows = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
                 string[,] mapParamDt = new string[rowMaster.Count(), 2];
-                int i4 = 0;
-                int j4 = 0;
+                int rowIndex = 0;
+                int columnIndex = 0;
 
                 foreach (DataRow rs in rowMaster)
                 {
                     foreach (DataColumn dt in masterDataTable.Columns)
                     {
-                        mapParamDt[i4, j4] = rs[dt].ToString();
-                        j4++;
+                        mapParamDt[rowIndex, columnIndex] = rs[dt].ToString();
+                        columnIndex++;
                     }
-                    j4 = 0;
-                    i4++;
+                    columnIndex = 0;
+                    rowIndex++;
                 }
-                foreach (XElement tg in Detail3)
+                foreach (XElement tg in mappingRows)
                 {
                     string tfF = tg.Attribute("Field").Value;
                     string plId = tg.Attribute("PLID").Value;
@@ -322,7 +322,7 @@ namespace CommonClass
                 xfile.Save(stagepath);
             }
 
-            if (IsEnableMastersSource == "Excel")
+            if (MastersSource == "Excel")
             {
                 // The master file must contain a GroupMaster element whose Rows have exactly two
                 // attributes, Code first.
@@ -335,22 +335,22 @@ namespace CommonClass
                                                          orderby (string)s.Attribute("Code")
                                                          select s;
 
-                IEnumerable<XElement> Detail3 = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
+                IEnumerable<XElement> mappingRows = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
                 string[,] mapParamDt = new string[rowMaster.Count(), 2];
-                int i4 = 0;
-                int j4 = 0;
+                int rowIndex = 0;
+                int columnIndex = 0;
 
                 foreach (XElement rs in rowMaster)
                 {
                     foreach (XAttribute dt in rs.Attributes())
                     {
-                        mapParamDt[i4, j4] = dt.Value.ToString();
-                        j4++;
+                        mapParamDt[rowIndex, columnIndex] = dt.Value.ToString();
+                        columnIndex++;
                     }
-                    j4 = 0;
-                    i4++;
+                    columnIndex = 0;
+                    rowIndex++;
                 }
-                foreach (XElement tg in Detail3)
+                foreach (XElement tg in mappingRows)
                 {
                     string tfF = tg.Attribute("Field").Value;
                     string plId = tg.Attribute("PLID").Value;
@@ -421,7 +421,7 @@ namespace CommonClass
         {
             string defPath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + @"\AutoPopulateIndustryConfig.xml";
 
-            if (IsEnableMastersSource == "DB")
+            if (MastersSource == "DB")
             {
                 if (!fn_isSafeTableName(masterName))
                     throw new ArgumentException("Invalid master table name.", "masterName");
@@ -437,22 +437,22 @@ namespace CommonClass
                                                         orderby s["INDUSTRY_CODE"]
                                                         select s;
 
-                IEnumerable<XElement> Detail3 = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
+                IEnumerable<XElement> mappingRows = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
                 string[,] mapParamDt = new string[rowMaster.Count(), 2];
-                int i4 = 0;
-                int j4 = 0;
+                int rowIndex = 0;
+                int columnIndex = 0;
 
                 foreach (DataRow rs in rowMaster)
                 {
                     foreach (DataColumn dt in masterDataTable.Columns)
                     {
-                        mapParamDt[i4, j4] = rs[dt].ToString();
-                        j4++;
+                        mapParamDt[rowIndex, columnIndex] = rs[dt].ToString();
+                        columnIndex++;
                     }
-                    j4 = 0;
-                    i4++;
+                    columnIndex = 0;
+                    rowIndex++;
                 }
-                foreach (XElement tg in Detail3)
+                foreach (XElement tg in mappingRows)
                 {
                     string tfF = tg.Attribute("Field").Value;
                     string plId = tg.Attribute("PLID").Value;
@@ -483,7 +483,7 @@ namespace CommonClass
                 xfile.Save(stagepath);
             }
 
-            if (IsEnableMastersSource == "Excel")
+            if (MastersSource == "Excel")
             {
 
                 // The master file must contain an IndustryNameMaster element whose Rows have
@@ -497,22 +497,22 @@ namespace CommonClass
                                                          orderby (string)s.Attribute("IndustryCode")
                                                          select s;
 
-                IEnumerable<XElement> Detail3 = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
+                IEnumerable<XElement> mappingRows = from r in xconfig.Descendants("Row") where (r.Attribute("FormId").Value == returnID) select r;
                 string[,] mapParamDt = new string[rowMaster.Count(), 2];
-                int i4 = 0;
-                int j4 = 0;
+                int rowIndex = 0;
+                int columnIndex = 0;
 
                 foreach (XElement rs in rowMaster)
                 {
                     foreach (XAttribute dt in rs.Attributes())
                     {
-                        mapParamDt[i4, j4] = dt.Value.ToString();
-                        j4++;
+                        mapParamDt[rowIndex, columnIndex] = dt.Value.ToString();
+                        columnIndex++;
                     }
-                    j4 = 0;
-                    i4++;
+                    columnIndex = 0;
+                    rowIndex++;
                 }
-                foreach (XElement tg in Detail3)
+                foreach (XElement tg in mappingRows)
                 {
                     string tfF = tg.Attribute("Field").Value;
                     string plId = tg.Attribute("PLID").Value;

@@ -37,8 +37,6 @@ namespace CommonClass
             // Condition 2: For creating a connection of MS-Access file
             if (dbtype == DatabaseType.Access)
             {
-                OdbcConnection miCon = new OdbcConnection();
-                miCon.ConnectionString = ConnectionString;
                 return new OdbcConnection(ConnectionString);
             }
 

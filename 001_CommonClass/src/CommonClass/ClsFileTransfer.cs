@@ -36,7 +36,7 @@ namespace CommonClass
         string privateKeyFileName;
         string passphrase;
         string sfmsConfigurationFileName;
-        ClsFileTransferConfig obj;
+        ClsFileTransferConfig transferConfig;
 
         public ClsFileTransfer()
         {
@@ -61,7 +61,7 @@ namespace CommonClass
             // constructor throw.
             passphrase = ConfigurationManager.AppSettings["Passphrase"].ToString();
             sfmsConfigurationFileName = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + "XML_SfmsConfiguration.xml";
-            obj = new ClsFileTransferConfig();
+            transferConfig = new ClsFileTransferConfig();
         }
 
         /// <summary>
@@ -83,23 +83,23 @@ namespace CommonClass
                 {
                     // Only DestinationPath is required on the matched row. The others may be
                     // absent and become null, 0 or false.
-                    obj.DestinationPath = matchingRow.Attribute("DestinationPath").Value;
-                    obj.Username = matchingRow.Attribute("UserName")?.Value;
-                    obj.Password = matchingRow.Attribute("Password")?.Value;
-                    obj.HostName = matchingRow.Attribute("HostName")?.Value;
-                    obj.Port = int.TryParse(matchingRow.Attribute("Port")?.Value, out int parsedPort) ? parsedPort : 0;
-                    obj.IsPasswordlessConnectivity = matchingRow.Attribute("isPasswordLessConnectivity") != null ? Convert.ToBoolean(matchingRow.Attribute("isPasswordLessConnectivity").Value) : false;
-                    obj.PrivateKeyFileName = matchingRow.Attribute("PrivateKeyFileName")?.Value;
-                    obj.Passphrase = matchingRow.Attribute("Passphrase")?.Value;
+                    transferConfig.DestinationPath = matchingRow.Attribute("DestinationPath").Value;
+                    transferConfig.Username = matchingRow.Attribute("UserName")?.Value;
+                    transferConfig.Password = matchingRow.Attribute("Password")?.Value;
+                    transferConfig.HostName = matchingRow.Attribute("HostName")?.Value;
+                    transferConfig.Port = int.TryParse(matchingRow.Attribute("Port")?.Value, out int parsedPort) ? parsedPort : 0;
+                    transferConfig.IsPasswordlessConnectivity = matchingRow.Attribute("isPasswordLessConnectivity") != null ? Convert.ToBoolean(matchingRow.Attribute("isPasswordLessConnectivity").Value) : false;
+                    transferConfig.PrivateKeyFileName = matchingRow.Attribute("PrivateKeyFileName")?.Value;
+                    transferConfig.Passphrase = matchingRow.Attribute("Passphrase")?.Value;
 
-                    destinationFolder = obj.DestinationPath;
-                    username = obj.Username;
-                    password = obj.Password;
-                    hostname = obj.HostName;
-                    port = obj.Port;
-                    isPasswordlessconnectivity = obj.IsPasswordlessConnectivity;
-                    privateKeyFileName = obj.PrivateKeyFileName;
-                    passphrase = obj.Passphrase;
+                    destinationFolder = transferConfig.DestinationPath;
+                    username = transferConfig.Username;
+                    password = transferConfig.Password;
+                    hostname = transferConfig.HostName;
+                    port = transferConfig.Port;
+                    isPasswordlessconnectivity = transferConfig.IsPasswordlessConnectivity;
+                    privateKeyFileName = transferConfig.PrivateKeyFileName;
+                    passphrase = transferConfig.Passphrase;
                 }
             }
             return SFtpUpload(sourcefile, destinationFolder, loginId, port, username, password, hostname, isPasswordlessconnectivity, privateKeyFileName, passphrase);
@@ -305,15 +305,15 @@ namespace CommonClass
 
                 if (matchingRow != null)
                 {
-                    obj.DestinationPath = matchingRow.Attribute("DestinationPath").Value;
-                    obj.Username = matchingRow.Attribute("UserName")?.Value;
-                    obj.Password = matchingRow.Attribute("Password")?.Value;
-                    obj.HostName = matchingRow.Attribute("HostName")?.Value;
+                    transferConfig.DestinationPath = matchingRow.Attribute("DestinationPath").Value;
+                    transferConfig.Username = matchingRow.Attribute("UserName")?.Value;
+                    transferConfig.Password = matchingRow.Attribute("Password")?.Value;
+                    transferConfig.HostName = matchingRow.Attribute("HostName")?.Value;
 
-                    destinationFolder = obj.DestinationPath;
-                    username = obj.Username;
-                    password = obj.Password;
-                    hostname = obj.HostName;
+                    destinationFolder = transferConfig.DestinationPath;
+                    username = transferConfig.Username;
+                    password = transferConfig.Password;
+                    hostname = transferConfig.HostName;
                 }
             }
             return FtpUpload(sourcefile, destinationFolder, loginId, username, password, hostname);
@@ -393,15 +393,15 @@ namespace CommonClass
 
                 if (matchingRow != null)
                 {
-                    obj.DestinationPath = matchingRow.Attribute("DestinationPath").Value;
-                    obj.Username = matchingRow.Attribute("UserName")?.Value;
-                    obj.Password = matchingRow.Attribute("Password")?.Value;
-                    obj.DomainName = matchingRow.Attribute("DomainName")?.Value;
+                    transferConfig.DestinationPath = matchingRow.Attribute("DestinationPath").Value;
+                    transferConfig.Username = matchingRow.Attribute("UserName")?.Value;
+                    transferConfig.Password = matchingRow.Attribute("Password")?.Value;
+                    transferConfig.DomainName = matchingRow.Attribute("DomainName")?.Value;
 
-                    destinationFolder = obj.DestinationPath;
-                    username = obj.Username;
-                    password = obj.Password;
-                    domainName = obj.DomainName;
+                    destinationFolder = transferConfig.DestinationPath;
+                    username = transferConfig.Username;
+                    password = transferConfig.Password;
+                    domainName = transferConfig.DomainName;
                 }
             }
             return UploadToSharedFolderLoc(file, loginId, username, password, destinationFolder, domainName);
@@ -428,9 +428,9 @@ namespace CommonClass
                     {
                         XAttribute sfmsLocationcode = matchingRow.Attribute("SFMSLocationIndex");
 
-                        obj.SFMSLocationIndex = Convert.ToInt32(sfmsLocationcode.Value);
+                        transferConfig.SFMSLocationIndex = Convert.ToInt32(sfmsLocationcode.Value);
 
-                        SFMSLocationIndex = obj.SFMSLocationIndex;
+                        SFMSLocationIndex = transferConfig.SFMSLocationIndex;
                     }
                     else
                     {
@@ -567,18 +567,18 @@ namespace CommonClass
                 string extension = Path.GetExtension(sourcefile);
                 string destinationFolderPath = Path.Combine(destinationPath, fileNameWithoutExtension + extension);
                 // Uses the first Row with SubApplication "MUMIRIS" in elneNorConfig.xml. Without
-                // one, obj keeps the values from earlier calls, or null.
+                // one, transferConfig keeps the values from earlier calls, or null.
                 XElement SettingsData = ClsParallelFileOperations.GetXDocument(elnenorConfigFileWithPath).Descendants("Row")
                 .FirstOrDefault(e => e.Attribute("SubApplication")?.Value == "MUMIRIS");
 
                 if (SettingsData != null)
                 {
-                    obj.env = SettingsData.Attribute("Env")?.Value;
-                    obj.ingestionId = SettingsData.Attribute("IngestionId")?.Value;
-                    obj.calvivikToken = SettingsData.Attribute("CalviVikToken")?.Value;
+                    transferConfig.env = SettingsData.Attribute("Env")?.Value;
+                    transferConfig.ingestionId = SettingsData.Attribute("IngestionId")?.Value;
+                    transferConfig.calvivikToken = SettingsData.Attribute("CalviVikToken")?.Value;
                 }
                 string csvFolderPath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["CsvFolderPath"];
-                int result = ExecutePowerShellScript(obj.env, obj.ingestionId, obj.calvivikToken, csvFolderPath, fileName);
+                int result = ExecutePowerShellScript(transferConfig.env, transferConfig.ingestionId, transferConfig.calvivikToken, csvFolderPath, fileName);
                 if (result == 1)
                 {
                     if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(domainName))

@@ -22,7 +22,7 @@ namespace CommonClass
         /// underscores, so "C:\a-b.xml" gives "Global\C__a_b.xml". Paths that differ only in those
         /// characters share one lock. Different casings of the same path get separate locks.
         /// </summary>
-        private static string GetMutextId(string fileName)
+        private static string GetMutexId(string fileName)
         {
             if (fileName == null)
             {
@@ -46,7 +46,7 @@ namespace CommonClass
             Mutex mutex = null;
             try
             {
-                string mutexId = GetMutextId(filename);
+                string mutexId = GetMutexId(filename);
                 if(!Mutex.TryOpenExisting(mutexId, out mutex))
                 {
                     // code to fix mutex permission issue
@@ -149,7 +149,7 @@ namespace CommonClass
                 return xdoc;
             }
 
-            string mutexId = GetMutextId(xmlFileName);
+            string mutexId = GetMutexId(xmlFileName);
             // Opens the existing named mutex, or creates one with default security.
             using (var mutex = new Mutex(false, mutexId))
             {
@@ -195,7 +195,7 @@ namespace CommonClass
                 return success;
             }
 
-            string mutexId = GetMutextId(xmlFileName);
+            string mutexId = GetMutexId(xmlFileName);
             using (var mutex = new Mutex(false, mutexId))
             {
                 logger.Debug("Waiting to aquire lock to save xml file {fname}", xmlFileName);

@@ -67,19 +67,19 @@ namespace CommonClass
             }
             else
             {
-                string rsaPublicKey = targetElement.Attribute("RsaPublicKey").Value;
-                string rsaPrivateKey = targetElement.Attribute("RsaPrivateKey").Value;
+                string encryptedPublicKey = targetElement.Attribute("RsaPublicKey").Value;
+                string encryptedPrivateKey = targetElement.Attribute("RsaPrivateKey").Value;
                 // An absent key attribute throws above; one that is present but empty is rejected
                 // here, before anything is cached.
-                if (string.IsNullOrEmpty(rsaPublicKey) || string.IsNullOrEmpty(rsaPrivateKey))
+                if (string.IsNullOrEmpty(encryptedPublicKey) || string.IsNullOrEmpty(encryptedPrivateKey))
                 {
                     throw new ArgumentNullException("RSA Key pair value not found.");
                 }
                 else
                 {
                     //  Decrypt and cache RsaKeys
-                    ClsRSAOperations.rsaPublicKey = EncryptDecrypt.Decrypt(rsaPublicKey, passValue);
-                    ClsRSAOperations.rsaPrivateKey = EncryptDecrypt.Decrypt(rsaPrivateKey, passValue);
+                    ClsRSAOperations.rsaPublicKey = EncryptDecrypt.Decrypt(encryptedPublicKey, passValue);
+                    ClsRSAOperations.rsaPrivateKey = EncryptDecrypt.Decrypt(encryptedPrivateKey, passValue);
                 }
 
             }
@@ -140,12 +140,12 @@ namespace CommonClass
                              AlgorithmIdentifier(new DerObjectIdentifier("1.2.840.113549.1.1.1")),
                              publicKeySequence.GetDerEncoded()).GetEncoded();
 
-            StringBuilder result1 = new StringBuilder();
-            result1.AppendLine("-----BEGIN PUBLIC KEY-----");
-            result1.AppendLine(Convert.ToBase64String(publicKeybytes));
-            result1.AppendLine("-----END PUBLIC KEY-----");
+            StringBuilder pem = new StringBuilder();
+            pem.AppendLine("-----BEGIN PUBLIC KEY-----");
+            pem.AppendLine(Convert.ToBase64String(publicKeybytes));
+            pem.AppendLine("-----END PUBLIC KEY-----");
 
-            return result1.ToString();
+            return pem.ToString();
         }
         /// <summary>
         /// This function encrypts given message using publicKey stored in ConfigParam its expected to pass message string 

@@ -67,11 +67,11 @@ namespace CommonClass
             {
                 string FilePath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + "XML_Providers.xml";
                 XDocument xmldoc = XDocument.Load(FilePath);
-                var xml2 = xmldoc.Descendants("Row").Where(xml => xml.Attribute("ProviderId").Value == ProviderId.ToString()).FirstOrDefault();
+                var providerRow = xmldoc.Descendants("Row").Where(row => row.Attribute("ProviderId").Value == ProviderId.ToString()).FirstOrDefault();
 
-                arr[0] = EncryptDecrypt.Decrypt(xml2.Element("ConnectionString").Value, "<ConnectionStringKey>");
-                arr[1] = xml2.Attribute("ProviderType").Value;
-                arr[2] = xml2.Attribute("IsActive").Value;
+                arr[0] = EncryptDecrypt.Decrypt(providerRow.Element("ConnectionString").Value, "<ConnectionStringKey>");
+                arr[1] = providerRow.Attribute("ProviderType").Value;
+                arr[2] = providerRow.Attribute("IsActive").Value;
                 return arr;
             }
             catch (Exception ex)
@@ -421,10 +421,9 @@ namespace CommonClass
         {
             try
             {
-                string Str = ParamConnectionString;
                 DatabaseType dbtype = (DatabaseType)Enum.Parse(typeof(DatabaseType), ParamDatabasetype);
 
-                IDbConnection cnn = ClsDataFactory.CreateConnection(Str, dbtype);
+                IDbConnection cnn = ClsDataFactory.CreateConnection(ParamConnectionString, dbtype);
                 cnn.Open();
                 cnn.Close();
 
@@ -1142,14 +1141,14 @@ namespace CommonClass
             }
         }
 
-        private DataTable ConvertStrArrToDT(string[] Str)
+        private DataTable ConvertStrArrToDT(string[] sheetNames)
         {
             DataTable dt = new DataTable();
             DataColumn col = new DataColumn("table_name", typeof(System.String));
             DataColumn col1 = new DataColumn("column_name", typeof(System.String));
             dt.Columns.Add(col);
             dt.Columns.Add(col1);
-            foreach (string sheetname in Str)
+            foreach (string sheetname in sheetNames)
             {
                 DataRow dr = dt.NewRow();
                 dr["table_name"] = sheetname;

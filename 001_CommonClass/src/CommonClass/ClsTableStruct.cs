@@ -28,7 +28,7 @@ namespace CommonClass
                                                                  .Cast<DataColumn>()
                                                                  .Select(dr => dr.ColumnName).ToList(); //..to get all columns
 
-      List<List<string>> ObjPubLstLstStrObj = new List<List<string>>();
+      List<List<string>> ObjLocLstLstStrData = new List<List<string>>();
       foreach (DataRow ObjLocRowData in ObjLocDtTblData.Rows)
       {
         List<string> ObjLocLstStrType = new List<string>();
@@ -40,10 +40,10 @@ namespace CommonClass
           ObjLocLstStrType.Add(ObjLocRowData[ObjLocStrObj].ToString());
         }
 
-        ObjPubLstLstStrObj.Add(ObjLocLstStrType);
+        ObjLocLstLstStrData.Add(ObjLocLstStrType);
       }
 
-      ObjLocTblStructData.ObjPubLstLstStrData = ObjPubLstLstStrObj;
+      ObjLocTblStructData.ObjPubLstLstStrData = ObjLocLstLstStrData;
 
       return ObjLocTblStructData;
     }

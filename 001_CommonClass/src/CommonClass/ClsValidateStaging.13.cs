@@ -180,7 +180,7 @@ namespace CommonClass
                     SheetID = SingleID.Attribute("SheetID").Value;
 
                     //For FI Part
-                    if (IsEnableMastersSource == "DB")
+                    if (MastersSource == "DB")
                     {
                         // DataSource is inserted straight into the query text, so it may hold only
                         // word characters, dots and square brackets, as in dbo.[Top1000Borrower];
@@ -227,7 +227,7 @@ namespace CommonClass
                         }
                     }
                     //For BT/CC
-                    if (IsEnableMastersSource == "Excel")
+                    if (MastersSource == "Excel")
                     {
                         if (IsCims)
                         {

@@ -10,7 +10,7 @@ namespace CommonClass
 {
     public partial class ClsValidateStaging
     {
-        string IsEnableMastersSource = System.Configuration.ConfigurationManager.AppSettings["DataSource"];
+        string MastersSource = System.Configuration.ConfigurationManager.AppSettings["DataSource"];
         private readonly ILogger logger = Log.ForContext<ClsValidateStaging>();
 
         private enum SheetDetail

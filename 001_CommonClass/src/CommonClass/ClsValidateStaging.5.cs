@@ -56,7 +56,7 @@ namespace CommonClass
 
                     // The "DB" and "Excel" branches are independent checks. Any other source value
                     // means no master check runs and no error is added.
-                    if (IsEnableMastersSource == "DB")
+                    if (MastersSource == "DB")
                     {
                         // The master table named by Descd is read in full for each config row,
                         // even when several rows name the same table.
@@ -90,7 +90,7 @@ namespace CommonClass
                             }
                         }
                     }
-                    if (IsEnableMastersSource == "Excel")
+                    if (MastersSource == "Excel")
                     {
                         XDocument ObjMasters;
                         if (isIndCims)
@@ -178,7 +178,7 @@ namespace CommonClass
                     PrimaryField = child.Attribute("PrimaryField").Value;
                     SheetID = child.Attribute("SheetID").Value;
 
-                    if (IsEnableMastersSource == "DB")
+                    if (MastersSource == "DB")
                     {
                         DataTable ObjMasters = new ClsSqlQuerys().FunPubStaReturnDataSet("Select * from " + Master).Tables[0];
                         List<string> lstMasterFile = ObjMasters.AsEnumerable().Select(row => row.Field<string>(MasterField)).ToList();
@@ -214,7 +214,7 @@ namespace CommonClass
                             }
                         }
                     }
-                    if (IsEnableMastersSource == "Excel")
+                    if (MastersSource == "Excel")
                     {
                         XDocument ObjMasters;
 

@@ -40,7 +40,7 @@ namespace CommonClass
                     StrDesc = rule.Attribute("Desc").Value;
                     // The comparison is exact and case-sensitive. A source other than "DB" or
                     // "Excel" applies no checks at all.
-                    if (IsEnableMastersSource == "DB")
+                    if (MastersSource == "DB")
                     {
                         // TypeVal is upper-cased, so "man", "dat" and "mast" select the same
                         // checks. Other TypeVal values are skipped.
@@ -153,7 +153,7 @@ namespace CommonClass
                             }
                         }
                     }
-                    if (IsEnableMastersSource == "Excel")
+                    if (MastersSource == "Excel")
                     {
                         if (strTypeVal.ToUpper() == "MAN")
                         {

@@ -131,7 +131,7 @@ namespace CommonClass
 
         /// <summary>
         /// Checks reported values against group master data for ValType "11" rules of this form.
-        /// The master source is chosen by IsEnableMastersSource ("DB" or "Excel"), and the variant
+        /// The master source is chosen by MastersSource ("DB" or "Excel"), and the variant
         /// by the form's IsCims setting in Returns.xml. Any exception is logged and rethrown.
         /// </summary>
         public void FnValidateGroup(ref XDocument ObjXDocStagging, ref XDocument ObjXDocValConfig, ref XDocument xmlRecordError, ref int iErrCount, string ErrorFile,
@@ -167,7 +167,7 @@ namespace CommonClass
 
             // The match is exact and case-sensitive. Only "DB" and "Excel" do any work; any other
             // value reaches the return below without checking.
-            if (IsEnableMastersSource == "DB")
+            if (MastersSource == "DB")
             {
                 if(IsCimsConfig)
                 {
@@ -242,7 +242,7 @@ namespace CommonClass
             }
 
                 // In "DB" mode the method ends at the return below, after the database pass.
-                if (IsEnableMastersSource == "Excel")
+                if (MastersSource == "Excel")
                 {
                     // Unlike the DB pass, DescdMaster is not filtered. It names the element in the
                     // master file whose Rows are read.

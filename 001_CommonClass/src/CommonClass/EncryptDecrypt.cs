@@ -29,11 +29,11 @@ namespace CommonClass
             {
                 return "";
             }
-            byte[] encrypt = System.Text.Encoding.Unicode.GetBytes(clearText);
+            byte[] clearBytes = System.Text.Encoding.Unicode.GetBytes(clearText);
             PasswordDeriveBytes pdb;
             byte[] salt = System.Text.Encoding.UTF8.GetBytes("<SALT>");
             pdb = new PasswordDeriveBytes(password, salt);
-            return Convert.ToBase64String(Encrypt(encrypt, pdb.GetBytes(24), pdb.GetBytes(8)));
+            return Convert.ToBase64String(Encrypt(clearBytes, pdb.GetBytes(24), pdb.GetBytes(8)));
         }
         public static string Encrypt(string clearText, string pass)
         {
@@ -41,11 +41,11 @@ namespace CommonClass
             {
                 return "";
             }
-            byte[] encrypt = System.Text.Encoding.Unicode.GetBytes(clearText);
+            byte[] clearBytes = System.Text.Encoding.Unicode.GetBytes(clearText);
             PasswordDeriveBytes pdb;
             byte[] salt = System.Text.Encoding.UTF8.GetBytes("<SALT>");
             pdb = new PasswordDeriveBytes(password + pass, salt);
-            return Convert.ToBase64String(Encrypt(encrypt, pdb.GetBytes(24), pdb.GetBytes(8)));
+            return Convert.ToBase64String(Encrypt(clearBytes, pdb.GetBytes(24), pdb.GetBytes(8)));
         }
 
 
