@@ -1,6 +1,0 @@
-namespace WelmeTro
-{
-    public partial class ClsCustomRendering
-    {
-    }
-}
